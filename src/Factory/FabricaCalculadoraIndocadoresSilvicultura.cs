@@ -1,0 +1,18 @@
+using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
+using Solribex.Maquina.Agromapas.ModeloApresentacao.Interfaces;
+using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
+using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
+
+namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Factory;
+/// <summary>
+/// Factory for the silviculture indicator calculator, which makes a new instance per call.
+/// </summary>
+internal sealed class FabricaCalculadoraIndocadoresSilvicultura : FabricaCalculadoraIndicadores
+{
+    /// <summary>
+    /// Returns a new calculator each call, so earlier runs leave no state.
+    /// </summary>
+    public override ICalculadoraIndicadores FactoryMethod()
+        => new CalculadorIndicadorSilvicultura();
+}

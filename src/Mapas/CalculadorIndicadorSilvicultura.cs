@@ -1,0 +1,141 @@
+using System.Collections.ObjectModel;
+using Solribex.Maquina.Agromapas.ModeloApresentacao.Interfaces;
+using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
+using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloSilvicultura.Indicadores;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
+
+using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
+
+namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
+
+internal sealed class CalculadorIndicadorSilvicultura : ICalculadoraIndicadores
+{
+    /// <summary>
+    /// Appends one labelled item per indicator that at least one session reports, in the fixed
+    /// order below. It never clears the collection, so earlier items stay unless the caller removes
+    /// them. All work runs synchronously and the returned task is already completed.
+    /// </summary>
+    public Task CalculadorIndicator(IdentidadeDispositivo identidade, List<SessaoDeTrabalho> sessoesDeTrabalho, ObservableCollection<IndicadorItem> indicadoresObservable)
+    {
+        ArgumentNullException.ThrowIfNull(identidade);
+        ArgumentNullException.ThrowIfNull(sessoesDeTrabalho);
+        ArgumentNullException.ThrowIfNull(indicadoresObservable);
+
+        // Builds one indicator set per session from that session's indicator values, keeping the
+        // session order. An empty session list gives an empty list, so every Any below is false
+        // and nothing is added.
+        List<IndicadoresSilvicultura>? indicadores = sessoesDeTrabalho
+            .Select(sessaoDeTrabalho => IndicadoresSilvicultura.Criar(sessaoDeTrabalho.ColecaoValorIndicador))
+            .ToList();
+
+        if (indicadores == null)
+            return Task.CompletedTask;
+
+        // Each indicator follows the same rule: it is shown only when some session reports it, and
+        // sessions that lack it count as zero in the total. For example, sessions with 2.5 ha,
+        // none and 1.0 ha give 3.5 ha. When no session reports it, the result stays null and no
+        // item is added, rather than showing a zero.
+        var AreaTrabalhada = indicadores.Any(indicador => indicador.AreaTrabalhada.HasValue) ? new Mathematics.Model.Dimensions.Area.Hectare(indicadores.Select(indicador => indicador.AreaTrabalhada ?? Mathematics.Model.Dimensions.Area.Hectare.Zero).Sum(ha => ha.Value)) : default(Mathematics.Model.Dimensions.Area.Hectare?);
+        if (AreaTrabalhada.HasValue)
+        {
+            indicadoresObservable.Add(new("Area Trabalhada: ", AreaTrabalhada.ToString()));
+        }
+        var AreaPercorrida = indicadores.Any(indicador => indicador.AreaPercorrida.HasValue) ? new Mathematics.Model.Dimensions.Length.Kilometre(indicadores.Select(indicador => indicador.AreaPercorrida ?? Mathematics.Model.Dimensions.Length.Kilometre.Zero).Sum(km => km.Value)) : default(Mathematics.Model.Dimensions.Length.Kilometre?);
+        if (AreaPercorrida.HasValue)
+        {
+            indicadoresObservable.Add(new("Area Percorrida: ", AreaPercorrida.ToString()));
+        }
+        var AreaSemPercorrer = indicadores.Any(indicador => indicador.AreaSemPercorrer.HasValue) ? new Mathematics.Model.Dimensions.Length.Kilometre(indicadores.Select(indicador => indicador.AreaSemPercorrer ?? Mathematics.Model.Dimensions.Length.Kilometre.Zero).Sum(km => km.Value)) : default(Mathematics.Model.Dimensions.Length.Kilometre?);
+        if (AreaSemPercorrer.HasValue)
+        {
+            indicadoresObservable.Add(new("Area Sem Percorrida: ", AreaSemPercorrer.ToString()));
+        }
+        var DistanciaTrabalhada = indicadores.Any(indicador => indicador.DistanciaTrabalhada.HasValue) ? new Mathematics.Model.Dimensions.Length.Kilometre(indicadores.Select(indicador => indicador.DistanciaTrabalhada ?? Mathematics.Model.Dimensions.Length.Kilometre.Zero).Sum(km => km.Value)) : default(Mathematics.Model.Dimensions.Length.Kilometre?);
+        if (DistanciaTrabalhada.HasValue)
+        {
+            indicadoresObservable.Add(new("Distância Trabalhada: ", DistanciaTrabalhada.ToString()));
+        }
+        var HectarePorHora = indicadores.Any(indicador => indicador.HectarePorHora.HasValue) ? new Mathematics.Model.Dimensions.Area.Hectare(indicadores.Select(indicador => indicador.HectarePorHora ?? Mathematics.Model.Dimensions.Area.Hectare.Zero).Sum(kilometre => kilometre.Value)) : default(Mathematics.Model.Dimensions.Area.Hectare?);
+        if (HectarePorHora.HasValue)
+        {
+            indicadoresObservable.Add(new("Ha Por Hora: ", HectarePorHora.ToString()));
+        }
+        var MotorOcioso = indicadores.Any(indicador => indicador.MotorOcioso.HasValue) ? new Mathematics.Model.Dimensions.Time.Second(indicadores.Select(indicador => indicador.MotorOcioso ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(sec => sec.Value)) : default(Mathematics.Model.Dimensions.Time.Second?);
+        if (MotorOcioso.HasValue)
+        {
+            // Idle time is kept in seconds and formatted by Conversores.SecondsToString, not by
+            // the unit's own ToString.
+            indicadoresObservable.Add(new("Motor Ocioso: ", Conversores.SecondsToString(MotorOcioso)));
+        }
+        var QtdLitrosGastosIrrigacao = indicadores.Any(indicador => indicador.QtdLitrosGastosIrrigacao.HasValue) ? indicadores.Select(indicador => indicador.QtdLitrosGastosIrrigacao.GetValueOrDefault()).Sum(no => no) : default(float?);
+        if (QtdLitrosGastosIrrigacao.HasValue)
+        {
+            // Plain numeric totals use the current culture, so the decimal separator follows the
+            // user's locale.
+            indicadoresObservable.Add(new("Lt Gastos Irrigação: ", QtdLitrosGastosIrrigacao.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
+        }
+        var QtdPontos = indicadores.Any(indicador => indicador.QtdPontos.HasValue) ? indicadores.Select(indicador => indicador.QtdPontos.GetValueOrDefault()).Sum(i => i) : default(int?);
+        if (QtdPontos.HasValue)
+        {
+            indicadoresObservable.Add(new("Qtd. Pontos: ", QtdPontos.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
+        }
+        var QtdProdutoAtual = indicadores.Any(indicador => indicador.QtdProdutoAtual.HasValue) ? indicadores.Select(indicador => indicador.QtdProdutoAtual.GetValueOrDefault()).Sum(valor => valor) : default(float?);
+        if (QtdProdutoAtual.HasValue)
+        {
+            indicadoresObservable.Add(new("Qtd.Produto Atual: ", QtdProdutoAtual.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
+        }
+        var qtdProdutoGasto = indicadores.Any(indicador => indicador.QtdProdutoGasto.HasValue) ? indicadores.Select(indicador => indicador.QtdProdutoGasto.GetValueOrDefault()).Sum(valor => valor) : default(float?);
+        if (qtdProdutoGasto.HasValue)
+        {
+            indicadoresObservable.Add(new("Qtd.Produto Gasto: ", qtdProdutoGasto.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
+        }
+        // This is the largest count from any single session, not a sum, and sessions without a
+        // value count as 0. For example, counts 3, none and 5 give 5.
+        var QtdVezesIrrigacaoAcionada = indicadores.Any(indicador => indicador.QtdVezesIrrigacaoAcionada.HasValue) ? indicadores.Select(indicador => indicador.QtdVezesIrrigacaoAcionada.GetValueOrDefault()).Max(valor => valor) : default(int?);
+        if (QtdVezesIrrigacaoAcionada.HasValue)
+        {
+            indicadoresObservable.Add(new("Vezes Irrigação Acionada: ", QtdVezesIrrigacaoAcionada.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
+        }
+        // Yield also takes the highest session value, with missing values counted as 0.
+        var Rendimento = indicadores.Any(indicador => indicador.Rendimento.HasValue) ? indicadores.Select(indicador => indicador.Rendimento.GetValueOrDefault()).Max(valor => valor) : default(float?);
+        if (Rendimento.HasValue)
+        {
+            indicadoresObservable.Add(new("Rendimento: ", Rendimento.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
+        }
+        // Only sessions that report the time are summed. The ?? fallback never applies after the
+        // Where filter.
+        var TempoEmTranslado = indicadores.Any(indicador => indicador.TempoEmTranslado.HasValue) ? new Mathematics.Model.Dimensions.Time.Second(indicadores.Where(x => x.TempoEmTranslado.HasValue).Select(indicador => indicador.TempoEmTranslado ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(time => time.Value)) : default(Mathematics.Model.Dimensions.Time.Second?);
+        if (TempoEmTranslado.HasValue)
+        {
+            indicadoresObservable.Add(new("Tempo Em Translado: ", Conversores.SecondsToString(TempoEmTranslado)));
+        }
+        var TempoProdutivo = indicadores.Any(indicador => indicador.TempoProdutivo.HasValue) ? new Mathematics.Model.Dimensions.Time.Second(indicadores.Where(x => x.TempoProdutivo.HasValue).Select(indicador => indicador.TempoProdutivo ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(time => time.Value)) : default(Mathematics.Model.Dimensions.Time.Second?);
+        if (TempoProdutivo.HasValue)
+        {
+            indicadoresObservable.Add(new("Tempo Em Produtivo: ", Conversores.SecondsToString(TempoProdutivo)));
+        }
+        // The maximum is taken only over sessions that report a speed, so it is the fastest
+        // reported value.
+        var velocidadeMaxima = indicadores.Any(indicador => indicador.VelocidadeMaxima.HasValue) ? new Mathematics.Model.Dimensions.Speed.KilometrePerHour(indicadores.Where(i=>i.VelocidadeMaxima.HasValue).Select(indicador => indicador.VelocidadeMaxima ?? Mathematics.Model.Dimensions.Speed.KilometrePerHour.Zero).Max(kmPH => kmPH.Value)) : default(Mathematics.Model.Dimensions.Speed.KilometrePerHour?);
+        if (velocidadeMaxima.HasValue)
+        {
+            indicadoresObservable.Add(new("Velocidade Máxima: ", velocidadeMaxima.ToString()));
+        }
+        // This shows the highest of the per-session averages, again over reporting sessions only.
+        // For example, averages 6, none and 9 km/h give 9 km/h.
+        var VelocidadeMedia = indicadores.Any(indicador => indicador.VelocidadeMedia.HasValue) ? new Mathematics.Model.Dimensions.Speed.KilometrePerHour(indicadores.Where(i => i.VelocidadeMedia.HasValue).Select(indicador => indicador.VelocidadeMedia ?? Mathematics.Model.Dimensions.Speed.KilometrePerHour.Zero).Max(kmPH => kmPH.Value)) : default(Mathematics.Model.Dimensions.Speed.KilometrePerHour?);
+        if (VelocidadeMedia.HasValue)
+        {
+            indicadoresObservable.Add(new("Velocidade Média: ", VelocidadeMedia.ToString()));
+        }
+        // Sessions without a value are filtered out before Min, so a missing speed never drags the
+        // result down to zero. For example, 4, none and 7 km/h give 4 km/h.
+        var VelocidadeMinima = indicadores.Any(indicador => indicador.VelocidadeMinima.HasValue) ? new Mathematics.Model.Dimensions.Speed.KilometrePerHour(indicadores.Where(i => i.VelocidadeMinima.HasValue).Select(indicador => indicador.VelocidadeMinima ?? Mathematics.Model.Dimensions.Speed.KilometrePerHour.Zero).Min(kmPH => kmPH.Value)) : default(Mathematics.Model.Dimensions.Speed.KilometrePerHour?);
+        if (VelocidadeMinima.HasValue)
+        {
+            indicadoresObservable.Add(new("Velocidade Mínima: ", VelocidadeMinima.ToString()));
+        }
+        return Task.CompletedTask;
+
+    }
+}
