@@ -6,7 +6,6 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Configuracao;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Maquina.Apresentacao.ModeloApresentacaoLogin.Services;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao;
-using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.Trabalhos.Dados;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.Legendas;
 using Solribex.Mathematics.Model;
 using Solribex.Presentation.View;
@@ -15,37 +14,19 @@ using Color = Solribex.Mathematics.Model.Drawing.Color;
 
 using TiposAplicacao = Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloBase.TiposAplicacao;
 using Paint = Solribex.Mathematics.Model.Drawing.Paint;
-using Solribex.Maquina.Cadastro.DominioOperacao.Mensagens.ModuloBase;
-using Solribex.Maquina.Cadastro.DominioOperacao.Mensagens.ModuloBase.ParcelasTrabalho;
-using Solribex.Maquina.Cadastro.DominioOperacao.Mensagens.ModuloComando.ProcessamentoLogsBrutos;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Eventos;
 using Solribex.Maquina.Mensagens.ModuloControlador.Alarmes.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.Alarmes.Eventos;
 using Solribex.Maquina.Mensagens.ModuloControlador.Sensores.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.Sensores.Eventos;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.TiposParcelasTrabalho.Dados;
-using Solribex.Maquina.Mensagens.Excecoes;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Eventos;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.Equipamentos.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.Parcelas.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.Parcelas.Eventos;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Eventos;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinua.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinua.Eventos;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinuaResumida.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasIntermitente.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasIntermitenteResumida.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasPontual.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasPontualResumida.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.Trabalhos.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.Trabalhos.Eventos;
-using Solribex.Maquina.Mensagens.ModuloOperacao.TrabalhosVazio.Eventos;
-using Solribex.Maquina.Mensagens.Nuvem;
-using Solribex.Maquina.Mensagens.Runtime.Eventos;
 using static Solribex.Mathematics.Model.TimeDate.CoarseSolribexEpochDateTime;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
@@ -585,7 +566,7 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
     /// Available legend kinds, kept privately. This is not the public ListaLegenda, which holds
     /// LegendaFixaMapa items.
     /// </summary>
-    private readonly ObservableCollection<TypeLegend> listaLegenda =
+    private ObservableCollection<TypeLegend> listaLegenda =
     [
         TypeLegend.ListFix,
         TypeLegend.ListPercent,

@@ -1,7 +1,5 @@
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 {
-    using System;
-    using Framework.Aplicacao.Useful;
     using Models;
     using Presentation.View.UseCase;
     using System.Collections.ObjectModel;
@@ -44,22 +42,22 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
         /// <summary>
         ///     Tipos de legenda apresentados no mapa
         /// </summary>
-        public ObservableCollection<TypeLegend> ListaTiposLegenda { get => adg; private set { if (Equals(adg, value)) return; adg = value; OnPropertyChanged(); } }
+        public ObservableCollection<TypeLegend> ListaTiposLegenda { get => listaLegenda; private set { if (Equals(listaLegenda, value)) return; listaLegenda = value; OnPropertyChanged(); } }
 
         /// <summary>
         ///     Tipo da legenda selecionado
         /// </summary>
         public TypeLegend TipoLegendaSelecionada
         {
-            get => adh;
+            get => currentTypeLegend;
             set
             {
-                if (adh == value)
+                if (currentTypeLegend == value)
                 {
                     return;
                 }
 
-                adh = value;
+                currentTypeLegend = value;
 
                 OnPropertyChanged();
             }
@@ -129,10 +127,13 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             }
         }
 
+        bool adi;
+        int adj;
+
         private GeradorMapaParametros Parametros
         {
-            get => adk;
-            set { if (Equals(adk, value)) return; adk = value; OnPropertyChanged(); }
+            get => parametros;
+            set { if (Equals(parametros, value)) return; parametros = value; OnPropertyChanged(); }
         }
     }
 }

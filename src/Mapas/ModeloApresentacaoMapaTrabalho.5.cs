@@ -1,21 +1,9 @@
 using Avalonia.Platform.Storage;
 using System.Diagnostics.CodeAnalysis;
 using Solribex.Framework.Aplicacao.Messaging;
-using Solribex.Framework.Infraestrutura;
 using Solribex.Framework.Modelo.Consulta;
-using Solribex.Framework.Presentation;
-using Solribex.Maquina.Agromapas.ModeloApresentacao.Helpers;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Maquina.Apresentacao.ModeloApresentacaoLogin;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.Cores;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModelosServicoPainelControle;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ParametrosTelemetriasPorTarefa;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.SensoresPorTarefa;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.Telemetrias;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.TiposTelemetria;
-using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModelosEsteira;
-using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModelosFertilizante;
-using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModelosSensor;
 using Solribex.Presentation.View;
 using Solribex.Presentation.View.UseCase;
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
@@ -29,7 +17,6 @@ using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.TrabalhosPorAplicacao.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.OperacoesEquipamento.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido;
@@ -50,20 +37,9 @@ using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasPontualResumida.Dados
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasPontualResumida;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.TrabalhosPorAplicacao;
-using Solribex.Mathematics.Helpers.Dimensions;
 using Solribex.Mathematics.Model.Dimensions.Area;
-using Solribex.Maquina.Mensagens.ModuloOperacao.RegistrosRevolucoesNoSolo.Dados;
-using Solribex.Maquina.Agromapas.ModeloApresentacao.Models.Dados;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.AlarmesPorTarefa;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.Alarmes;
-using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.Clientes.Dados;
-using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModelosEquipamentoTracao;
 using System.Reflection.Metadata;
 using Solribex.Dominio.Mensagens;
-using ColorType = Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados.ColorType;
-using Solribex.Maquina.Mensagens.Traduzir.TraduzirApontamentosAlarme;
-using Solribex.Maquina.Mensagens.Traduzir.TraduzirApontamentosAlarmeResumido;
-using Solribex.Maquina.Mensagens.ModuloOperacao.OperacaoTracao;
 
 
 

@@ -1,5 +1,4 @@
 using Avalonia;
-using Solribex.Dominio.Assemblies;
 using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
 using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Framework.Modelo.Consulta;
@@ -8,8 +7,6 @@ using Solribex.Mathematics.Model.Drawing;
 using Solribex.Mathematics.Model.Geographic;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao;
-using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.TrabalhosPorDispositivo;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloColecoes.TrackingApontamentoAlarmesPorDispositivo;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.Alarmes.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarme;
@@ -19,7 +16,6 @@ using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido.Dados
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinua;
 using Solribex.Presentation.View.UseCase;
-using Solribex.Presentation.View.Validations.Model.Results;
 using Solribex.Threading;
 
 // ReSharper disable once CheckNamespace

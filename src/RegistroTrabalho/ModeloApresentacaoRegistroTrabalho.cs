@@ -55,7 +55,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	private readonly SynchronizationContext synchronizationContext;
 	private readonly ServicoMonitoramento servicoMonitoramento;
 	private readonly ModeloApresentacaoConfiguration modeloApresentacaoConfig;
-	private readonly Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> modeloApresentacaoMapaTrabalho;
+	private readonly Solribex.Framework.Dependency.Scope.Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> modeloApresentacaoMapaTrabalho;
 	private PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void> apresentacaoMapaTrabalho = null!;
 
 	/// <summary>
@@ -88,7 +88,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	/// </summary>
 	private int lastColumnSorted = 2;
 
-	public ModeloApresentacaoRegistroTrabalho(Bus bus, NavigationController navigationController, MessageDialog messageDialog, SynchronizationContext synchronizationContext, ModeloApresentacaoConfiguration modeloApresentacaoConfig, 	ServicoMonitoramento servicoMonitoramento, Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> modeloApresentacaoMapaTrabalho)
+	public ModeloApresentacaoRegistroTrabalho(Bus bus, NavigationController navigationController, MessageDialog messageDialog, SynchronizationContext synchronizationContext, ModeloApresentacaoConfiguration modeloApresentacaoConfig, 	ServicoMonitoramento servicoMonitoramento, Solribex.Framework.Dependency.Scope.Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> modeloApresentacaoMapaTrabalho)
 	{
 		this.bus = bus;
 		this.navigationController = navigationController;

@@ -16,6 +16,12 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Servicos
         /// </summary>
         private readonly IList<T> itens;
 
+        public ServicoPaginacao(IEnumerable<T> itens, int itensPorPagina)
+        {
+            this.itens = itens.ToList();
+            DefineItensPorPagina(itensPorPagina);
+        }
+
         /// <summary>
         /// Total de páginas
         /// </summary>

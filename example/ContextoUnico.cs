@@ -1,0 +1,31 @@
+using System.Collections.Concurrent;
+
+namespace Solribex.Maquina.Agromapas.Exemplo;
+
+/// <summary>
+/// A single-threaded SynchronizationContext, as a UI thread would have: every posted continuation
+/// runs on the thread that calls <see cref="Assentar"/>.
+/// </summary>
+public sealed class ContextoUnico : SynchronizationContext
+{
+    private readonly BlockingCollection<(SendOrPostCallback Callback, object? State)> fila = [];
+    private readonly int threadId = Environment.CurrentManagedThreadId;
+
+    public override void Post(SendOrPostCallback d, object? state) => fila.Add((d, state));
+
+    public override void Send(SendOrPostCallback d, object? state)
+    {
+        if (Environment.CurrentManagedThreadId == threadId) d(state);
+        else { using var feito = new ManualResetEventSlim(); Post(_ => { d(state); feito.Set(); }, null); feito.Wait(); }
+    }
+
+    /// <summary>
+    /// Runs the posted work until nothing has been posted for <paramref name="silencio"/>: the
+    /// screen's work has settled (the in-memory server answers at once, so only timers wait).
+    /// </summary>
+    public void Assentar(TimeSpan silencio)
+    {
+        while (fila.TryTake(out var item, silencio))
+            item.Callback(item.State);
+    }
+}
