@@ -31,6 +31,8 @@ internal sealed class CalculadorIndicadorSilvicultura : ICalculadoraIndicadores
         if (indicadores == null)
             return Task.CompletedTask;
 
+        indicadoresObservable.Clear();
+
         // Each indicator follows the same rule: it is shown only when some session reports it, and
         // sessions that lack it count as zero in the total. For example, sessions with 2.5 ha,
         // none and 1.0 ha give 3.5 ha. When no session reports it, the result stays null and no

@@ -113,9 +113,9 @@ internal sealed class CalculadorIndicadorVeiculo
             indicadoresObservable.Add(new IndicadorItem("Distancia Aplicada: ", distanciaAplicada.ToString()));
         }
 
-        Mathematics.Model.Dimensions.Length.Kilometre? distanciaPercorrida = indicadores.All(indicador => !indicador.DistanciaAplicada.HasValue)
+        Mathematics.Model.Dimensions.Length.Kilometre? distanciaPercorrida = indicadores.All(indicador => !indicador.DistanciaPercorrida.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Length.Kilometre(indicadores.Select(indicador => indicador.DistanciaAplicada ?? Mathematics.Model.Dimensions.Length.Kilometre.Zero).Sum(kilometre => kilometre.Value));
+            : new Mathematics.Model.Dimensions.Length.Kilometre(indicadores.Select(indicador => indicador.DistanciaPercorrida ?? Mathematics.Model.Dimensions.Length.Kilometre.Zero).Sum(kilometre => kilometre.Value));
         if (distanciaPercorrida.HasValue)
         {
             indicadoresObservable.Add(new IndicadorItem("Distancia Percorrida: ", distanciaPercorrida.ToString()));

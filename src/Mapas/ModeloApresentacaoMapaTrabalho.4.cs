@@ -236,6 +236,8 @@ public partial class ModeloApresentacaoMapaTrabalho
     protected override async Task OnRunStarting(GeradorMapaParametros input)
     {
         Parametros = input;
+        dataInicial = input.DataInicial;
+        dataFinal = input.DataFinal;
         IdentidadeTipoAplicacaoAtual = input.IdentidadeTipoAplicativo;
         // Both flags are set before PreencheListas runs, so they already match the job type while
         // the lists load.

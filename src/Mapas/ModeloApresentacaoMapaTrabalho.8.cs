@@ -96,7 +96,7 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                       $"{paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens.Length}"
             ).WithSync();
 
-            ApontamentoAlarmesContinuos.ToList().AddRange(paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens.ToArray());
+            foreach (var apontamento in paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens) ApontamentoAlarmesContinuos.Add(apontamento);
 
             if (dispositivoTrabalhandoPorAplicacao is not null)
             {
@@ -218,7 +218,7 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                       $"{paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens.Length}"
             ).WithSync();
 
-            ApontamentoAlarmesResumidos.ToList().AddRange(paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens.ToArray());
+            foreach (var apontamento in paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens) ApontamentoAlarmesResumidos.Add(apontamento);
 
             if (dispositivoTrabalhandoPorAplicacao is not null)
             {
@@ -374,12 +374,13 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
             // The foreach variable cannot be passed by ref, so it is copied before building the
             // zone.
             Position2D         position2D      = posicao;
-            // The UTM zone comes from this position, and the polygon is projected into it before
-            // its area in square metres is taken.
+            // The UTM zone comes from the first position, and the polygon is projected into it
+            // once before its area in square metres is taken.
             UtmZoneRelative    zone            = new UtmZoneRelative(ref position2D);
             GeoPolygonUtm2D    geoPolygonUtm2D = geometria.ToUtm(zone);
             SquareMetre squareMetre     = geoPolygonUtm2D.Area();
             total += squareMetre.ToHectare();
+            break;
         }
 
         return total;
