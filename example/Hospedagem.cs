@@ -17,6 +17,8 @@ namespace Solribex.Maquina.Agromapas.Exemplo;
 /// </summary>
 public sealed class Hospedagem : IDisposable
 {
+    private readonly SynchronizationContext? anterior = SynchronizationContext.Current;
+
     public Hospedagem(TextWriter saida)
     {
         SynchronizationContext.SetSynchronizationContext(Contexto);
@@ -52,5 +54,9 @@ public sealed class Hospedagem : IDisposable
         Monitoramento.IsOnline = conectado;
     }
 
-    public void Dispose() => Provedor.Dispose();
+    public void Dispose()
+    {
+        Provedor.Dispose();
+        SynchronizationContext.SetSynchronizationContext(anterior);
+    }
 }
