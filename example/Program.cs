@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Windows.Input;
 using Solribex.Maquina.Agromapas.Exemplo;
+using Color = Solribex.Mathematics.Model.Drawing.Color;
 
 // The start: loads the data file into the server stand-in, opens the job registry and applies each
 // line of standard input to the screen on top, as a bound view would (README: "Exemplo").
@@ -89,6 +90,7 @@ object? Converter(object tela, string texto, Type tipo)
     var destino = Nullable.GetUnderlyingType(tipo) ?? tipo;
     if (texto == "null") return null;
     if (destino.IsEnum) return Enum.Parse(destino, texto, true);
+    if (destino == typeof(Color)) return Color.FromArgb(uint.Parse(texto.TrimStart('#'), NumberStyles.HexNumber));
     return TypeDescriptor.GetConverter(destino).ConvertFromString(null, CultureInfo.CurrentCulture, texto);
 }
 
@@ -102,7 +104,7 @@ void Imprimir()
     {
         var valor = Ler(tela, propriedade);
         if (valor is IEnumerable itens and not string) colecoes.Add((propriedade.Name, itens));
-        else if (Escalar(propriedade.PropertyType)) Console.WriteLine($"{propriedade.Name} = {valor}");
+        else if (Escalar(propriedade.PropertyType)) Console.WriteLine($"{propriedade.Name} = {Texto(valor)}");
     }
     foreach (var (nome, itens) in colecoes)
     {
@@ -114,10 +116,10 @@ void Imprimir()
 
 string Descrever(object? item)
 {
-    if (item is null || Escalar(item.GetType())) return $"{item}";
+    if (item is null || Escalar(item.GetType())) return Texto(item);
     return string.Join("; ", item.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
         .Where(p => Escalar(p.PropertyType) && p.GetIndexParameters().Length == 0)
-        .Select(p => $"{p.Name}={Ler(item, p)}"));
+        .Select(p => $"{p.Name}={Texto(Ler(item, p))}"));
 }
 
 static object? Ler(object alvo, PropertyInfo propriedade)
@@ -127,9 +129,14 @@ static object? Ler(object alvo, PropertyInfo propriedade)
     catch (TargetInvocationException e) { return $"<{e.InnerException?.Message}>"; }
 }
 
+static string? Texto(object? valor) => valor is Color cor ? $"#{cor.Value:X8}" : valor?.ToString();
+
+// Values a view shows as text: numbers, text, dates, enums, the maths library's values, and
+// records (identities), whose text lists their parts.
 static bool Escalar(Type tipo)
 {
     tipo = Nullable.GetUnderlyingType(tipo) ?? tipo;
     return tipo.IsPrimitive || tipo.IsEnum || tipo == typeof(string) || tipo == typeof(decimal) || tipo == typeof(DateTime)
-        || (tipo.IsValueType && tipo.Namespace?.StartsWith("Solribex.Mathematics") == true);
+        || (tipo.IsValueType && tipo.Namespace?.StartsWith("Solribex.Mathematics") == true)
+        || tipo.GetMethod("<Clone>$") is not null;
 }

@@ -33,6 +33,8 @@ public readonly struct CoarseSolribexEpochDateTime : IEquatable<CoarseSolribexEp
     /// <summary>Formats <see cref="ToDateTime"/> with <paramref name="format"/> and <paramref name="provider"/>.</summary>
     public string ToString(string format, IFormatProvider provider) => ToDateTime().ToString(format, provider);
 
+    public override string ToString() => ToDateTime().ToString(System.Globalization.CultureInfo.CurrentCulture);
+
     public static bool operator >=(CoarseSolribexEpochDateTime left, CoarseSolribexEpochDateTime right) => left.seconds >= right.seconds;
     public static bool operator <=(CoarseSolribexEpochDateTime left, CoarseSolribexEpochDateTime right) => left.seconds <= right.seconds;
     public static bool operator ==(CoarseSolribexEpochDateTime left, CoarseSolribexEpochDateTime right) => left.seconds == right.seconds;
