@@ -5,8 +5,7 @@ using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 
 /// <summary>
-/// Flat row for the jobs grid; dates arrive already formatted as strings, so sorting by them is
-/// textual.
+/// Flat row for the jobs grid; dates arrive already formatted as strings.
 /// </summary>
 public class TrabalhoDadosGrid
 {

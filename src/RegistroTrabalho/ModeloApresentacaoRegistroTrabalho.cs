@@ -1002,7 +1002,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 
 		// Keeps the page number within the new page count, so a shorter list does not point past
 		// its last page.
-		int paginaCorrente = Math.Min(servicoPaginacao.PaginaAtual, servicoPaginacao.TotalPaginas);
+		int paginaCorrente = Math.Min(PaginaAtual, servicoPaginacao.TotalPaginas);
 		servicoPaginacao.DefinePaginaCorrente(paginaCorrente);
 
 		ListaTrabalho = servicoPaginacao.ListaPaginaAtual.ToList().AsReadOnly();
@@ -1031,11 +1031,11 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 			case 3:
 				lastSortedDirection = !lastSortedDirection;
 
-				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => t.DataInicio).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => t.DataInicio).ToList().AsReadOnly());
+				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => DateTime.ParseExact(t.DataInicio, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => DateTime.ParseExact(t.DataInicio, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly());
 			case 4:
 				lastSortedDirection = !lastSortedDirection;
 
-				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => t.DataFim).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => t.DataFim).ToList().AsReadOnly());
+				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => DateTime.ParseExact(t.DataFim, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => DateTime.ParseExact(t.DataFim, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly());
 
 
 			default:
