@@ -11,9 +11,9 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
 internal sealed class CalculadorIndicadorSilvicultura : ICalculadoraIndicadores
 {
     /// <summary>
-    /// Appends one labelled item per indicator that at least one session reports, in the fixed
-    /// order below. It never clears the collection, so earlier items stay unless the caller removes
-    /// them. All work runs synchronously and the returned task is already completed.
+    /// Replaces the items with one labelled item per indicator that at least one session reports,
+    /// in the fixed order below. All work runs synchronously and the returned task is already
+    /// completed.
     /// </summary>
     public Task CalculadorIndicator(IdentidadeDispositivo identidade, List<SessaoDeTrabalho> sessoesDeTrabalho, ObservableCollection<IndicadorItem> indicadoresObservable)
     {

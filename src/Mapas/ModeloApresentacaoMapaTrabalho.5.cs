@@ -313,7 +313,7 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
             {
                 if (avisosDispositivo == AvisosDispositivo.Nulo)
                 {
-                    var dispositivoItem = new DispositivoItem(dispositivo);
+                    var dispositivoItem = new DispositivoItem(dispositivo) { Nome = dispositivo.Nome };
 
                     dispositivoItem.PropertyChanged += DispositivoItem_PropertyChanged;
                     ListaDispositivo.Add(dispositivoItem);

@@ -299,7 +299,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                     }
 
                     telemetriasResumidas.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaContinuaResumidaGeometria>? telemetriaContinuaResumida);
@@ -333,7 +333,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                     }
 
                     telemetriasIntermitente.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitente>? telemetriIntermitente);
@@ -366,7 +366,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                     }
 
                     telemetriasIntermitenteResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitenteResumida>? telemetriIntermitenteResumida);
@@ -399,7 +399,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                     }
 
                     telemetriasPontual.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontual>? telemetriaPontal);
@@ -432,7 +432,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                     }
 
                     telemetriasPontualResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontualResumida>? telemetriaPontalResumida);
@@ -465,7 +465,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                     }
 
                     alarmesContinuo.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<ApontamentoAlarme>? alarmesContinuoPorSessao);
@@ -521,7 +521,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                             return;
                                         }
 
-                                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                                     }
                                 }
                             }
@@ -624,7 +624,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                                     return;
                                                 }
 
-                                                DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                                if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                                             }
                                         }
                                     }
@@ -678,7 +678,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                             return;
                                         }
 
-                                        DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                                     }
                                 }
                             }
@@ -700,14 +700,14 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                     if (resultObterAlarme.TryGetValue(out Alarme? alarme, out AvisosAlarme avisoAlarme) && avisoAlarme == AvisosAlarme.Nenhum)
                                     {
                                         Color cor = await SetColorAlarme(identidadeAlarme, "AlarmeResumido").WithSync();
-                                        AlarmeItem? alarmeItem = SessoesDeTrabalho[i].AlarmeItens.FirstOrDefault(a => a.Identidade == identidadeAlarme);
+                                        AlarmeItem? alarmeItem = SessoesDeTrabalho[i].AlarmeItens.FirstOrDefault(a => a.Identidade == identidadeAlarme && a.TipoAlarme == TiposAlarme.AlarmeResumido);
 
                                         if (alarmeItem == null)
                                         {
                                             List<AlarmeItem> alarmeItems = new(SessoesDeTrabalho[i].AlarmeItens)
                                             {new(identidadeSessaoTrabalho, TiposAlarme.AlarmeResumido, alarme.Identidade, alarme.TraducoesNome.NomePortugues, alarmesResumidoPorSessao.Where(a => a.Identidade.IdentidadeAlarme == identidadeAlarme).Count(), cor, valorAlarme)};
                                             SessoesDeTrabalho[i].AlarmeItens = alarmeItems;
-                                            alarmeItem = SessoesDeTrabalho[i].AlarmeItens.FirstOrDefault(a => a.Identidade == identidadeAlarme);
+                                            alarmeItem = SessoesDeTrabalho[i].AlarmeItens.FirstOrDefault(a => a.Identidade == identidadeAlarme && a.TipoAlarme == TiposAlarme.AlarmeResumido);
                                         }
 
                                         if (alarmeItem != null)
@@ -756,7 +756,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                                     return;
                                                 }
 
-                                                DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                                if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
                                             }
                                         }
                                     }
