@@ -197,7 +197,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			// same breaks and adds colours.
 			AdicionaLegenda(typeLegend.ToString(), listFloat);
 			// Eight breaks bound seven classes, hence Count − 1.
-			CalcLegend(typeLegend, listFloat.Count - 1, listFloat);
+			CalcLegend(typeLegend, listFloat.Count - 1, listFloat.ToList());
 			// Centred mode replaces the breaks with the midpoints between consecutive breaks, so
 			// each target sits in the middle of a class rather than on its edge. Example (value
 			// 100, percent 10): 0, 25, 60, 80, 100, 120, 140, 225.
@@ -249,8 +249,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 				case TypeLegend.ListPercent:
 					CalcLegendListPercent();
 					break;
-				// Value bands replace the incoming breaks and resize listColor before the bands
-				// are coloured.
+				// Value bands replace the sorted readings and resize listColor before the bands
+				// are coloured; the value-band constructor passes a copy of its own breaks.
 				case TypeLegend.ListValues:
 					PreencheListValues();
 					CalcLegendListValue(listFloat);
@@ -396,6 +396,9 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			// Example with 7 classes: middle = 3, so the green delta is 255/3 = 85, and colours
 			// 0–3 run from blue to green.
 			int middle = listColor.Capacity / 2;
+			// Two classes would divide by middle − 1 = 0 below, so middle is at least 2, as in
+			// CalcLegendListPercent.
+			middle = middle > 1 ? middle : 2;
 			if (listColor.Capacity > 1)
 			{
 				deltaR = (middleColor.Red - startColor.Red) / middle;
@@ -505,10 +508,9 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
 
-			// The first class is bounded by the 5th-percentile value on both sides and counts
-			// every reading up to it.
+			// The first class runs from the smallest reading to the 5th-percentile value.
 			Solribex.Mathematics.Model.Drawing.Color cor = Solribex.Mathematics.Model.Drawing.Color.FromArgb(startColor.Red, startColor.Green, startColor.Blue);
-			double valorDe = Convert.ToSingle(listaSensores[numdiv].Valor.Valor);
+			double valorDe = Convert.ToSingle(listaSensores[0].Valor.Valor);
 			double valorAte = Convert.ToSingle(listaSensores[numdiv].Valor.Valor);
 			List<SensorValores> valoresNaFaixa = listaSensores
 						.Where(v => Math.Round(v.Valor.Valor, 2) <= valorAte)
@@ -667,7 +669,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
 			// The lowest class has no lower filter and takes every reading at or below mean − 3σ.
 			AdicionaLegenda(lstcores[0], Math.Min(min, averageQuantil - 4 * standardDeviation), averageQuantil - 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= averageQuantil - 3 * standardDeviation).ToList(), true, false);
-			AdicionaLegenda(lstcores[(int)(1)], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(1)], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(2)], averageQuantil - 2.5 * standardDeviation, averageQuantil - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(3)], averageQuantil - 2 * standardDeviation, averageQuantil - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1.5 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(4)], averageQuantil - 1.5 * standardDeviation, averageQuantil - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1 * standardDeviation).ToList(), false, false);
@@ -679,7 +681,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			AdicionaLegenda(lstcores[(int)(10)], averageQuantil + 2 * standardDeviation, averageQuantil + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2.5 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(11)], averageQuantil + 2.5 * standardDeviation, averageQuantil + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 3 * standardDeviation).ToList(), false, false);
 			// The upper edge is the larger of the data max and mean + 4σ.
-			AdicionaLegenda(lstcores[(int)(12)], averageQuantil + 3 * standardDeviation, Math.Max(max, averageQuantil + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > Math.Max(max, averageQuantil + 4 * standardDeviation)).ToList(), false, true);
+			AdicionaLegenda(lstcores[(int)(12)], averageQuantil + 3 * standardDeviation, Math.Max(max, averageQuantil + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 3 * standardDeviation).ToList(), false, true);
 
 			listColor[1].Anterior = listColor[0];
 			listColor[0].Proximo = listColor[1];
@@ -1274,6 +1276,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			List<Solribex.Mathematics.Model.Drawing.Color> lstcores = new List<Solribex.Mathematics.Model.Drawing.Color>(listColor.Capacity);
 			int deltaR = 0, deltaG = 0, deltaB = 0;
 			int middle = listColor.Capacity / 2;
+			middle = middle > 1 ? middle : 2;
 			if (listColor.Capacity > 1)
 			{
 				deltaR = (middleColor.Red - startColor.Red) / middle;
