@@ -7,10 +7,7 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.TrabalhosPorAplicacao.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.Sensores.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
-using Solribex.Mathematics.Model.Dimensions.Area;
 using Solribex.Mathematics.Model.TimeDate;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Tests;
@@ -106,8 +103,8 @@ public sealed class CalculadoresTests : IDisposable
     [Fact]
     public void Legendas_so_o_fertil_aplica_o_desvio_e_sem_leituras_nao_ha_classes()
     {
-        var sensor = new Sensor { Identidade = new(new IdentidadeTipoAplicacao(1), 1), Nome = "Velocidade" };
-        List<SensorValores> leituras = [.. new[] { 100f, 200f }.Select(v => new SensorValores(sensor.Identidade, sensor, new ValorSensor { IdentidadeSensor = sensor.Identidade, Valor = v }, new Hectare(1)))];
+        var leituras = CalculoLegendaTests.Leituras([100f, 200f]);
+        var sensor = leituras[0].Sensor;
         float PrimeiroLimite(FabricaCalculadoraLegendas fabrica, double desvio) =>
             fabrica.Calcular(sensor, leituras, desvio, TypeLegend.SameRange).Result["0"].ValorAte;
 

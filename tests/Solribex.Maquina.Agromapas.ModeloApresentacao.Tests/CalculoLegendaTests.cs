@@ -18,7 +18,7 @@ public sealed class CalculoLegendaTests : IDisposable
 
     public void Dispose() => CultureInfo.CurrentCulture = culturaAnterior;
 
-    private static List<SensorValores> Leituras(IEnumerable<float> valores)
+    internal static List<SensorValores> Leituras(IEnumerable<float> valores)
     {
         var sensor = new Sensor { Identidade = new(new IdentidadeTipoAplicacao(1), 1), Nome = "Dose" };
         return [.. valores.Select(v => new SensorValores(sensor.Identidade, sensor, new ValorSensor { IdentidadeSensor = sensor.Identidade, Valor = v }, new Hectare(1)))];
