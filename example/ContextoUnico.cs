@@ -9,15 +9,8 @@ namespace Solribex.Maquina.Agromapas.Exemplo;
 public sealed class ContextoUnico : SynchronizationContext
 {
     private readonly BlockingCollection<(SendOrPostCallback Callback, object? State)> fila = [];
-    private readonly int threadId = Environment.CurrentManagedThreadId;
 
     public override void Post(SendOrPostCallback d, object? state) => fila.Add((d, state));
-
-    public override void Send(SendOrPostCallback d, object? state)
-    {
-        if (Environment.CurrentManagedThreadId == threadId) d(state);
-        else { using var feito = new ManualResetEventSlim(); Post(_ => { d(state); feito.Set(); }, null); feito.Wait(); }
-    }
 
     /// <summary>
     /// Runs the posted work until nothing has been posted for <paramref name="silencio"/>: the

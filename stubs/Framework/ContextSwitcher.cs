@@ -22,15 +22,13 @@ public static class ContextSwitcher
 /// Task continuation inline on a thread whose context is a derived SynchronizationContext (it
 /// queues it to the thread pool), so only posting the continuation itself lands it on the context.
 /// </summary>
-public readonly struct ContextSwitch(SynchronizationContext context) : ICriticalNotifyCompletion
+public readonly struct ContextSwitch(SynchronizationContext context) : INotifyCompletion
 {
     public ContextSwitch GetAwaiter() => this;
 
     public bool IsCompleted => ReferenceEquals(SynchronizationContext.Current, context);
 
     public void OnCompleted(Action continuation) => context.Post(static state => ((Action)state!)(), continuation);
-
-    public void UnsafeOnCompleted(Action continuation) => OnCompleted(continuation);
 
     public void GetResult() { }
 }

@@ -12,12 +12,6 @@ public sealed class DisposableContainer(params IDisposable[] disposables) : IDis
     private readonly Lock gate = new();
     private readonly List<IDisposable> items = [.. disposables];
 
-    public void Add(IDisposable disposable)
-    {
-        lock (gate)
-            items.Add(disposable);
-    }
-
     public void Dispose()
     {
         IDisposable[] toDispose;
@@ -41,15 +35,12 @@ public sealed class DisposableContainer(params IDisposable[] disposables) : IDis
 
 public enum EventLevel
 {
-    Information,
-    Warning,
     Error,
 }
 
 public enum MessageDialogResult
 {
     Ok,
-    Cancel,
 }
 
 /// <summary>Shows messages as lines written to a <see cref="TextWriter"/>; every answer is Ok.</summary>

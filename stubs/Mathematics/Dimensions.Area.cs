@@ -20,8 +20,6 @@ public readonly struct SquareMetre
 {
     public SquareMetre(float value) => Value = value;
 
-    public static SquareMetre Zero => default;
-
     public float Value { get; }
 
     /// <summary>1 ha = 10 000 m².</summary>

@@ -6,8 +6,6 @@ public readonly struct Kilogram
 {
     public Kilogram(float value) => Value = value;
 
-    public static Kilogram Zero => default;
-
     public float Value { get; }
 
     public override string ToString() => $"{Value} kg";

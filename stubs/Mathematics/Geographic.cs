@@ -11,8 +11,6 @@ namespace Solribex.Mathematics.Model.Geographic;
 /// <summary>A WGS84 position in degrees. In JSON: {"Latitude":-22.9,"Longitude":-47.06}.</summary>
 public readonly struct Position2D
 {
-    public Position2D(double latitude, double longitude) => (Latitude, Longitude) = (latitude, longitude);
-
     public double Latitude { get; init; }
     public double Longitude { get; init; }
 }

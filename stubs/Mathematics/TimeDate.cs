@@ -37,8 +37,6 @@ public readonly struct CoarseSolribexEpochDateTime : IEquatable<CoarseSolribexEp
 
     public static bool operator >=(CoarseSolribexEpochDateTime left, CoarseSolribexEpochDateTime right) => left.seconds >= right.seconds;
     public static bool operator <=(CoarseSolribexEpochDateTime left, CoarseSolribexEpochDateTime right) => left.seconds <= right.seconds;
-    public static bool operator ==(CoarseSolribexEpochDateTime left, CoarseSolribexEpochDateTime right) => left.seconds == right.seconds;
-    public static bool operator !=(CoarseSolribexEpochDateTime left, CoarseSolribexEpochDateTime right) => left.seconds != right.seconds;
     public bool Equals(CoarseSolribexEpochDateTime other) => seconds == other.seconds;
     public override bool Equals(object? obj) => obj is CoarseSolribexEpochDateTime other && Equals(other);
     public override int GetHashCode() => seconds.GetHashCode();

@@ -11,6 +11,6 @@ namespace Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinua;
 /// <summary>Warnings of the continuous telemetry query; <see cref="Nenhum"/> is success.</summary>
 public enum AvisosTelemetriaContinua { Nenhum, SemConexao }
 
-/// <summary>Lists the continuous telemetry of a work session (see <see cref="IConsultaPorSessaoDeTrabalho"/>). With <paramref name="SomenteGeometria"/> the records come without their sections.</summary>
+/// <summary>Lists the continuous telemetry of a work session (see <see cref="IConsultaPorSessaoDeTrabalho"/>).</summary>
 public sealed record ObterTodasTelemetriasContinuaGeometriaPorSessaoDeTrabalho(IdentidadeDispositivo Solicitante, IdentidadeSessaoDeTrabalho Sessao, int Inicio, int Quantidade, bool Online, bool SomenteGeometria)
     : IRequest<Result<PaginaResultado<TelemetriaContinuaGeometria>, AvisosTelemetriaContinua>>, IConsultaPorSessaoDeTrabalho;

@@ -83,10 +83,8 @@ public sealed class ServidorEmMemoria
             new(Pagina(dados.TrabalhosPorAplicacao, p.Inicio, p.Quantidade), AvisosTrabalhoPorAplicacao.Nenhum));
         bus.RegisterRequestHandler<ObterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao, Result<PaginaResultado<SessaoDeTrabalho>, AvisosSessaoDeTrabalho>>(p =>
             Listar(p.Online, dados.SessoesDeTrabalho.Where(s => s.IdentidadeTrabalhoPorAplicacao == p.TrabalhoPorAplicacao), p.Inicio, p.Quantidade, AvisosSessaoDeTrabalho.SemConexao));
-        bus.RegisterRequestHandler<ObterTodasTelemetriasContinuaGeometriaPorSessaoDeTrabalho, Result<PaginaResultado<TelemetriaContinuaGeometria>, AvisosTelemetriaContinua>>(p =>
-            Listar(p.Online, dados.TelemetriasContinuas.Where(t => t.IdentidadeSessao == p.Sessao)
-                .Select(t => p.SomenteGeometria ? new TelemetriaContinuaGeometria { IdentidadeSessao = t.IdentidadeSessao, Geometria = t.Geometria } : t),
-                p.Inicio, p.Quantidade, AvisosTelemetriaContinua.SemConexao));
+        ListarPorSessao<ObterTodasTelemetriasContinuaGeometriaPorSessaoDeTrabalho, TelemetriaContinuaGeometria, AvisosTelemetriaContinua>(
+            dados.TelemetriasContinuas, AvisosTelemetriaContinua.SemConexao);
         ListarPorSessao<ObterTodasTelemetriasContinuaResumidaGeometriaPorSessaoDeTrabalho, TelemetriaContinuaResumidaGeometria, AvisosTelemetriaContinuaResumida>(
             dados.TelemetriasContinuasResumidas, AvisosTelemetriaContinuaResumida.SemConexao);
         ListarPorSessao<ObterTodasTelemetriasIntermitentePorSessaoDeTrabalho, TelemetriaIntermitente, AvisosTelemetriaIntermitente>(

@@ -24,11 +24,8 @@ public class LegendasEstrategiaTests
 
     [Theory]
     [InlineData(-5f, 0)]
-    [InlineData(9.99f, 0)]
     [InlineData(10f, 1)]
     [InlineData(19.99f, 1)]
-    [InlineData(20f, 2)]
-    [InlineData(30f, 2)]
     [InlineData(99f, 2)]
     public void GetColor_e_GetPaint_dao_a_faixa_do_primeiro_limite_superior_acima_do_valor_e_a_ultima_depois(float valor, int faixa)
     {

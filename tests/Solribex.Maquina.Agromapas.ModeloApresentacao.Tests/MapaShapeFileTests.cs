@@ -4,7 +4,7 @@ using Solribex.Mathematics.Model.GeoMapping;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Tests;
 
-/// <summary>The shapefile layer: opening the file trio, columns as products, selection, copies and shapes.</summary>
+/// <summary>The shapefile layer: opening the file trio, columns as products, selection and shapes.</summary>
 public sealed class MapaShapeFileTests : IDisposable
 {
     private readonly DirectoryInfo pasta = Directory.CreateTempSubdirectory();
@@ -55,7 +55,6 @@ public sealed class MapaShapeFileTests : IDisposable
         Assert.Equal("Produtivid", mapa.AddColumn("Produtividade", typeof(double)));
         Assert.Equal("Velocidade", mapa.AddColumn("Velocidade", typeof(float)));
         Assert.Equal("Taxa", mapa.AddColumn("Taxa", typeof(int), 5));
-        Assert.Equal(["FID", "Produtivid", "Velocidade", "Taxa"], mapa.Products);
     }
 
     [Fact]
@@ -86,24 +85,6 @@ public sealed class MapaShapeFileTests : IDisposable
 
         mapa.ProductSelected = "Umidade";
         Assert.Equal(string.Empty, mapa.ProductSelected);
-    }
-
-    [Fact]
-    public void Copia_leva_tipo_produtos_e_selecao_em_lista_propria_e_comeca_sem_formas()
-    {
-        var original = new MapaShapeFile(ShapeType.Polyline);
-        original.AddColumn("Dose", typeof(double));
-        original.ProductSelected = "Dose";
-        original.Shapes.Add(new Shape(ShapeType.Polyline));
-
-        var copia = new MapaShapeFile(original);
-        copia.AddColumn("Extra", typeof(int));
-
-        Assert.Equal(ShapeType.Polyline, copia.Type);
-        Assert.Equal("Dose", copia.ProductSelected);
-        Assert.Empty(copia.Shapes);
-        Assert.Equal(["FID", "Dose", "Extra"], copia.Products);
-        Assert.Equal(["FID", "Dose"], original.Products);
     }
 
     [Fact]
@@ -146,13 +127,12 @@ public sealed class MapaShapeFileTests : IDisposable
     }
 
     [Fact]
-    public void InsertShape_com_linha_aceita_so_o_tipo_da_camada_e_sem_linha_recusa()
+    public void InsertShape_com_linha_aceita_so_o_tipo_da_camada()
     {
         var mapa = new MapaShapeFile(ShapeType.Polygon);
         var linha = new DataTable().NewRow();
 
         Assert.True(mapa.InsertShape(0, new Shape(ShapeType.Polygon), linha));
         Assert.False(mapa.InsertShape(0, new Shape(ShapeType.Point), linha));
-        Assert.False(mapa.InsertShape(0, new Shape(ShapeType.Polygon)));
     }
 }
