@@ -96,7 +96,10 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                       $"{paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens.Length}"
             ).WithSync();
 
-            foreach (var apontamento in paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens) ApontamentoAlarmesContinuos.Add(apontamento);
+            foreach (var apontamento in paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens)
+            {
+                ApontamentoAlarmesContinuos.Add(apontamento);
+            }
 
             if (dispositivoTrabalhandoPorAplicacao is not null)
             {
@@ -218,7 +221,10 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                       $"{paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens.Length}"
             ).WithSync();
 
-            foreach (var apontamento in paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens) ApontamentoAlarmesResumidos.Add(apontamento);
+            foreach (var apontamento in paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens)
+            {
+                ApontamentoAlarmesResumidos.Add(apontamento);
+            }
 
             if (dispositivoTrabalhandoPorAplicacao is not null)
             {

@@ -40,8 +40,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
         readonly NavigationController navigationController;
         readonly ModeloApresentacaoConfiguration modeloApresentacaoConfig;
         readonly ServicoMonitoramento servicoMonitoramento;
-        bool
-             isCarregado,
+        bool isCarregado,
              inDeviceUpdate;
         ICommand              imprimirCommand;
         ICommand              carregarDadosCommand;

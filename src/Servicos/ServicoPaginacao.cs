@@ -16,6 +16,9 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Servicos
         /// </summary>
         private readonly IList<T> itens;
 
+        /// <summary>
+        /// Pagina os itens com a quantidade de itens por página
+        /// </summary>
         public ServicoPaginacao(IEnumerable<T> itens, int itensPorPagina)
         {
             this.itens = itens.ToList();
