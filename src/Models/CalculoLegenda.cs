@@ -103,6 +103,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 				max = min + 1;
 			}
 			double start = min;
+			// Sturges' rule for the class count, as the constructors below use it.
+			listColor = new List<ColorLegend>((int)(1 + 3.3 * Math.Log10(listaSensores.Count)));
 			// Width of one class. Example: min 10, max 30 and 4 classes give a step of 5, so the
 			// bounds are 10, 15, 20, 25, 30.
 			double step = (double)((max - min) / listColor.Capacity);
@@ -581,10 +583,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			valorDe = Convert.ToSingle(listaSensores[numdiv * 19].Valor.Valor);
 			valorAte = Convert.ToSingle(listaSensores[nObsValues - 1].Valor.Valor);
 			valoresNaFaixa = listaSensores
-					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe && Math.Round(v.Valor.Valor, 2) <= valorAte)
+					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe)
 					   .ToList();
 
-			// The top class runs to the largest reading.
+			// The top class runs to the largest reading, taking every reading above its lower bound.
 			AdicionaLegenda(cor, valorDe, valorAte, valoresNaFaixa, false, true);
 
 			listColor[1].Anterior = listColor[0];
@@ -1015,13 +1017,13 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			return product + ": Min" + min.ToString(System.Globalization.CultureInfo.CurrentCulture);
 		}
 		/// <summary>
-		/// Rebuilds the eight bands around half the sum of all readings, using the ±1, ±3, ±5 ×
+		/// Rebuilds the eight bands around the mean of the readings, using the ±1, ±3, ±5 ×
 		/// percentual pattern and clamping negatives to 0. This replaces the list the constructor
 		/// sorted.
 		/// </summary>
 		private void PreencheListValues()
 		{
-			float middle = listaSensores.Select(v => v.Valor.Valor).Sum(v => v) / 2;
+			float middle = listaSensores.Select(v => v.Valor.Valor).Average();
 
 			listFloat.Clear();
 			listFloat.Add(middle - 2 * middle > 0 ? middle - 2 * middle : 0);

@@ -87,9 +87,9 @@ public sealed class CalculoLegendaTests : IDisposable
         Assert.Equal([(10f, 1004f, 6), (1004f, 1024f, 20), (1024f, 1049f, 25), (1049f, 1074f, 25), (1074f, 1094f, 20), (1094f, 2000f, 6)], Faixas(calculo));
         Assert.Equal(0xFF00FF00, calculo.GetLegend(10).Value);
 
-        // Fewer than 20 readings put every inner cut on the smallest reading.
-        Assert.Equal([(1f, 1f, 1), (1f, 1f, 0), (1f, 1f, 0), (1f, 1f, 0), (1f, 1f, 0), (1f, 10f, 9)],
-            Faixas(new CalculoLegenda(Leituras(Pequeno), "Fertil", TypeLegend.Quantil)));
+        // Fewer than 20 readings put every inner cut on the smallest reading; the top class keeps the largest reading, 12.7.
+        Assert.Equal([(1f, 1f, 1), (1f, 1f, 0), (1f, 1f, 0), (1f, 1f, 0), (1f, 1f, 0), (1f, 12.7f, 9)],
+            Faixas(new CalculoLegenda(Leituras([.. Pequeno[..9], 12.7f]), "Fertil", TypeLegend.Quantil)));
     }
 
     [Fact]
@@ -140,13 +140,13 @@ public sealed class CalculoLegendaTests : IDisposable
     }
 
     [Fact]
-    public void ListValues_faz_faixas_em_torno_da_metade_da_soma_com_o_percentual()
+    public void ListValues_faz_faixas_em_torno_da_media_com_o_percentual()
     {
-        // Half of 55 is 27.5; ±10, ±30 and ±50 % of it, with 0 and three times it at the ends.
+        // The mean of 1…10 is 5.5; ±10, ±30 and ±50 % of it, with 0 and three times it at the ends.
         var calculo = new CalculoLegenda(Leituras(Pequeno), "Fertil", TypeLegend.ListValues, 10.0);
 
-        Assert.Equal([0f, 13.75f, 19.25f, 24.75f, 30.25f, 35.75f, 41.25f, 82.5f], [Classes(calculo)[0].ValorDe, .. Classes(calculo).Select(c => c.ValorAte)]);
-        Assert.Equal([10, 0, 0, 0, 0, 0, 0], Classes(calculo).Select(c => c.Quantidade));
+        Assert.Equal([0f, 2.75f, 3.85f, 4.95f, 6.05f, 7.15f, 8.25f, 16.5f], [Classes(calculo)[0].ValorDe, .. Classes(calculo).Select(c => c.ValorAte)]);
+        Assert.Equal([2, 1, 1, 2, 1, 1, 2], Classes(calculo).Select(c => c.Quantidade));
     }
 
     [Fact]
@@ -161,6 +161,15 @@ public sealed class CalculoLegendaTests : IDisposable
 
         var centro = new CalculoLegenda(leituras, "Fertil", 100, 10, true);
         Assert.Equal([(0f, 25f, 0), (25f, 60f, 1), (60f, 80f, 0), (80f, 100f, 2), (100f, 120f, 1), (120f, 140f, 1), (140f, 225f, 1)], Faixas(centro));
+    }
+
+    [Fact]
+    public void Sem_tipo_faz_classes_de_Sturges_em_passos_iguais_do_verde_ao_vermelho()
+    {
+        // 10 readings give 4 classes of 2.25 from 1: edges 3.25, 5.5 and 7.75.
+        var calculo = new CalculoLegenda(Leituras(Pequeno), "Fertil");
+
+        Assert.Equal([0xFF00FF00, 0xFF55AA00, 0xFFAA5500, 0xFFFF0000], new[] { 2, 4, 6, 9 }.Select(v => calculo.GetLegend(v).Value));
     }
 
     [Fact]
