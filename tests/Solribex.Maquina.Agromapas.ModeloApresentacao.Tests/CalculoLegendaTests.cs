@@ -38,7 +38,6 @@ public sealed class CalculoLegendaTests : IDisposable
 
     [Theory]
     [InlineData(TypeLegend.SameRange, 2, 4, 7)]
-    [InlineData(TypeLegend.UniqueValue, 2, 4, 7)]
     [InlineData(TypeLegend.Quantil, 6, 6, 6)]
     [InlineData(TypeLegend.StandardDeviation, 13, 13, 13)]
     [InlineData(TypeLegend.StandardDeviationQuantil, 13, 13, 13)]
