@@ -77,10 +77,10 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	private HashSet<IdentidadeTrabalho>? idTodosTrabalhos = null;
 
 	/// <summary>
-	/// Sort direction for the next SortList call. SortList flips it before ordering, so false here
-	/// makes the first sort ascending.
+	/// Sort direction used by SortList, true for ascending. Only SortColumn changes it, so a reload
+	/// keeps the order.
 	/// </summary>
-	private bool lastSortedDirection = false;
+	private bool lastSortedDirection = true;
 
 	/// <summary>
 	/// Column used by SortList: 1 planning, 2 name, 3 start date, 4 end date. Any other value
@@ -945,7 +945,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		// One day is added to the end date so the whole final day is included. For example, an end
 		// of 10/03 00:00 admits jobs last accessed up to 11/03 00:00. When adding the day would
 		// reach the type's maximum date, the end date is used unchanged so it stays within range.
-		if (CoarseSolribexEpochDateTime.MaxDate.ToDateTime().CompareTo(DataFinal.AddDays(1)) <= 0)
+		if (CoarseSolribexEpochDateTime.MaxDate.ToDateTime().AddDays(-1).CompareTo(DataFinal) <= 0)
 			dataFinal1 = DataFinal;
 		else
 			dataFinal1 = DataFinal.AddDays(1);
@@ -994,11 +994,10 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 				.AsReadOnly();
 		}
 
-		// Each call reverses the sort direction. Any refresh, including one triggered by a bus
-		// event or a filter change, therefore flips the current order.
 		listaTrabalho = await SortList(listaTrabalho).WithSync();
 
 		servicoPaginacao = new(listaTrabalho.ToEnumerable(), RegistrosPorPagina);
+		TotalRegistros = listaTrabalho.Count;
 
 		// Keeps the page number within the new page count, so a shorter list does not point past
 		// its last page.
@@ -1013,28 +1012,20 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	}
 
 	/// <summary>
-	/// Orders the grid rows by lastColumnSorted and toggles lastSortedDirection on every known
-	/// column. Unknown column numbers return the list as it was.
+	/// Orders the grid rows by lastColumnSorted in lastSortedDirection. Unknown column numbers
+	/// return the list as it was.
 	/// </summary>
 	private Task<ReadOnlyCollection<TrabalhoDadosGrid>> SortList(ReadOnlyCollection<TrabalhoDadosGrid> listaTrabalho)
 	{
 		switch (lastColumnSorted)
 		{
 			case 1:
-				lastSortedDirection = !lastSortedDirection;
-
 				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => t.Planejamento).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => t.Planejamento).ToList().AsReadOnly());
 			case 2:
-				lastSortedDirection = !lastSortedDirection;
-
 				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => t.NomeTrabalho).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => t.NomeTrabalho).ToList().AsReadOnly());
 			case 3:
-				lastSortedDirection = !lastSortedDirection;
-
 				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => DateTime.ParseExact(t.DataInicio, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => DateTime.ParseExact(t.DataInicio, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly());
 			case 4:
-				lastSortedDirection = !lastSortedDirection;
-
 				return Task.FromResult(lastSortedDirection ? listaTrabalho.OrderBy(t => DateTime.ParseExact(t.DataFim, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly() : listaTrabalho.OrderByDescending(t => DateTime.ParseExact(t.DataFim, "dd/MM/yyyy", CultureInfo.CurrentCulture)).ToList().AsReadOnly());
 
 
@@ -1070,11 +1061,13 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		return Task.CompletedTask;
 	}
 	/// <summary>
-	/// Changes the sort column and reloads. Being async void, any exception is raised on the
+	/// Changes the sort column and reloads: the column already sorted reverses its direction,
+	/// another column sorts ascending. Being async void, any exception is raised on the
 	/// synchronization context instead of to the caller.
 	/// </summary>
 	public async void SortColumn(int columnId)
 	{
+		lastSortedDirection = columnId != lastColumnSorted || !lastSortedDirection;
 		lastColumnSorted = columnId;
 
 		await AtualizarTrabalhos().WithSync();
@@ -1111,9 +1104,6 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		PaginaAtual = servicoPaginacao.PaginaAtual;
 		PrimeiraPagina = servicoPaginacao.PrimeiraPagina;
 		UltimaPagina = servicoPaginacao.UltimaPagina;
-
-		// Counts every loaded job, not just the rows left after filtering.
-		TotalRegistros = Trabalhos.Count;
 	}
 
 	private void ExecutePaginaAnterior()

@@ -6,9 +6,10 @@ namespace Solribex.Mathematics.Model.TimeDate;
 
 /// <summary>
 /// A date and time as whole seconds (a <see cref="uint"/>) since the epoch 2000-01-01T00:00:00. It keeps the clock
-/// value and ignores <see cref="DateTimeKind"/>: <see cref="FromDateTime"/> drops the fraction of a second and
-/// <see cref="ToDateTime"/> gives it back with kind Unspecified. Dates outside [epoch, <see cref="MaxDate"/>] are
-/// clamped to the nearest end. In JSON it is an ISO date-time string such as "2025-03-14T08:30:00".
+/// value: <see cref="FromDateTime"/> converts a <see cref="DateTimeKind.Local"/> value to UTC first, takes other kinds
+/// as they are and drops the fraction of a second; <see cref="ToDateTime"/> gives it back with kind Unspecified.
+/// Dates outside [epoch, <see cref="MaxDate"/>] are clamped to the nearest end. In JSON it is an ISO date-time string
+/// such as "2025-03-14T08:30:00".
 /// </summary>
 [JsonConverter(typeof(CoarseSolribexEpochDateTimeJsonConverter))]
 public readonly struct CoarseSolribexEpochDateTime : IEquatable<CoarseSolribexEpochDateTime>
@@ -24,7 +25,7 @@ public readonly struct CoarseSolribexEpochDateTime : IEquatable<CoarseSolribexEp
 
     public static CoarseSolribexEpochDateTime FromDateTime(DateTime dateTime)
     {
-        long elapsed = (dateTime.Ticks - Epoch.Ticks) / TimeSpan.TicksPerSecond;
+        long elapsed = ((dateTime.Kind == DateTimeKind.Local ? dateTime.ToUniversalTime() : dateTime).Ticks - Epoch.Ticks) / TimeSpan.TicksPerSecond;
         return new((uint)Math.Clamp(elapsed, 0L, uint.MaxValue));
     }
 

@@ -11,7 +11,7 @@ public class RegistroTrabalhoTests
 {
     private static readonly int Ano = DateTime.Now.Year;
 
-    // Noon, so the screen's ToLocalTime shift in a zone other than UTC does not move a job across a bound.
+    // Noon, so a job lies well inside its day and no date bound falls on it.
     private static string D(string mesDia) => $"{Ano}-{mesDia}T12:00:00";
 
     // Veiculo (1) jobs ordered differently by each column; textual date order is the reverse of date order.
@@ -114,18 +114,21 @@ public class RegistroTrabalhoTests
         using var sessao = Abrir(out var registro);
         var ordens = new List<string[]>();
 
-        // The direction toggles at every sort: the opening sorted ascending, so these go desc, asc, desc, asc.
-        foreach (var coluna in new[] { 1, 2, 3, 4 })
+        // Another column sorts ascending, the same column again descending; a search keeps the order.
+        foreach (var coluna in new[] { 1, 2, 3, 4, 4 })
         {
             registro.SortColumn(coluna);
             sessao.Assentar();
             ordens.Add(Nomes(registro));
         }
+        Executar(sessao, registro.ComandoBuscarTrabalhos);
 
-        Assert.Equal(["Talhão B", "Talhão C", "Talhão A"], ordens[0]);
+        Assert.Equal(["Talhão A", "Talhão C", "Talhão B"], ordens[0]);
         Assert.Equal(["Talhão A", "Talhão B", "Talhão C"], ordens[1]);
-        Assert.Equal(["Talhão A", "Talhão C", "Talhão B"], ordens[2]);
+        Assert.Equal(["Talhão B", "Talhão C", "Talhão A"], ordens[2]);
         Assert.Equal(["Talhão C", "Talhão A", "Talhão B"], ordens[3]);
+        Assert.Equal(["Talhão B", "Talhão A", "Talhão C"], ordens[4]);
+        Assert.Equal(ordens[4], Nomes(registro));
     }
 
     [Fact]
@@ -146,6 +149,10 @@ public class RegistroTrabalhoTests
         Assert.Equal((3, false, true, 11, 1), Pagina());
         Executar(sessao, registro.ComandoPrimeiraPagina);
         Assert.Equal((1, true, false, 11, 5), Pagina());
+
+        registro.NomeTrabalhoProcurar = "t0";
+        Executar(sessao, registro.ComandoBuscarTrabalhos);
+        Assert.Equal((1, true, false, 9, 5), Pagina());
     }
 
     [Fact]
@@ -210,7 +217,7 @@ public class RegistroTrabalhoTests
             return [.. Nomes(registro).Order()];
         }
 
-        Assert.Equal(["J", "M"], Buscar(new DateTime(Ano, 2, 10), CoarseSolribexEpochDateTime.MaxDate.ToDateTime()));
+        Assert.Equal(["J", "M"], Buscar(new DateTime(Ano, 2, 10), new DateTime(9999, 12, 31)));
         Assert.Empty(Buscar(new DateTime(Ano, 2, 11), CoarseSolribexEpochDateTime.MaxDate.ToDateTime()));
         Assert.Equal(["J"], Buscar(new DateTime(Ano, 2, 10), new DateTime(Ano, 3, 20)));
         Assert.Empty(Buscar(new DateTime(Ano, 2, 10), new DateTime(Ano, 3, 19)));
@@ -228,21 +235,6 @@ public class RegistroTrabalhoTests
         registro.PlanejamentoSelecionado = "Outro";
         Executar(sessao, registro.ComandoBuscarTrabalhos);
         Assert.Empty(registro.ListaTrabalho);
-    }
-
-    [Fact]
-    public void Ordenar_de_novo_inverte_a_direcao()
-    {
-        using var sessao = Abrir(out var registro);
-        Assert.Equal(["Talhão A", "Talhão B", "Talhão C"], Nomes(registro));
-
-        registro.SortColumn(2);
-        sessao.Assentar();
-        Assert.Equal(["Talhão C", "Talhão B", "Talhão A"], Nomes(registro));
-
-        registro.SortColumn(2);
-        sessao.Assentar();
-        Assert.Equal(["Talhão A", "Talhão B", "Talhão C"], Nomes(registro));
     }
 
     [Fact]
