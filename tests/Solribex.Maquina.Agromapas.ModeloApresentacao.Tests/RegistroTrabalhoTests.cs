@@ -6,7 +6,7 @@ using Solribex.Mathematics.Model.TimeDate;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Tests;
 
-/// <summary>The job registry screen (issue 5, jobs R1–R9), run through the host's wiring.</summary>
+/// <summary>The job registry screen (jobs R1–R9), run through the host's wiring.</summary>
 public class RegistroTrabalhoTests
 {
     private static readonly int Ano = DateTime.Now.Year;
