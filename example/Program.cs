@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Reflection;
 using System.Windows.Input;
 using Solribex.Maquina.Agromapas.Exemplo;
+using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao;
 using Color = Solribex.Mathematics.Model.Drawing.Color;
 
 // The start: loads the data file into the server stand-in, opens the job registry and applies each
@@ -70,7 +71,7 @@ void Aplicar(string linha)
     var metodo = tela.GetType().GetMethods().FirstOrDefault(m => m.Name == partes[0] && m.GetParameters().Length == argumentos.Length)
         ?? throw new InvalidOperationException($"comando desconhecido: {partes[0]}");
     var valores = metodo.GetParameters().Select((p, i) => Converter(tela, argumentos[i], p.ParameterType)).ToArray();
-    _ = metodo.Invoke(tela, valores);
+    Executar(() => metodo.Invoke(tela, valores) as Task ?? Task.CompletedTask);
 }
 
 // "Lista[i]" is item i of a collection property; a plain name is that property.
@@ -119,6 +120,7 @@ string Descrever(object? item)
     if (item is null || Escalar(item.GetType())) return Texto(item);
     return string.Join("; ", item.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance)
         .Where(p => Escalar(p.PropertyType) && p.GetIndexParameters().Length == 0)
+        .Where(p => p.PropertyType == typeof(string) || Texto(Ler(item, p)) != "")
         .Select(p => $"{p.Name}={Texto(Ler(item, p))}"));
 }
 
@@ -131,12 +133,13 @@ static object? Ler(object alvo, PropertyInfo propriedade)
 
 static string? Texto(object? valor) => valor is Color cor ? $"#{cor.Value:X8}" : valor?.ToString();
 
-// Values a view shows as text: numbers, text, dates, enums, the maths library's values, and
-// records (identities), whose text lists their parts.
+// Values a view shows as text: numbers, text, dates, enums, the maths library's values, records
+// (identities), whose text lists their parts, and a map layer's record collections (left out while empty).
 static bool Escalar(Type tipo)
 {
     tipo = Nullable.GetUnderlyingType(tipo) ?? tipo;
     return tipo.IsPrimitive || tipo.IsEnum || tipo == typeof(string) || tipo == typeof(decimal) || tipo == typeof(DateTime)
         || (tipo.IsValueType && tipo.Namespace?.StartsWith("Solribex.Mathematics") == true)
-        || tipo.GetMethod("<Clone>$") is not null;
+        || tipo.GetMethod("<Clone>$") is not null
+        || tipo.BaseType is { IsGenericType: true } b && b.GetGenericTypeDefinition() == typeof(ColecaoRegistros<>);
 }

@@ -93,13 +93,13 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             
             var isArvoresCortadasPorHoraNull = indicadoresCalculados.All(indicador => indicador.ArvoresCortadasPorHora == null);
             
-            // Per-session trees-per-hour rates are added together rather than averaged, so with
-            // two sessions at 40 and 60 the line shows 100.
+            // The mean of the trees-per-hour rates of the sessions that report one, so with two
+            // sessions at 40 and 60 the line shows 50.
             ushort? arvoresCortadasPorHora =isArvoresCortadasPorHoraNull
                 ? (ushort?)null
                 : 
-                    (ushort)indicadoresCalculados.Select(indicador => 
-                        indicador.ArvoresCortadasPorHora ?? 0).Sum(valor => valor);
+                    (ushort)indicadoresCalculados.Where(i => i.ArvoresCortadasPorHora.HasValue).Select(indicador => 
+                        indicador.ArvoresCortadasPorHora ?? 0).Average(valor => valor);
             if(arvoresCortadasPorHora is not null)
             indicadoresObservable.Add(new IndicadorItem("Arvores Cortadas Por Hora: ",arvoresCortadasPorHora.Value.ToString(CultureInfo.CurrentCulture)));
             

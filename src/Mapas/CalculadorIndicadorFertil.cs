@@ -200,7 +200,7 @@ internal sealed class CalculadorIndicadorFertil : ICalculadoraIndicadores
 
         KilometrePerHour? velocidadeMedia = indicators.All(indicador => indicador.VelocidadeMedia == null)
                                                 ? null
-                                                : new KilometrePerHour(indicators.Where(i => i.VelocidadeMedia.HasValue).Select(indicador => indicador.VelocidadeMedia ?? KilometrePerHour.Zero).Max(kmPH => kmPH.Value));
+                                                : new KilometrePerHour(indicators.Where(i => i.VelocidadeMedia.HasValue).Select(indicador => indicador.VelocidadeMedia ?? KilometrePerHour.Zero).Average(kmPH => kmPH.Value));
 
         if (!(velocidadeMedia is null))
         {

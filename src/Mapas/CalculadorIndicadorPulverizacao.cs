@@ -100,7 +100,7 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
 
         KilometrePerHour? velocidadeMedia = pulverizacaoIndicatorsSummary.All(indicador => indicador.VelocidadeMedia == null)
                                                 ? null
-                                                : new KilometrePerHour(pulverizacaoIndicatorsSummary.Where(i => i.VelocidadeMedia.HasValue).Select(indicador => indicador.VelocidadeMedia ?? KilometrePerHour.Zero).Max(kmPH => kmPH.Value));
+                                                : new KilometrePerHour(pulverizacaoIndicatorsSummary.Where(i => i.VelocidadeMedia.HasValue).Select(indicador => indicador.VelocidadeMedia ?? KilometrePerHour.Zero).Average(kmPH => kmPH.Value));
 
         if (velocidadeMedia != null)
         {

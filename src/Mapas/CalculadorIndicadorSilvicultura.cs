@@ -57,7 +57,7 @@ internal sealed class CalculadorIndicadorSilvicultura : ICalculadoraIndicadores
         {
             indicadoresObservable.Add(new("Distância Trabalhada: ", DistanciaTrabalhada.ToString()));
         }
-        var HectarePorHora = indicadores.Any(indicador => indicador.HectarePorHora.HasValue) ? new Mathematics.Model.Dimensions.Area.Hectare(indicadores.Select(indicador => indicador.HectarePorHora ?? Mathematics.Model.Dimensions.Area.Hectare.Zero).Sum(kilometre => kilometre.Value)) : default(Mathematics.Model.Dimensions.Area.Hectare?);
+        var HectarePorHora = indicadores.Any(indicador => indicador.HectarePorHora.HasValue) ? new Mathematics.Model.Dimensions.Area.Hectare(indicadores.Where(i => i.HectarePorHora.HasValue).Select(indicador => indicador.HectarePorHora ?? Mathematics.Model.Dimensions.Area.Hectare.Zero).Average(kilometre => kilometre.Value)) : default(Mathematics.Model.Dimensions.Area.Hectare?);
         if (HectarePorHora.HasValue)
         {
             indicadoresObservable.Add(new("Ha Por Hora: ", HectarePorHora.ToString()));
@@ -91,14 +91,12 @@ internal sealed class CalculadorIndicadorSilvicultura : ICalculadoraIndicadores
         {
             indicadoresObservable.Add(new("Qtd.Produto Gasto: ", qtdProdutoGasto.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
         }
-        // This is the largest count from any single session, not a sum, and sessions without a
-        // value count as 0. For example, counts 3, none and 5 give 5.
-        var QtdVezesIrrigacaoAcionada = indicadores.Any(indicador => indicador.QtdVezesIrrigacaoAcionada.HasValue) ? indicadores.Select(indicador => indicador.QtdVezesIrrigacaoAcionada.GetValueOrDefault()).Max(valor => valor) : default(int?);
+        var QtdVezesIrrigacaoAcionada = indicadores.Any(indicador => indicador.QtdVezesIrrigacaoAcionada.HasValue) ? indicadores.Select(indicador => indicador.QtdVezesIrrigacaoAcionada.GetValueOrDefault()).Sum(valor => valor) : default(int?);
         if (QtdVezesIrrigacaoAcionada.HasValue)
         {
             indicadoresObservable.Add(new("Vezes Irrigação Acionada: ", QtdVezesIrrigacaoAcionada.Value.ToString(System.Globalization.CultureInfo.CurrentCulture)));
         }
-        // Yield also takes the highest session value, with missing values counted as 0.
+        // Yield takes the highest session value, with missing values counted as 0.
         var Rendimento = indicadores.Any(indicador => indicador.Rendimento.HasValue) ? indicadores.Select(indicador => indicador.Rendimento.GetValueOrDefault()).Max(valor => valor) : default(float?);
         if (Rendimento.HasValue)
         {
@@ -123,9 +121,9 @@ internal sealed class CalculadorIndicadorSilvicultura : ICalculadoraIndicadores
         {
             indicadoresObservable.Add(new("Velocidade Máxima: ", velocidadeMaxima.ToString()));
         }
-        // This shows the highest of the per-session averages, again over reporting sessions only.
-        // For example, averages 6, none and 9 km/h give 9 km/h.
-        var VelocidadeMedia = indicadores.Any(indicador => indicador.VelocidadeMedia.HasValue) ? new Mathematics.Model.Dimensions.Speed.KilometrePerHour(indicadores.Where(i => i.VelocidadeMedia.HasValue).Select(indicador => indicador.VelocidadeMedia ?? Mathematics.Model.Dimensions.Speed.KilometrePerHour.Zero).Max(kmPH => kmPH.Value)) : default(Mathematics.Model.Dimensions.Speed.KilometrePerHour?);
+        // This shows the mean of the per-session averages, over reporting sessions only. For
+        // example, averages 6, none and 9 km/h give 7.5 km/h.
+        var VelocidadeMedia = indicadores.Any(indicador => indicador.VelocidadeMedia.HasValue) ? new Mathematics.Model.Dimensions.Speed.KilometrePerHour(indicadores.Where(i => i.VelocidadeMedia.HasValue).Select(indicador => indicador.VelocidadeMedia ?? Mathematics.Model.Dimensions.Speed.KilometrePerHour.Zero).Average(kmPH => kmPH.Value)) : default(Mathematics.Model.Dimensions.Speed.KilometrePerHour?);
         if (VelocidadeMedia.HasValue)
         {
             indicadoresObservable.Add(new("Velocidade Média: ", VelocidadeMedia.ToString()));

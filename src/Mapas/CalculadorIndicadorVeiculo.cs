@@ -49,7 +49,7 @@ internal sealed class CalculadorIndicadorVeiculo
         Mathematics.Model.Dimensions.Area.Hectare areaTrabalhadaIndividual = Mathematics.Model.Dimensions.Area.Hectare.Zero;
 
         // Each session's over-applied percentage is weighted by its worked area. For example, 10
-        // ha at 5% and 30 ha at 1% give 0.5 + 0.3 = 0.8 ha over 40 ha.
+        // ha at 5% and 30 ha at 1% give 50 + 30 = 80 over 40 ha.
         for (int i = 0; i < indicadores.Count; i++)
         {
             var indicador = indicadores[i];
@@ -58,15 +58,15 @@ internal sealed class CalculadorIndicadorVeiculo
             var areaTrabalhadaIndicador = indicador.AreaTrabalhada ?? Mathematics.Model.Dimensions.Area.Hectare.Zero;
             var areaSobreaplicada = indicador.AreaSobreaplicada ?? Mathematics.Model.Dimensions.Percent.Zero;
 
-            areaAplicada += new Mathematics.Model.Dimensions.Area.Hectare((areaTrabalhadaIndicador.Value * areaSobreaplicada.Value) / 100);
+            areaAplicada += new Mathematics.Model.Dimensions.Area.Hectare(areaTrabalhadaIndicador.Value * areaSobreaplicada.Value);
             areaTrabalhadaIndividual += areaTrabalhadaIndicador;
         }
 
-        // The result is the weighted hectares divided by the total worked area. With the example
-        // above this gives 0.8 / 40 = 0.02, a fraction rather than a percentage.
-        Mathematics.Model.Dimensions.Area.Hectare? areaAplicadaTotal = indicadores.All(indicador => !indicador.AreaSobreaplicada.HasValue)
+        // The result is the weighted sum divided by the total worked area. With the example above
+        // this gives 80 / 40 = 2 %.
+        Mathematics.Model.Dimensions.Percent? areaAplicadaTotal = indicadores.All(indicador => !indicador.AreaSobreaplicada.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Area.Hectare(areaAplicada.Value / areaTrabalhadaIndividual.Value);
+            : new Mathematics.Model.Dimensions.Percent(areaAplicada.Value / areaTrabalhadaIndividual.Value);
         if (areaAplicadaTotal.HasValue)
         {
             indicadoresObservable.Add(new IndicadorItem("Area Sobreaplicada: ", areaAplicadaTotal.ToString()));
@@ -86,20 +86,20 @@ internal sealed class CalculadorIndicadorVeiculo
         areaAplicada = Mathematics.Model.Dimensions.Area.Hectare.Zero;
 
         // The unapplied percentage is weighted by contour area in the same way as above. For
-        // example, 20 ha at 10% and 20 ha at 0% give 2 ha over 40 ha.
+        // example, 20 ha at 10% and 20 ha at 0% give 200 over 40 ha, 5 %.
         for (int i = 0; i < indicadores.Count; i++)
         {
             var indicador = indicadores[i];
             var areaContornoIndicador = indicador.AreaContorno ?? Mathematics.Model.Dimensions.Area.Hectare.Zero;
             var areaSemAplicarIndicador = indicador.AreaSemAplicar ?? Mathematics.Model.Dimensions.Percent.Zero;
 
-            areaAplicada += new Mathematics.Model.Dimensions.Area.Hectare((areaContornoIndicador.Value * areaSemAplicarIndicador.Value) / 100);
+            areaAplicada += new Mathematics.Model.Dimensions.Area.Hectare(areaContornoIndicador.Value * areaSemAplicarIndicador.Value);
             areaContornoTotal += areaContornoIndicador;
         }
 
-        Mathematics.Model.Dimensions.Area.Hectare? areaSemAplicar = indicadores.All(indicador => !indicador.AreaSemAplicar.HasValue)
+        Mathematics.Model.Dimensions.Percent? areaSemAplicar = indicadores.All(indicador => !indicador.AreaSemAplicar.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Area.Hectare(areaAplicada.Value / areaContornoTotal.Value);
+            : new Mathematics.Model.Dimensions.Percent(areaAplicada.Value / areaContornoTotal.Value);
         if (areaSemAplicar.HasValue)
         {
             indicadoresObservable.Add(new IndicadorItem("Area Sem Aplicar: ", areaSemAplicar.ToString()));

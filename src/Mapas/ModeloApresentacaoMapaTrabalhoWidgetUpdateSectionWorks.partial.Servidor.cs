@@ -182,9 +182,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             IdentidadeSessaoDeTrabalho? identidadeSessaoTrabalho = null;
 
             // Value stamped onto the points of each alarm newly registered in ListaAlarmes. It
-            // goes up by one per new alarm: the first gets 0.5, the second 1.5, the third 2.5.
-            // Alarms already in the list keep the value they got when first registered.
-            float valorAlarme = 0.5f;
+            // goes up by one per new alarm, after those already listed: the first gets 0.5, the
+            // second 1.5, the third 2.5. Alarms already in the list keep the value they got when
+            // first registered.
+            float valorAlarme = ListaAlarmes.Count + 0.5f;
 
             Color corObtida = new(0, 0, 0, 0);
             Color corReal = new(0, 0, 0, 0);
@@ -649,13 +650,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 
                                 if (ListaAlarmes.Where(a => a.Identidade == alarmeItem.Identidade).TryGetFirst(out var alarmeDaLista))
                                 {
+                                    alarmeDaLista.Quantidade += alarmeItem.Quantidade;
+
                                     if (alarmeItem.IsChecked)
                                     {
-                                        // Unlike continuous alarms, the count grows here only for
-                                        // checked items. An unchecked summarized alarm therefore
-                                        // shows zero after the reset at the top.
-                                        alarmeDaLista.Quantidade += alarmeItem.Quantidade;
-
                                         DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == alarmesResumidoItems.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
 
                                         dispositivoTrabalhandoPorAplicacao ??= new(alarmesResumidoPorSessao.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
@@ -699,7 +697,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 
                                     if (resultObterAlarme.TryGetValue(out Alarme? alarme, out AvisosAlarme avisoAlarme) && avisoAlarme == AvisosAlarme.Nenhum)
                                     {
-                                        Color cor = await SetColorAlarme(identidadeAlarme, "AlarmeResumido").WithSync();
+                                        Color cor = await SetColorAlarme(identidadeAlarme, "AlarmeContinua").WithSync();
                                         AlarmeItem? alarmeItem = SessoesDeTrabalho[i].AlarmeItens.FirstOrDefault(a => a.Identidade == identidadeAlarme && a.TipoAlarme == TiposAlarme.AlarmeResumido);
 
                                         if (alarmeItem == null)

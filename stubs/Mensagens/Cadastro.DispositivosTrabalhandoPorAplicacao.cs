@@ -74,6 +74,18 @@ public abstract class ColecaoRegistros<T> where T : class
 
     protected IEnumerable<T> Registros => registros.AsReadOnly();
 
+    /// <summary>
+    /// As the host prints a layer: the number of records, whether they are shown and the legend (its one colour, or its ranges; those
+    /// that hold a record's <see cref="Valores"/> where the kind gives them); empty while it holds none.
+    /// </summary>
+    public override string ToString() => registros.Count == 0 ? "" : $"{registros.Count} registro(s), {(Visivel ? "visível" : "oculta")}, legenda "
+        + (Legenda?.GetRanges().ToArray() is [{ MinValue: float.MinValue } fixa] ? $"#{fixa.Color.Value:X8}"
+            : $"[{string.Join(", ", Legenda?.GetRanges().Where(r => Valores?.Any(v => r.MinValue <= v && v < r.MaxValue) ?? true)
+                .Select(r => $"{r.MinValue}–{r.MaxValue} #{r.Color.Value:X8}") ?? [])}]");
+
+    /// <summary>The value the legend colours each record by, for the kinds that carry one per record (alarm points).</summary>
+    protected virtual IEnumerable<float>? Valores => null;
+
     protected void Adicionar(IEnumerable<T> novos)
     {
         foreach (T registro in novos)
@@ -152,6 +164,8 @@ public sealed class ColecaoApontamentoAlarme : ColecaoRegistros<ApontamentoAlarm
 {
     public IEnumerable<ApontamentoAlarme> Alarmes => Registros;
 
+    protected override IEnumerable<float> Valores => Alarmes.SelectMany(alarme => alarme.ColecaoValorSensor.Select(valor => valor.Valor));
+
     /// <summary>The value the legend gives the alarm points.</summary>
     public float? LegendaValor { get; set; }
 
@@ -165,6 +179,8 @@ public sealed class ColecaoApontamentoAlarme : ColecaoRegistros<ApontamentoAlarm
 public sealed class ColecaoApontamentoAlarmeResumido : ColecaoRegistros<ApontamentoAlarmeResumido>
 {
     public IEnumerable<ApontamentoAlarmeResumido> Alarmes => Registros;
+
+    protected override IEnumerable<float> Valores => Alarmes.Select(alarme => alarme.Valor);
 
     /// <summary>The value the legend gives the alarm points.</summary>
     public float? LegendaValor { get; set; }

@@ -37,7 +37,7 @@ public class MapaTrabalhoTests
     private static string AlarmeResumido(int alarme, string sessao) =>
         $$$"""{"Identidade":{"IdentidadeAlarme":{"Valor":{{{alarme}}}},"Numero":1},"IdentidadeSessao":{{{sessao}}},"Valor":1}""";
 
-    // Job 1 (Veiculo): S1 (Trator A) with every kind of record, S2 (Trator B) with a continuous record and an alarm, S8 (Trator A)
+    // Job 1 (Veiculo): S1 (Trator A) with every kind of record, S2 (Trator B) with a continuous record and alarms, S8 (Trator A)
     // with none. Job 2 (Fertil): S3 with one continuous and one summarized record. Jobs 3–5: one session each, for the other
     // calculators. Job 7 (Veiculo) has no sessions.
     private static readonly string S1 = Sessao(2, "09-16T07:30:00"), S2 = Sessao(3, "09-17T13:10:00"), S8 = Sessao(2, "09-18T08:00:00"),
@@ -58,7 +58,8 @@ public class MapaTrabalhoTests
           "Sensores": [{"Identidade":{"IdentidadeTipoAplicacao":{"Valor":1},"Numero":1},"Nome":"Velocidade"},
                        {"Identidade":{"IdentidadeTipoAplicacao":{"Valor":2},"Numero":1},"Nome":"Dose"},
                        {"Identidade":{"IdentidadeTipoAplicacao":{"Valor":2},"Numero":2},"Nome":"Rotação"}],
-          "Alarmes": [{"Identidade":{"Valor":1},"TraducoesNome":{"NomePortugues":"Velocidade alta"}},{"Identidade":{"Valor":2},"TraducoesNome":{"NomePortugues":"Nível baixo"}}],
+          "Alarmes": [{"Identidade":{"Valor":1},"TraducoesNome":{"NomePortugues":"Velocidade alta"}},{"Identidade":{"Valor":2},"TraducoesNome":{"NomePortugues":"Nível baixo"}},
+                      {"Identidade":{"Valor":3},"TraducoesNome":{"NomePortugues":"Entupimento"}}],
           "Trabalhos": [{{{Trabalhos}}}],
           "TrabalhosPorAplicacao": [{{{TrabalhosPorAplicacao}}}],
           "SessoesDeTrabalho": [{{{SessaoDeTrabalho(1, 1, S1, "09-16T11:45:00", 4)}}}, {{{SessaoDeTrabalho(1, 1, S2, "09-17T16:20:00", 2)}}}, {{{SessaoDeTrabalho(1, 1, S8, "09-18T09:00:00", 1)}}},
@@ -73,7 +74,7 @@ public class MapaTrabalhoTests
           "TelemetriasIntermitentesResumidas": [{{{Registro(S1, Valor(1, 1, 8))}}}],
           "TelemetriasPontuais": [{{{Registro(S1, Valor(1, 1, 5))}}}, {{{Registro(S4, "")}}}, {{{Registro(S5, "")}}}, {{{Registro(S6, "")}}}],
           "TelemetriasPontuaisResumidas": [{{{Registro(S1, Valor(1, 1, 5))}}}],
-          "ApontamentosAlarme": [{{{Alarme(1, 1, S1, 12)}}}, {{{Alarme(1, 2, S1, 13)}}}, {{{Alarme(2, 1, S1, 2)}}}, {{{Alarme(1, 3, S2, 12)}}}],
+          "ApontamentosAlarme": [{{{Alarme(1, 1, S1, 12)}}}, {{{Alarme(1, 2, S1, 13)}}}, {{{Alarme(1, 3, S2, 12)}}}, {{{Alarme(3, 1, S2, 2)}}}],
           "ApontamentosAlarmeResumidos": [{{{AlarmeResumido(1, S1)}}}, {{{AlarmeResumido(2, S1)}}}]
         }
         """;
@@ -208,26 +209,28 @@ public class MapaTrabalhoTests
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");
 
-        // Alarm 1: two continuous records and one summarized in S1, one continuous in S2; alarm 2: one of each in S1.
-        var esperado = new[] { ("Velocidade alta", 4, Color.Create(255, 255, 255, 0), 0.5f), ("Nível baixo", 2, Color.Create(255, 220, 20, 60), 1.5f) };
+        // Alarm 1: two continuous records and one summarized in S1, one continuous in S2; alarm 2: one summarized in S1, seen
+        // before alarm 3: one continuous in S2. Alarm n gets the value n − 0.5 and colour n of the palette.
+        var esperado = new[] { ("Velocidade alta", 4, Color.Create(255, 255, 255, 0), 0.5f), ("Nível baixo", 1, Color.Create(255, 220, 20, 60), 1.5f),
+            ("Entupimento", 1, Color.Create(255, 255, 165, 0), 2.5f) };
         Assert.Equal(esperado, mapa.ListaAlarmes.Select(a => (a.Nome, a.Quantidade, a.CorColor, a.Valor)));
         Assert.Empty(Camada(mapa, 2).ColecaoApontamentoAlarme.Alarmes);
 
-        mapa.ListaAlarmes[0].IsChecked = true;
+        mapa.ListaAlarmes[1].IsChecked = true;
+        mapa.ListaAlarmes[2].IsChecked = true;
         mapa.SessoesDeTrabalho[1].IsChecked = false;
         mapa.SessoesDeTrabalho[1].IsChecked = true;
         sessao.Assentar();
 
-        // On a refresh a summarized record counts only while its alarm is checked (alarm 2 is not).
-        esperado[1].Item2 = 1;
+        // A refresh counts the same records, checked or not; only checked alarms are drawn, each point in its alarm's colour.
         Assert.Equal(esperado, mapa.ListaAlarmes.Select(a => (a.Nome, a.Quantidade, a.CorColor, a.Valor)));
-        var trator = Camada(mapa, 2);
-        Assert.Equal([1, 2], trator.ColecaoApontamentoAlarme.Alarmes.Select(a => a.Identidade.Numero));
-        Assert.All(trator.ColecaoApontamentoAlarme.Alarmes, a => Assert.Equal(0.5f, a.ColecaoValorSensor.Single().Valor));
-        Assert.Equal(0.5f, trator.ColecaoApontamentoAlarmeResumido.Alarmes.Single().Valor);
-        Assert.Single(Camada(mapa, 3).ColecaoApontamentoAlarme.Alarmes);
-        var faixa = trator.ColecaoApontamentoAlarme.Legenda!.GetRanges().First(r => r.MinValue <= 0.5f && 0.5f < r.MaxValue);
-        Assert.Equal(mapa.ListaAlarmes[0].CorColor, faixa.Color);
+        Assert.Empty(Camada(mapa, 2).ColecaoApontamentoAlarme.Alarmes);
+        var resumido = Camada(mapa, 2).ColecaoApontamentoAlarmeResumido;
+        var continuo = Camada(mapa, 3).ColecaoApontamentoAlarme;
+        Assert.Equal([1.5f], resumido.Alarmes.Select(a => a.Valor));
+        Assert.Equal([2.5f], continuo.Alarmes.Select(a => a.ColecaoValorSensor.Single().Valor));
+        Assert.Equal(esperado[1].Item3, resumido.Legenda!.GetRanges().First(r => r.MinValue <= 1.5f && 1.5f < r.MaxValue).Color);
+        Assert.Equal(esperado[2].Item3, continuo.Legenda!.GetRanges().First(r => r.MinValue <= 2.5f && 2.5f < r.MaxValue).Color);
     }
 
     [Fact]
@@ -247,6 +250,9 @@ public class MapaTrabalhoTests
         mapa.DataFinal = new DateTime(2025, 9, 16);
         Assert.Equal([(true, true), (false, false), (false, false)], mapa.SessoesDeTrabalho.Select(s => (s.IsVisible, s.IsChecked)));
         Assert.Equal([("Area Trabalhada: ", "4 ha")], Linhas(mapa));
+        // S2 listed alarms 1 and 3; alarm 2, first listed when S1 came back, takes the next value and colour.
+        Assert.Equal([(1, 0.5f), (3, 1.5f), (2, 2.5f)], mapa.ListaAlarmes.Select(a => (a.Identidade.Valor, a.Valor)));
+        Assert.Equal(Color.Create(255, 255, 165, 0), mapa.ListaAlarmes[2].CorColor);
     }
 
     [Fact]
