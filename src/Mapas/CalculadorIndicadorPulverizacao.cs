@@ -50,7 +50,7 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
 
         if (areaTrabalhada != null)
         {
-            indicadoresObservable.Add(new IndicadorItem("Área Trabalhada: ", areaTrabalhada.ToString()!));
+            indicadoresObservable.Add(new IndicadorItem("Área Trabalhada: ", areaTrabalhada.ToString()));
         }
 
         Kilometre? distanciaTrabalhada = pulverizacaoIndicatorsSummary.All(indicador => indicador.DistanciaTrabalhada == null)
@@ -59,7 +59,7 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
 
         if (distanciaTrabalhada != null)
         {
-            indicadoresObservable.Add(new IndicadorItem("Distancia Trabalhada: ", distanciaTrabalhada.ToString()!));
+            indicadoresObservable.Add(new IndicadorItem("Distancia Trabalhada: ", distanciaTrabalhada.ToString()));
         }
 
         float? rendimento = pulverizacaoIndicatorsSummary.All(indicador => indicador.Rendimento == null)
@@ -95,7 +95,7 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
 
         if (velocidadeMaxima != null)
         {
-            indicadoresObservable.Add(new IndicadorItem("Velocidade Máxima: ", velocidadeMaxima.ToString()!));
+            indicadoresObservable.Add(new IndicadorItem("Velocidade Máxima: ", velocidadeMaxima.ToString()));
         }
 
         KilometrePerHour? velocidadeMedia = pulverizacaoIndicatorsSummary.All(indicador => indicador.VelocidadeMedia == null)
@@ -104,7 +104,7 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
 
         if (velocidadeMedia != null)
         {
-            indicadoresObservable.Add(new IndicadorItem("Velocidade Média: ", velocidadeMedia.ToString()!));
+            indicadoresObservable.Add(new IndicadorItem("Velocidade Média: ", velocidadeMedia.ToString()));
         }
 
         KilometrePerHour? velocidadeMinima = pulverizacaoIndicatorsSummary.All(indicador => indicador.VelocidadeMinima == null)
@@ -113,7 +113,7 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
 
         if (velocidadeMinima != null)
         {
-            indicadoresObservable.Add(new IndicadorItem("Velocidade Mínima: ", velocidadeMinima.ToString()!));
+            indicadoresObservable.Add(new IndicadorItem("Velocidade Mínima: ", velocidadeMinima.ToString()));
         }
 
         return Task.CompletedTask;

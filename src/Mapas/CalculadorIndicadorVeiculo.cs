@@ -81,7 +81,7 @@ internal sealed class CalculadorIndicadorVeiculo
         }
 
         // The running total is reset here because it was reused from the over-applied loop above.
-        // Without the reset, the unapplied ratio would include those hectares.
+        // Without the reset, the unapplied ratio would include those weighted areas.
         Mathematics.Model.Dimensions.Area.Hectare areaContornoTotal = Mathematics.Model.Dimensions.Area.Hectare.Zero;
         areaAplicada = Mathematics.Model.Dimensions.Area.Hectare.Zero;
 

@@ -300,7 +300,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                        {
+                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        }
                     }
 
                     telemetriasResumidas.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaContinuaResumidaGeometria>? telemetriaContinuaResumida);
@@ -334,7 +337,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                        {
+                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        }
                     }
 
                     telemetriasIntermitente.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitente>? telemetriIntermitente);
@@ -367,7 +373,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                        {
+                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        }
                     }
 
                     telemetriasIntermitenteResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitenteResumida>? telemetriIntermitenteResumida);
@@ -400,7 +409,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                        {
+                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        }
                     }
 
                     telemetriasPontual.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontual>? telemetriaPontal);
@@ -433,7 +445,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                        {
+                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        }
                     }
 
                     telemetriasPontualResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontualResumida>? telemetriaPontalResumida);
@@ -466,7 +481,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             return;
                         }
 
-                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                        {
+                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                        }
                     }
 
                     alarmesContinuo.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<ApontamentoAlarme>? alarmesContinuoPorSessao);
@@ -522,7 +540,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                             return;
                                         }
 
-                                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                                        {
+                                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                        }
                                     }
                                 }
                             }
@@ -625,7 +646,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                                     return;
                                                 }
 
-                                                if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                                if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                                                {
+                                                    DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                                }
                                             }
                                         }
                                     }
@@ -676,7 +700,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                             return;
                                         }
 
-                                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                        if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                                        {
+                                            DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                        }
                                     }
                                 }
                             }
@@ -754,7 +781,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                                     return;
                                                 }
 
-                                                if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao)) DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                                if (!DispositivosTrabalhandoPorAplicacao.Contains(dispositivoTrabalhandoPorAplicacao))
+                                                {
+                                                    DispositivosTrabalhandoPorAplicacao.Add(dispositivoTrabalhandoPorAplicacao);
+                                                }
                                             }
                                         }
                                     }

@@ -101,21 +101,21 @@ public sealed class CalculadoresTests : IDisposable
     }
 
     [Fact]
-    public void Legendas_so_o_fertil_aplica_o_desvio_e_sem_leituras_nao_ha_classes()
+    public async Task Legendas_so_o_fertil_aplica_o_desvio_e_sem_leituras_nao_ha_classes()
     {
         var leituras = CalculoLegendaTests.Leituras([100f, 200f]);
         var sensor = leituras[0].Sensor;
-        float PrimeiroLimite(FabricaCalculadoraLegendas fabrica, double desvio) =>
-            fabrica.Calcular(sensor, leituras, desvio, TypeLegend.SameRange).Result["0"].ValorAte;
+        async Task<float> PrimeiroLimite(FabricaCalculadoraLegendas fabrica, double desvio) =>
+            (await fabrica.Calcular(sensor, leituras, desvio, TypeLegend.SameRange))["0"].ValorAte;
 
         // Two readings give two classes; the plain step is 50, and the Fertil step is (50 − 50·desvio/100)·2.
-        Assert.Equal([150f, 150f], [PrimeiroLimite(new FabricaCalculadoraLegendasVeiculos(), 33.33), PrimeiroLimite(new FabricaCalculadoraLegendasVeiculos(), 5)]);
-        Assert.Equal([150f, 150f], [PrimeiroLimite(new FabricaCalculadoraLegendasColheitaFlorestal(), 33.33), PrimeiroLimite(new FabricaCalculadoraLegendasColheitaFlorestal(), 5)]);
-        Assert.Equal([166.67f, 195f, 190f], [MathF.Round(PrimeiroLimite(new FabricaCalculadoraLegendasFertil(), 33.33), 2),
-            PrimeiroLimite(new FabricaCalculadoraLegendasFertil(), 5), PrimeiroLimite(new FabricaCalculadoraLegendasFertil(), 10)]);
+        Assert.Equal(new[] { 150f, 150f }, new[] { await PrimeiroLimite(new FabricaCalculadoraLegendasVeiculos(), 33.33), await PrimeiroLimite(new FabricaCalculadoraLegendasVeiculos(), 5) });
+        Assert.Equal(new[] { 150f, 150f }, new[] { await PrimeiroLimite(new FabricaCalculadoraLegendasColheitaFlorestal(), 33.33), await PrimeiroLimite(new FabricaCalculadoraLegendasColheitaFlorestal(), 5) });
+        Assert.Equal(new[] { 166.67f, 195f, 190f }, new[] { MathF.Round(await PrimeiroLimite(new FabricaCalculadoraLegendasFertil(), 33.33), 2),
+            await PrimeiroLimite(new FabricaCalculadoraLegendasFertil(), 5), await PrimeiroLimite(new FabricaCalculadoraLegendasFertil(), 10) });
 
         var fabrica = new FabricaCalculadoraLegendasFertil();
-        Assert.Empty(fabrica.Calcular(sensor, [], 5, TypeLegend.SameRange).Result);
+        Assert.Empty(await fabrica.Calcular(sensor, [], 5, TypeLegend.SameRange));
         Assert.Equal(("Km/ha", "ha", "%"), (fabrica.LegendaTitulo01, fabrica.LegendaTitulo02, fabrica.LegendaTitulo03));
     }
 }
