@@ -117,6 +117,8 @@ public class MapaTrabalhoTests
 
         Assert.Single(mapa.ListaDeTrabalhos);
         Assert.Equal([(true, true), (true, true), (false, false)], mapa.SessoesDeTrabalho.Select(s => (s.IsVisible, s.IsChecked)));
+        var primeira = mapa.SessoesDeTrabalho[0];
+        Assert.Equal(("16/09/2025", "07:30:00", "16/09/2025", "11:45:00"), (primeira.DataInicio, primeira.HoraInicio, primeira.DataFim, primeira.HoraFim));
         Assert.Equal([2, 3], mapa.DispositivosTrabalhandoPorAplicacao.Select(d => d.Identidade.IdentidadeDispositivo.Valor));
         var trator = Camada(mapa, 2);
         Assert.Equal([1, 1, 1, 1, 1, 1], new[]
