@@ -15,7 +15,7 @@ public readonly struct Hectare
     public override string ToString() => $"{Value} ha";
 }
 
-/// <summary>An area in square metres; <see cref="ToString"/> gives the value and "m²" in the current culture.</summary>
+/// <summary>An area in square metres.</summary>
 public readonly struct SquareMetre
 {
     public SquareMetre(float value) => Value = value;
@@ -24,6 +24,4 @@ public readonly struct SquareMetre
 
     /// <summary>1 ha = 10 000 m².</summary>
     public Hectare ToHectare() => new(Value / 10_000f);
-
-    public override string ToString() => $"{Value} m²";
 }

@@ -118,8 +118,6 @@ public sealed class ColecaoTelemetriaContinuaResumida : ColecaoRegistros<Telemet
 
 public sealed class ColecaoTelemetriaIntermitente : ColecaoRegistros<TelemetriaIntermitente>
 {
-    public IEnumerable<TelemetriaIntermitente> Telemetrias => Registros;
-
     public AvisosTelemetriaIntermitente AdicionarTelemetrias(IEnumerable<TelemetriaIntermitente> telemetrias)
     {
         Adicionar(telemetrias);
@@ -129,8 +127,6 @@ public sealed class ColecaoTelemetriaIntermitente : ColecaoRegistros<TelemetriaI
 
 public sealed class ColecaoTelemetriaIntermitenteResumida : ColecaoRegistros<TelemetriaIntermitenteResumida>
 {
-    public IEnumerable<TelemetriaIntermitenteResumida> Telemetrias => Registros;
-
     public AvisosTelemetriaIntermitenteResumida AdicionarTelemetrias(IEnumerable<TelemetriaIntermitenteResumida> telemetrias)
     {
         Adicionar(telemetrias);
@@ -140,8 +136,6 @@ public sealed class ColecaoTelemetriaIntermitenteResumida : ColecaoRegistros<Tel
 
 public sealed class ColecaoTelemetriaPontual : ColecaoRegistros<TelemetriaPontual>
 {
-    public IEnumerable<TelemetriaPontual> Telemetrias => Registros;
-
     public AvisosTelemetriaPontual AdicionarTelemetrias(IEnumerable<TelemetriaPontual> telemetrias)
     {
         Adicionar(telemetrias);
@@ -151,8 +145,6 @@ public sealed class ColecaoTelemetriaPontual : ColecaoRegistros<TelemetriaPontua
 
 public sealed class ColecaoTelemetriaPontualResumida : ColecaoRegistros<TelemetriaPontualResumida>
 {
-    public IEnumerable<TelemetriaPontualResumida> Telemetrias => Registros;
-
     public AvisosTelemetriaPontualResumida AdicionarTelemetrias(IEnumerable<TelemetriaPontualResumida> telemetrias)
     {
         Adicionar(telemetrias);

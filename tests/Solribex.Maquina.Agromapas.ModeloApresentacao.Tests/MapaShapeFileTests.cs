@@ -24,14 +24,14 @@ public sealed class MapaShapeFileTests : IDisposable
     [InlineData("shp", "shx")]
     public void Open_recusa_quando_falta_um_dos_tres_arquivos(string primeiro, string segundo)
     {
-        Assert.False(new MapaShapeFile(ShapeType.Polygon).Open(Arquivos(primeiro, segundo)));
+        Assert.False(new MapaShapeFile(default(ShapeType)).Open(Arquivos(primeiro, segundo)));
     }
 
     [Fact]
     public void Open_aceita_o_trio_lado_a_lado_trocando_a_extensao_dada_por_shp()
     {
         var nome = Arquivos("shp", "shx", "dbf");
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
+        var mapa = new MapaShapeFile(default(ShapeType));
 
         Assert.True(mapa.Open(nome));
         Assert.Equal(Path.Combine(pasta.FullName, "talhao.shp"), mapa.FileName);
@@ -41,7 +41,7 @@ public sealed class MapaShapeFileTests : IDisposable
     [Fact]
     public void Open_recusa_nome_nulo_ou_vazio()
     {
-        var mapa = new MapaShapeFile(ShapeType.Point);
+        var mapa = new MapaShapeFile(default(ShapeType));
 
         Assert.False(mapa.Open(null!));
         Assert.False(mapa.Open(string.Empty));
@@ -50,7 +50,7 @@ public sealed class MapaShapeFileTests : IDisposable
     [Fact]
     public void AddColumn_corta_o_nome_em_dez_caracteres_e_devolve_o_nome_curto()
     {
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
+        var mapa = new MapaShapeFile(default(ShapeType));
 
         Assert.Equal("Produtivid", mapa.AddColumn("Produtividade", typeof(double)));
         Assert.Equal("Velocidade", mapa.AddColumn("Velocidade", typeof(float)));
@@ -60,7 +60,7 @@ public sealed class MapaShapeFileTests : IDisposable
     [Fact]
     public void AddColumn_so_torna_produto_colunas_int_float_e_double()
     {
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
+        var mapa = new MapaShapeFile(default(ShapeType));
 
         mapa.AddColumn("Inteiro", typeof(int));
         mapa.AddColumn("Data", typeof(DateTime));
@@ -77,7 +77,7 @@ public sealed class MapaShapeFileTests : IDisposable
     [Fact]
     public void ProductSelected_guarda_so_um_produto_existente_e_senao_fica_vazio()
     {
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
+        var mapa = new MapaShapeFile(default(ShapeType));
         mapa.AddColumn("Dose", typeof(double));
 
         mapa.ProductSelected = "Dose";
@@ -90,13 +90,13 @@ public sealed class MapaShapeFileTests : IDisposable
     [Fact]
     public void Add_aceita_so_camada_do_mesmo_tipo_com_ao_menos_uma_forma()
     {
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
-        var mesmoTipo = new MapaShapeFile(ShapeType.Polygon);
-        var outroTipo = new MapaShapeFile(ShapeType.Point);
+        var mapa = new MapaShapeFile(default(ShapeType));
+        var mesmoTipo = new MapaShapeFile(default(ShapeType));
+        var outroTipo = new MapaShapeFile((ShapeType)1);
 
         Assert.False(mapa.Add(mesmoTipo));
-        mesmoTipo.Shapes.Add(new Shape(ShapeType.Polygon));
-        outroTipo.Shapes.Add(new Shape(ShapeType.Point));
+        mesmoTipo.Shapes.Add(new Shape());
+        outroTipo.Shapes.Add(new Shape());
 
         Assert.True(mapa.Add(mesmoTipo));
         Assert.False(mapa.Add(outroTipo));
@@ -105,34 +105,33 @@ public sealed class MapaShapeFileTests : IDisposable
     [Fact]
     public void IndexOf_acha_a_forma_pela_referencia()
     {
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
-        var primeira = new Shape(ShapeType.Polygon);
-        var segunda = new Shape(ShapeType.Polygon);
+        var mapa = new MapaShapeFile(default(ShapeType));
+        var primeira = new Shape();
+        var segunda = new Shape();
         mapa.Shapes.Add(primeira);
         mapa.Shapes.Add(segunda);
 
         Assert.Equal(0, mapa.IndexOf(primeira));
         Assert.Equal(1, mapa.IndexOf(segunda));
-        Assert.Equal(-1, mapa.IndexOf(new Shape(ShapeType.Polygon)));
+        Assert.Equal(-1, mapa.IndexOf(new Shape()));
     }
 
     [Fact]
     public void IndexOf_devolve_menos_um_para_forma_de_outro_tipo_mesmo_na_lista()
     {
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
-        var ponto = new Shape(ShapeType.Point);
-        mapa.Shapes.Add(ponto);
+        var mapa = new MapaShapeFile((ShapeType)1);
+        var forma = new Shape();
+        mapa.Shapes.Add(forma);
 
-        Assert.Equal(-1, mapa.IndexOf(ponto));
+        Assert.Equal(-1, mapa.IndexOf(forma));
     }
 
     [Fact]
     public void InsertShape_com_linha_aceita_so_o_tipo_da_camada()
     {
-        var mapa = new MapaShapeFile(ShapeType.Polygon);
         var linha = new DataTable().NewRow();
 
-        Assert.True(mapa.InsertShape(0, new Shape(ShapeType.Polygon), linha));
-        Assert.False(mapa.InsertShape(0, new Shape(ShapeType.Point), linha));
+        Assert.True(new MapaShapeFile(default(ShapeType)).InsertShape(0, new Shape(), linha));
+        Assert.False(new MapaShapeFile((ShapeType)1).InsertShape(0, new Shape(), linha));
     }
 }

@@ -119,12 +119,12 @@ public class MapaTrabalhoTests
         Assert.Equal([(true, true), (true, true), (false, false)], mapa.SessoesDeTrabalho.Select(s => (s.IsVisible, s.IsChecked)));
         Assert.Equal([2, 3], mapa.DispositivosTrabalhandoPorAplicacao.Select(d => d.Identidade.IdentidadeDispositivo.Valor));
         var trator = Camada(mapa, 2);
-        Assert.Equal([1, 1, 1, 1, 1, 1], new[]
+        Assert.All(new object[]
         {
-            trator.ColecaoTelemetriaContinua.Telemetrias.Count(), trator.ColecaoTelemetriaContinuaResumida.Telemetrias.Count(),
-            trator.ColecaoTelemetriaIntermitente.Telemetrias.Count(), trator.ColecaoTelemetriaIntermitenteResumida.Telemetrias.Count(),
-            trator.ColecaoTelemetriaPontual.Telemetrias.Count(), trator.ColecaoTelemetriaPontualResumida.Telemetrias.Count(),
-        });
+            trator.ColecaoTelemetriaContinua, trator.ColecaoTelemetriaContinuaResumida,
+            trator.ColecaoTelemetriaIntermitente, trator.ColecaoTelemetriaIntermitenteResumida,
+            trator.ColecaoTelemetriaPontual, trator.ColecaoTelemetriaPontualResumida,
+        }, colecao => Assert.StartsWith("1 registro(s),", colecao.ToString()));
         Assert.Equal((4, 2), (mapa.ApontamentoAlarmesContinuos.Count, mapa.ApontamentoAlarmesResumidos.Count));
         Assert.Equal([("Trator A", true), ("Trator B", true)], mapa.ListaDispositivo.Select(d => (d.Nome, d.IsChecked)));
 
