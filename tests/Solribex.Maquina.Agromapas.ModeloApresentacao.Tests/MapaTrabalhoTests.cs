@@ -121,12 +121,12 @@ public class MapaTrabalhoTests
         Assert.Equal(("16/09/2025", "07:30:00", "16/09/2025", "11:45:00"), (primeira.DataInicio, primeira.HoraInicio, primeira.DataFim, primeira.HoraFim));
         Assert.Equal([2, 3], mapa.DispositivosTrabalhandoPorAplicacao.Select(d => d.Identidade.IdentidadeDispositivo.Valor));
         var trator = Camada(mapa, 2);
-        Assert.Equal([1, 1, 1, 1, 1, 1], new[]
+        Assert.All(new object[]
         {
-            trator.ColecaoTelemetriaContinua.Telemetrias.Count(), trator.ColecaoTelemetriaContinuaResumida.Telemetrias.Count(),
-            trator.ColecaoTelemetriaIntermitente.Telemetrias.Count(), trator.ColecaoTelemetriaIntermitenteResumida.Telemetrias.Count(),
-            trator.ColecaoTelemetriaPontual.Telemetrias.Count(), trator.ColecaoTelemetriaPontualResumida.Telemetrias.Count(),
-        });
+            trator.ColecaoTelemetriaContinua, trator.ColecaoTelemetriaContinuaResumida,
+            trator.ColecaoTelemetriaIntermitente, trator.ColecaoTelemetriaIntermitenteResumida,
+            trator.ColecaoTelemetriaPontual, trator.ColecaoTelemetriaPontualResumida,
+        }, colecao => Assert.StartsWith("1 registro(s),", colecao.ToString()));
         Assert.Equal((4, 2), (mapa.ApontamentoAlarmesContinuos.Count, mapa.ApontamentoAlarmesResumidos.Count));
         Assert.Equal([("Trator A", true), ("Trator B", true)], mapa.ListaDispositivo.Select(d => (d.Nome, d.IsChecked)));
 
