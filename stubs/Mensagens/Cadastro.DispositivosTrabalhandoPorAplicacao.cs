@@ -78,10 +78,15 @@ public abstract class ColecaoRegistros<T> where T : class
     /// As the host prints a layer: the number of records, whether they are shown and the legend (its one colour, or its ranges; those
     /// that hold a record's <see cref="Valores"/> where the kind gives them); empty while it holds none.
     /// </summary>
-    public override string ToString() => registros.Count == 0 ? "" : $"{registros.Count} registro(s), {(Visivel ? "visível" : "oculta")}, legenda "
-        + (Legenda?.GetRanges().ToArray() is [{ MinValue: float.MinValue } fixa] ? $"#{fixa.Color.Value:X8}"
-            : $"[{string.Join(", ", Legenda?.GetRanges().Where(r => Valores?.Any(v => r.MinValue <= v && v < r.MaxValue) ?? true)
-                .Select(r => $"{r.MinValue}–{r.MaxValue} #{r.Color.Value:X8}") ?? [])}]");
+    public override string ToString()
+    {
+        if (registros.Count == 0)
+            return "";
+        ColorRange[] faixas = Legenda?.GetRanges().ToArray() ?? [];
+        string legenda = faixas is [{ MinValue: float.MinValue } fixa] ? $"#{fixa.Color.Value:X8}"
+            : $"[{string.Join(", ", faixas.Where(r => Valores?.Any(v => r.MinValue <= v && v < r.MaxValue) ?? true).Select(r => $"{r.MinValue}–{r.MaxValue} #{r.Color.Value:X8}"))}]";
+        return $"{registros.Count} registro(s), {(Visivel ? "visível" : "oculta")}, legenda {legenda}";
+    }
 
     /// <summary>The value the legend colours each record by, for the kinds that carry one per record (alarm points).</summary>
     protected virtual IEnumerable<float>? Valores => null;
