@@ -38,7 +38,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 		/// <summary>
 		/// Colour used for the "Válvula suja" class.
 		/// </summary>
-		private readonly Solribex.Mathematics.Model.Drawing.Color yellowColor = Solribex.Mathematics.Model.Drawing.Color.Create(255, 255, 0, 255);
+		private readonly Solribex.Mathematics.Model.Drawing.Color yellowColor = Solribex.Mathematics.Model.Drawing.Color.Create(255, 255, 255, 0);
 		private readonly string product = string.Empty;
 		/// <summary>
 		/// Values sorted ascending, or the break values of a value-band legend, depending on the
