@@ -80,11 +80,11 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             
             var isArvoresCortadasNull = indicadoresCalculados.All(indicador => indicador.ArvoresCortadas == null);
             
-            // The cast to ushort is required because Sum over ushort values returns int.
-            ushort? arvoresCortadas =isArvoresCortadasNull
-                ? (ushort?)null
+            // Sum over ushort values returns int, which holds totals above 65535.
+            int? arvoresCortadas =isArvoresCortadasNull
+                ? (int?)null
                 : 
-                    (ushort)indicadoresCalculados.Select(indicador => 
+                    indicadoresCalculados.Select(indicador => 
                         indicador.ArvoresCortadas ?? 0).Sum(valor => valor);
             
            

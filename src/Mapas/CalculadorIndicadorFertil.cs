@@ -30,7 +30,7 @@ internal sealed class CalculadorIndicadorFertil : ICalculadoraIndicadores
 
         SessaoDeTrabalho? sessao = sessoesDeTrabalho.FirstOrDefault();
 
-        double? largura = sessao?.Secoes.Sum(s => s.Largura!.Value);
+        double? largura = sessao?.Secoes.Sum(s => s.Largura ?? 0);
 
         // The list is cleared before anything is added, so repeated calls replace the previous
         // summary instead of appending to it. Items are added in a fixed order, and that order is

@@ -28,9 +28,9 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
         ArgumentNullException.ThrowIfNull(sessoesDeTrabalho);
         ArgumentNullException.ThrowIfNull(indicadoresObservable);
         
-        // Null when the list is empty; only the first session's sections are summed. The
-        // null-forgiving Largura!.Value still throws when any section has no width.
-        var summarySeasonTime = sessoesDeTrabalho.FirstOrDefault()?.Secoes.Sum(s => s.Largura!.Value);
+        // Null when the list is empty; only the first session's sections are summed, and a
+        // section with no width counts as zero.
+        var summarySeasonTime = sessoesDeTrabalho.FirstOrDefault()?.Secoes.Sum(s => s.Largura ?? 0);
         // Cleared before the summaries are built, so an exception in Criar leaves the view with no
         // indicators.
         indicadoresObservable.Clear();

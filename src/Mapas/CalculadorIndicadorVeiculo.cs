@@ -180,8 +180,8 @@ internal sealed class CalculadorIndicadorVeiculo
         }
 
         // Dividing by the total seconds gives the time-weighted mean. With the example above this
-        // is 28000 / 4000 = 7 km/h.
-        Mathematics.Model.Dimensions.Speed.KilometrePerHour? velocidadeMedia = indicadores.All(indicador => !indicador.VelocidadeMedia.HasValue)
+        // is 28000 / 4000 = 7 km/h. With no time at all there is no weight, and no row.
+        Mathematics.Model.Dimensions.Speed.KilometrePerHour? velocidadeMedia = indicadores.All(indicador => !indicador.VelocidadeMedia.HasValue) || tempoTotal.Value == 0
             ? null
             : new Mathematics.Model.Dimensions.Speed.KilometrePerHour(velocidadeMediaTotal.Value / tempoTotal.Value);
         if (velocidadeMedia.HasValue)

@@ -58,9 +58,8 @@ public class LegendaFixaMapa
         {
             cor = value;
 
-            // The brush is created only the first time Cor is assigned, so later colour changes
-            // leave CorLegenda on the first colour. Avalonia's Color takes alpha first.
-            CorLegenda ??= new SolidColorBrush(new Avalonia.Media.Color((byte)cor.Alpha, (byte)cor.Red, (byte)cor.Green,
+            // The brush follows every assignment of Cor. Avalonia's Color takes alpha first.
+            CorLegenda = new SolidColorBrush(new Avalonia.Media.Color((byte)cor.Alpha, (byte)cor.Red, (byte)cor.Green,
                 (byte)cor.Blue), 1);
         }
     }

@@ -51,30 +51,24 @@ public partial class ModeloApresentacaoMapaTrabalho
 
             DispositivosTrabalhandoPorAplicacao[DispositivosTrabalhandoPorAplicacao.Count - 1].ColecaoSessaoDeTrabalho.Visivel = dispositivoTrabalhandoPorAppl.ColecaoSessaoDeTrabalho.Visivel;
 
-            // Replay grows a prefix of the recorded points. Every second one more point is added
-            // and the whole prefix so far is passed. With 3 points the calls get 1, 2, then 3
-            // items, about 3 s in all.
-            var listaTelemetriaContinua = new List<TelemetriaContinuaGeometria>();
+            // Replay adds the recorded points one at a time: every second the next point is
+            // added to the copy. With 3 points the copy holds 1, 2, then 3 items, about 3 s in all.
             foreach (var telemetria in dispositivoTrabalhandoPorAppl.ColecaoTelemetriaContinua.Telemetrias)
             {
                 await Task.Delay(1000).WithSync();
 
-                listaTelemetriaContinua.Add(telemetria);
-                DispositivosTrabalhandoPorAplicacao[DispositivosTrabalhandoPorAplicacao.Count - 1].ColecaoTelemetriaContinua.AdicionarTelemetrias([.. listaTelemetriaContinua]);
+                DispositivosTrabalhandoPorAplicacao[DispositivosTrabalhandoPorAplicacao.Count - 1].ColecaoTelemetriaContinua.AdicionarTelemetrias([telemetria]);
                 // Switching back here keeps the next collection update on the screen's context.
                 await Threading.ContextSwitcher.SwitchTo(synchronizationContext);
             }
 
             // Summarized telemetry replays only after all continuous points of the same device, so
             // one device takes about (continuous + summarized) seconds.
-            var listaTelemetriaContinuaResumida = new List<TelemetriaContinuaResumidaGeometria>();
-
             foreach (var telemetria in dispositivoTrabalhandoPorAppl.ColecaoTelemetriaContinuaResumida.Telemetrias)
             {
                 await Task.Delay(1000).WithSync();
 
-                listaTelemetriaContinuaResumida.Add(telemetria);
-                DispositivosTrabalhandoPorAplicacao[DispositivosTrabalhandoPorAplicacao.Count - 1].ColecaoTelemetriaContinuaResumida.AdicionarTelemetrias([.. listaTelemetriaContinuaResumida]);
+                DispositivosTrabalhandoPorAplicacao[DispositivosTrabalhandoPorAplicacao.Count - 1].ColecaoTelemetriaContinuaResumida.AdicionarTelemetrias([telemetria]);
                 await Threading.ContextSwitcher.SwitchTo(synchronizationContext);
             }
         }

@@ -93,11 +93,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             // Sessions outside the range are unchecked and hidden. The dates are strings parsed
             // with the current culture, so they must be written in that culture's format;
             // otherwise DateTime.Parse throws FormatException. A session ending exactly at
-            // dataFinal matches both this filter and the one below: it is hidden here and shown
-            // again below only if it has records.
+            // dataFinal is in range and keeps its state.
             foreach (SessaoDeTrabalhoItem itemSessao in SessoesDeTrabalho.Where(s =>
                          DateTime.Parse(s.DataInicio, CultureInfo.CurrentCulture) < dataInicial ||
-                         DateTime.Parse(s.DataFim, CultureInfo.CurrentCulture) >= dataFinal))
+                         DateTime.Parse(s.DataFim, CultureInfo.CurrentCulture) > dataFinal))
             {
                 itemSessao.IsChecked = false;
                 itemSessao.IsVisible = false;
@@ -273,12 +272,13 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         AvisosTelemetriaContinua av = dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaContinua.AdicionarTelemetrias(telemetriaContinua);
 
                         // Only when ListaLegenda is empty does each telemetry kind get its own
-                        // fixed colour. Otherwise the session's dimmed legend built above is used
+                        // fixed colour, at its own alpha for a checked session and 90 less for an
+                        // unchecked one. Otherwise the session's dimmed legend built above is used
                         // for every kind.
                         if (!ListaLegenda.Any())
                         {
                             corObtida = legendTelemetriaContinua.GetColor(0);
-                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 255 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
+                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 0 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
                             legendaCor = new LegendaFixa(corReal, new(2, corReal));
                         }
 
@@ -320,7 +320,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         if (!ListaLegenda.Any())
                         {
                             corObtida = legendTelemetriaContinuaResumida.GetColor(0);
-                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 255 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
+                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 0 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
                             legendaCor = new LegendaFixa(corReal, new(2, corReal));
                         }
 
@@ -356,7 +356,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         if (!ListaLegenda.Any())
                         {
                             corObtida = legendTelemetriaIntermitente.GetColor(0);
-                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 255 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
+                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 0 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
                             legendaCor = new LegendaFixa(corReal, new(2, corReal));
                         }
 
@@ -393,7 +393,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         if (!ListaLegenda.Any())
                         {
                             corObtida = legendTelemetriaIntermitenteResumida.GetColor(0);
-                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 255 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
+                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 0 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
                             legendaCor = new LegendaFixa(corReal, new(2, corReal));
                         }
                         dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaIntermitenteResumida.Legenda = legendaCor;
@@ -428,7 +428,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         if (!ListaLegenda.Any())
                         {
                             corObtida = legendTelemetriaPontual.GetColor(0);
-                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 255 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
+                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 0 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
                             legendaCor = new LegendaFixa(corReal, new(2, corReal));
                         }
 
@@ -464,7 +464,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         if (!ListaLegenda.Any())
                         {
                             corObtida = legendTelemetriaPontualResumida.GetColor(0);
-                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 255 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
+                            corReal = new Color(corObtida.Alpha - (SessoesDeTrabalho[i].IsChecked ? 0 : 90), corObtida.Red, corObtida.Green, corObtida.Blue);
                             legendaCor = new LegendaFixa(corReal, new(2, corReal));
                         }
 

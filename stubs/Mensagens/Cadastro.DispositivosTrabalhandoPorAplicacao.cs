@@ -61,11 +61,10 @@ public sealed class ColecaoSessaoDeTrabalho
     public bool Visivel { get; set; } = true;
 }
 
-/// <summary>The records of one kind on a layer, in the order added; adding a record it already holds keeps one.</summary>
+/// <summary>The records of one kind on a layer, in the order added.</summary>
 public abstract class ColecaoRegistros<T> where T : class
 {
     private readonly List<T> registros = [];
-    private readonly HashSet<T> presentes = new(ReferenceEqualityComparer.Instance);
 
     /// <summary>How the records are coloured, by the values of the sensor <see cref="IdentidadeSensor"/>.</summary>
     public LegendWithPaintAndRanges? Legenda { get; set; }
@@ -91,12 +90,7 @@ public abstract class ColecaoRegistros<T> where T : class
     /// <summary>The value the legend colours each record by, for the kinds that carry one per record (alarm points).</summary>
     protected virtual IEnumerable<float>? Valores => null;
 
-    protected void Adicionar(IEnumerable<T> novos)
-    {
-        foreach (T registro in novos)
-            if (presentes.Add(registro))
-                registros.Add(registro);
-    }
+    protected void Adicionar(IEnumerable<T> novos) => registros.AddRange(novos);
 }
 
 public sealed class ColecaoTelemetriaContinua : ColecaoRegistros<TelemetriaContinuaGeometria>

@@ -25,7 +25,8 @@ public sealed class CalculadoresTests : IDisposable
     {
         Identidade = new(new(new IdentidadeDispositivo(2)), CoarseSolribexEpochDateTime.FromDateTime(new DateTime(2025, 9, 16))),
         IdentidadeTrabalhoPorAplicacao = new(new(new(new(0)), 1), new(1)),
-        Secoes = [new() { Largura = 6 }],
+        // The second section's width is not set.
+        Secoes = [new() { Largura = 6 }, new()],
         ColecaoValorIndicador = [.. valores.Select(v => new ValorIndicador { Nome = v.Nome, Valor = v.Valor })],
     };
 

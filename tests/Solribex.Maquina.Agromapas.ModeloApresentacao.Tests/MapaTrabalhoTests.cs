@@ -38,8 +38,9 @@ public class MapaTrabalhoTests
         $$$"""{"Identidade":{"IdentidadeAlarme":{"Valor":{{{alarme}}}},"Numero":1},"IdentidadeSessao":{{{sessao}}},"Valor":1}""";
 
     // Job 1 (Veiculo): S1 (Trator A) with every kind of record, S2 (Trator B) with a continuous record and alarms, S8 (Trator A)
-    // with none. Job 2 (Fertil): S3 with one continuous and one summarized record. Jobs 3–5: one session each, for the other
-    // calculators. Job 7 (Veiculo) has no sessions.
+    // with none. Job 2 (Fertil): S3 with two continuous records (the second without Dose) and one summarized. Jobs 3–5: one
+    // session each, for the other calculators; S5 (Pulverizacao, no legend classes) with a continuous record. Job 7 (Veiculo)
+    // has no sessions.
     private static readonly string S1 = Sessao(2, "09-16T07:30:00"), S2 = Sessao(3, "09-17T13:10:00"), S8 = Sessao(2, "09-18T08:00:00"),
         S3 = Sessao(3, "10-01T08:00:00"), S4 = Sessao(2, "10-02T08:00:00"), S5 = Sessao(2, "10-03T08:00:00"), S6 = Sessao(2, "10-04T08:00:00");
 
@@ -67,7 +68,9 @@ public class MapaTrabalhoTests
                                 {{{SessaoDeTrabalho(4, 6, S5, "10-03T10:00:00", 2.5f)}}}, {{{SessaoDeTrabalho(5, 4, S6, "10-04T10:00:00", 3.5f)}}}],
           "TelemetriasContinuas": [{"IdentidadeSessao":{{{S1}}},"Geometria":{{{Quadrado(-17.7923)}}},"Secoes":[{"ColecaoValorSensor":[{{{Valor(1, 1, 6)}}}]},{"ColecaoValorSensor":[{{{Valor(1, 1, 7)}}}]}]},
                                    {"IdentidadeSessao":{{{S2}}},"Geometria":{{{Quadrado(-17.7921)}}},"Secoes":[{"ColecaoValorSensor":[{{{Valor(1, 1, 9)}}}]}]},
-                                   {"IdentidadeSessao":{{{S3}}},"Geometria":{{{Quadrado(-17.8015)}}},"Secoes":[{"ColecaoValorSensor":[{{{Valor(2, 1, 100)}}},{{{Valor(2, 2, 600)}}}]}]}],
+                                   {"IdentidadeSessao":{{{S3}}},"Geometria":{{{Quadrado(-17.8015)}}},"Secoes":[{"ColecaoValorSensor":[{{{Valor(2, 1, 100)}}},{{{Valor(2, 2, 600)}}}]}]},
+                                   {"IdentidadeSessao":{{{S3}}},"Geometria":{{{Quadrado(-17.8017)}}},"Secoes":[{"ColecaoValorSensor":[{{{Valor(2, 2, 600)}}}]}]},
+                                   {"IdentidadeSessao":{{{S5}}},"Geometria":{{{Quadrado(-17.8019)}}},"Secoes":[]}],
           "TelemetriasContinuasResumidas": [{"IdentidadeSessao":{{{S1}}},"Geometria":{{{Quadrado(-17.7925)}}},"MediaSensoresSecao":[{{{Valor(1, 1, 6.5f)}}}]},
                                             {"IdentidadeSessao":{{{S3}}},"Geometria":{{{Quadrado(-17.8013)}}},"MediaSensoresSecao":[{{{Valor(2, 1, 200)}}},{{{Valor(2, 2, 700)}}}]}],
           "TelemetriasIntermitentes": [{{{Registro(S1, Valor(1, 1, 8))}}}],
@@ -172,6 +175,9 @@ public class MapaTrabalhoTests
             mapa.ListaLegenda.Select(l => (l.ValorDe, MathF.Round(l.ValorAte, 2), l.Percentual, l.Quantidade)));
         Assert.All(mapa.ListaLegenda, l => Assert.InRange(l.Total, 0.011f, 0.013f));
         Assert.Equal([0xFF0000FFu, 0xFFFF0000u], mapa.ListaLegenda.Select(l => l.Cor.Value));
+        // A colour set again reaches the legend's brush.
+        mapa.ListaLegenda[0].Cor = Color.Create(255, 17, 34, 51);
+        Assert.Equal(Avalonia.Media.Color.FromArgb(255, 17, 34, 51), ((Avalonia.Media.SolidColorBrush)mapa.ListaLegenda[0].CorLegenda).Color);
 
         mapa.TipoDesvioLegenda = "2";
         Assert.Equal(195f, mapa.ListaLegenda[0].ValorAte);
@@ -281,6 +287,14 @@ public class MapaTrabalhoTests
         sessao.Assentar();
         Assert.False(mapa.SessoesDeTrabalho[0].IsChecked);
         Assert.Equal([("Area Trabalhada: ", "2 ha")], Linhas(mapa));
+
+        // Without legend classes a kind keeps its own colour: at its alpha, 128, while checked, and 90 less when not.
+        using var outra = new SessaoDeTeste(Dados);
+        var pulverizacao = AbrirMapa(outra, "Pulverizacao", "Pulverizar talhão 4");
+        Assert.Equal(128, Camada(pulverizacao, 2).ColecaoTelemetriaContinua.Legenda!.GetRanges().Single().Color.Alpha);
+        pulverizacao.SessoesDeTrabalho[0].IsChecked = false;
+        outra.Assentar();
+        Assert.Equal(38, Camada(pulverizacao, 2).ColecaoTelemetriaContinua.Legenda!.GetRanges().Single().Color.Alpha);
     }
 
     [Fact]
@@ -293,13 +307,13 @@ public class MapaTrabalhoTests
         mapa.ComandoReplay.Execute(null);
         var copia = mapa.DispositivosTrabalhandoPorAplicacao[1];
         Assert.Empty(copia.ColecaoTelemetriaContinua.Telemetrias);
-        // One point a second: the continuous point comes first, the summarized one a second later.
+        // One point a second, each added once: the continuous points come first, the summarized one a second later.
         Esperar(sessao, () => copia.ColecaoTelemetriaContinua.Telemetrias.Any());
         Assert.Empty(copia.ColecaoTelemetriaContinuaResumida.Telemetrias);
 
         Esperar(sessao, () => copia.ColecaoTelemetriaContinuaResumida.Telemetrias.Any());
         Assert.Equal(2, mapa.DispositivosTrabalhandoPorAplicacao.Count);
-        Assert.Equal((1, 1), (copia.ColecaoTelemetriaContinua.Telemetrias.Count(), copia.ColecaoTelemetriaContinuaResumida.Telemetrias.Count()));
+        Assert.Equal((2, 1), (copia.ColecaoTelemetriaContinua.Telemetrias.Count(), copia.ColecaoTelemetriaContinuaResumida.Telemetrias.Count()));
         Assert.Equal(mapa.DispositivosTrabalhandoPorAplicacao[0].Identidade, copia.Identidade);
     }
 
