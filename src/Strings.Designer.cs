@@ -586,7 +586,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao {
         /// </summary>
         public static string TipoAplicacao {
             get {
-                return ResourceManager.GetString("TiposAplicacao", resourceCulture);
+                return ResourceManager.GetString("TipoAplicacao", resourceCulture);
             }
         }
         

@@ -27,6 +27,8 @@ using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Eventos;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.TrabalhosPorAplicacao;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.TrabalhosPorAplicacao.Dados;
 using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho;
+using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
 using Solribex.Presentation.View;
 using Solribex.Presentation.View.UseCase;
 using Solribex.Threading;
@@ -791,7 +793,10 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 			 
 		informacaoDispositivo ??= await modeloApresentacaoConfig.InformacoesDispositivo().WithSync();
 		if (informacaoDispositivo is null)
+		{
+			EstaAtualizandoTrabalho = false;
 			return;
+		}
 
 		idTodosTrabalhos = [];
 
@@ -818,6 +823,11 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 						trabalhos?.Add(trabalhoPorAplicacao.Identidade.IdentidadeTrabalho);
 				}
 				else if (DispositivoSelecionado is null)
+					trabalhos?.Add(trabalhoPorAplicacao.Identidade.IdentidadeTrabalho);
+				// With a device selected, a job is listed when one of its sessions was applied by that device.
+				else if ((await bus.Send(new ObterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao(informacaoDispositivo.Identidade, trabalhoPorAplicacao.Identidade, 0, int.MaxValue, false)).WithSync())
+					.TryGetValue(out PaginaResultado<SessaoDeTrabalho>? paginaSessoes, out _)
+					&& paginaSessoes.Itens.Any(s => s.Identidade.IdentidadeDispositivoAplicando.IdentidadeDispositivo == DispositivoSelecionado.Identidade))
 					trabalhos?.Add(trabalhoPorAplicacao.Identidade.IdentidadeTrabalho);
 			}
 
@@ -855,8 +865,13 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		if (informacaoDispositivo != null)
 		{
 			Result<Cliente, AvisosCliente> obterCliente = await bus.Send(new ObterCliente(informacaoDispositivo.Identidade, informacaoDispositivo.IdentidadeCliente)).WithSync();
+			// A failed client query ends the load here; the flag is cleared so later notifications
+			// still reload.
 			if (!obterCliente.TryGetValue(out Cliente? cliente, out AvisosCliente _))
-				return; ;
+			{
+				EstaAtualizandoTrabalho = false;
+				return;
+			}
 
 			// Order matters. A planning's position in this list is compared with the job's stored
 			// planning value when filtering and when the planning name is shown.
@@ -885,6 +900,10 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 			// Clears the loaded jobs before the filter reset reloads them.
 			Trabalhos = null;
 			ExecuteLimparFilter();
+		}
+		else
+		{
+			EstaAtualizandoTrabalho = false;
 		}
 	}
 

@@ -80,8 +80,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Servicos
             // A non-positive size falls back to 5, which keeps TotalPaginas from dividing by zero.
             if (itensPorPagina <= 0) ItensPorPagina = 5;
             else ItensPorPagina = itensPorPagina;
-            // Only DefinePaginaCorrente updates PrimeiraPagina and UltimaPagina.
-            PaginaAtual = 1;
+            // Back to the first page, with PrimeiraPagina and UltimaPagina set for it.
+            DefinePaginaCorrente(1);
         }
     }
 }

@@ -31,6 +31,11 @@ public class BaseTests
         Assert.Equal(1, paginacao.PaginaAtual);
         Assert.True(paginacao.PrimeiraPagina);
         Assert.Equal([1, 2, 3, 4, 5], paginacao.ListaPaginaAtual);
+
+        // A new page size goes back to the first page, with its flags.
+        paginacao.DefinePaginaCorrente(3);
+        paginacao.DefineItensPorPagina(4);
+        Assert.Equal((1, true, false), (paginacao.PaginaAtual, paginacao.PrimeiraPagina, paginacao.UltimaPagina));
     }
 
     [Fact]
@@ -46,6 +51,7 @@ public class BaseTests
     public void Strings_le_o_texto_do_recurso()
     {
         Assert.Equal("Área Trabalhada", Strings.AreaTrabalhada);
+        Assert.Equal("Tipo aplicação", Strings.TipoAplicacao);
     }
 
     [Fact]

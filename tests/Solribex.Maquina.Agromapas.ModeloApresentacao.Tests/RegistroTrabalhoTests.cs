@@ -1,4 +1,5 @@
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Windows.Input;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.RegistroTrabalho;
@@ -74,6 +75,15 @@ public class RegistroTrabalhoTests
         Executar(sessao, registro.ComandoBuscarTrabalhos);
 
         Assert.Equal(["Campo D", "Talhão C"], Nomes(registro).Order());
+
+        // A device lists the jobs of the type with a session it applied.
+        sessao.Carregar(JsonSerializer.Serialize(new { SessoesDeTrabalho = new[] { new {
+            Identidade = new { IdentidadeDispositivoAplicando = new { IdentidadeDispositivo = new { Valor = 2 } }, DataInicio = D("01-21") },
+            IdentidadeTrabalhoPorAplicacao = new { IdentidadeTrabalho = Id(Padrao[2]), IdentidadeTipoAplicacao = new { Valor = 1 } } } } }));
+        registro.IdentidadeTipoAplicativoSelecionado = "Veiculo";
+        registro.DispositivoSelecionado = registro.ListaDispositivos[0];
+        Executar(sessao, registro.ComandoBuscarTrabalhos);
+        Assert.Equal(["Talhão B"], Nomes(registro));
     }
 
     [Fact]
@@ -204,6 +214,15 @@ public class RegistroTrabalhoTests
         _ = sessao.Hospedagem.DefinirConexao(true);
         sessao.Assentar();
         Assert.Equal("Solo arado", registro.Planejamentos[3]);
+
+        // Opened without the client, the screen pages nothing and still reloads on the next job event.
+        var semCliente = JsonNode.Parse(Dados())!.AsObject();
+        semCliente.Remove("Clientes");
+        using var outra = new SessaoDeTeste(semCliente.ToJsonString());
+        var vazio = outra.AbrirRegistro<ModeloApresentacaoRegistroTrabalho>();
+        Executar(outra, vazio.ComandoProximaPagina);
+        outra.Carregar(Dados([.. Padrao, (3, 1, "Novo", D("06-01"), D("06-02"), [1])]));
+        Assert.Equal(["Novo", "Talhão A", "Talhão B", "Talhão C"], Nomes(vazio));
     }
 
     [Fact]
