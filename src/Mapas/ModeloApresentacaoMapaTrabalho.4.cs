@@ -3,8 +3,6 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.Legendas;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Eventos;
-using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinua.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinuaResumida.Dados;
 using Solribex.Presentation.View.UseCase;
 using Solribex.Threading;
 using TiposAplicacao = Solribex.Maquina.Cadastro.DominioControlador.Mensagens.ModuloBase.TiposAplicacao;
