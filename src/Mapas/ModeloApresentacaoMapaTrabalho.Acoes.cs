@@ -166,28 +166,28 @@ public partial class ModeloApresentacaoMapaTrabalho
 
         if (IdentidadeTipoAplicacaoAtual == TiposAplicacao.FabricaIdentidadeTipoAplicacao.Veiculo)
         {
-            calculadorIndicador = new FabricaCalculadoraIndocadoresVeiculos();
+            calculadorIndicador = new FabricaCalculadoraIndicadoresVeiculos();
         }
 
         if (IdentidadeTipoAplicacaoAtual == TiposAplicacao.FabricaIdentidadeTipoAplicacao.Fertil)
         {
-            calculadorIndicador = new FabricaCalculadoraIndocadoresFertil();
+            calculadorIndicador = new FabricaCalculadoraIndicadoresFertil();
         }
 
         if (IdentidadeTipoAplicacaoAtual == TiposAplicacao.FabricaIdentidadeTipoAplicacao.Silvicultura)
         {
-            calculadorIndicador = new FabricaCalculadoraIndocadoresSilvicultura();
+            calculadorIndicador = new FabricaCalculadoraIndicadoresSilvicultura();
         }
 
         if (IdentidadeTipoAplicacaoAtual == TiposAplicacao.FabricaIdentidadeTipoAplicacao.Pulverizacao)
         {
-            calculadorIndicador = new FabricaCalculadoraIndocadoresPulverizacao();
+            calculadorIndicador = new FabricaCalculadoraIndicadoresPulverizacao();
         }
 
         if (IdentidadeTipoAplicacaoAtual == TiposAplicacao.FabricaIdentidadeTipoAplicacao.ColheitaFlorestal ||
             IdentidadeTipoAplicacaoAtual == TiposAplicacao.FabricaIdentidadeTipoAplicacao.Colheita)
         {
-            calculadorIndicador = new FabricaCalculadoraIndocadoresColheitaFlorestal();
+            calculadorIndicador = new FabricaCalculadoraIndicadoresColheitaFlorestal();
         }
 
         if (calculadorIndicador != null)

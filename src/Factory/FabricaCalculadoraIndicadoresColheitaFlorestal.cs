@@ -5,14 +5,16 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Factory;
+
 /// <summary>
-/// Factory for the silviculture indicator calculator, which makes a new instance per call.
+/// Factory that makes a new forest-harvest indicator calculator on every call, so no calculator
+/// state is shared between callers.
 /// </summary>
-internal sealed class FabricaCalculadoraIndocadoresSilvicultura : FabricaCalculadoraIndicadores
+internal sealed class FabricaCalculadoraIndicadoresColheitaFlorestal : FabricaCalculadoraIndicadores
 {
     /// <summary>
-    /// Returns a new calculator each call, so earlier runs leave no state.
+    /// Returns a fresh instance each time, and the caller owns it.
     /// </summary>
     public override ICalculadoraIndicadores FactoryMethod()
-        => new CalculadorIndicadorSilvicultura();
+        => new CalculadorIndicadorColheitaFlorestal();
 }

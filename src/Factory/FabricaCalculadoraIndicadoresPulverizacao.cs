@@ -5,14 +5,15 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Factory;
+
 /// <summary>
-/// Factory for the fertilizer-operation indicator calculator, which makes a new instance per call.
+/// Factory for the spraying indicator calculator, which makes a new instance per call.
 /// </summary>
-internal sealed class FabricaCalculadoraIndocadoresFertil : FabricaCalculadoraIndicadores
+internal sealed class FabricaCalculadoraIndicadoresPulverizacao : FabricaCalculadoraIndicadores
 {
     /// <summary>
-    /// Nothing is cached here, so any state from the last calculation never carries over.
+    /// Returns a new calculator each call, and the caller owns it.
     /// </summary>
     public override ICalculadoraIndicadores FactoryMethod()
-        => new CalculadorIndicadorFertil();
+        => new CalculadorIndicadorPulverizacao();
 }

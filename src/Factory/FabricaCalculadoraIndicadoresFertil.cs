@@ -5,15 +5,14 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Factory;
-
 /// <summary>
-/// Factory for the spraying indicator calculator, which makes a new instance per call.
+/// Factory for the fertilizer-operation indicator calculator, which makes a new instance per call.
 /// </summary>
-internal sealed class FabricaCalculadoraIndocadoresPulverizacao : FabricaCalculadoraIndicadores
+internal sealed class FabricaCalculadoraIndicadoresFertil : FabricaCalculadoraIndicadores
 {
     /// <summary>
-    /// Returns a new calculator each call, and the caller owns it.
+    /// Nothing is cached here, so any state from the last calculation never carries over.
     /// </summary>
     public override ICalculadoraIndicadores FactoryMethod()
-        => new CalculadorIndicadorPulverizacao();
+        => new CalculadorIndicadorFertil();
 }

@@ -5,16 +5,14 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Factory;
-
 /// <summary>
-/// Factory that makes a new forest-harvest indicator calculator on every call, so no calculator
-/// state is shared between callers.
+/// Factory for the silviculture indicator calculator, which makes a new instance per call.
 /// </summary>
-internal sealed class FabricaCalculadoraIndocadoresColheitaFlorestal : FabricaCalculadoraIndicadores
+internal sealed class FabricaCalculadoraIndicadoresSilvicultura : FabricaCalculadoraIndicadores
 {
     /// <summary>
-    /// Returns a fresh instance each time, and the caller owns it.
+    /// Returns a new calculator each call, so earlier runs leave no state.
     /// </summary>
     public override ICalculadoraIndicadores FactoryMethod()
-        => new CalculadorIndicadorColheitaFlorestal();
+        => new CalculadorIndicadorSilvicultura();
 }

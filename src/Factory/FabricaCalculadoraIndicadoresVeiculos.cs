@@ -9,7 +9,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Factory;
 /// <summary>
 /// Factory for the vehicle indicator calculator, which makes a new instance per call.
 /// </summary>
-internal sealed class FabricaCalculadoraIndocadoresVeiculos : FabricaCalculadoraIndicadores
+internal sealed class FabricaCalculadoraIndicadoresVeiculos : FabricaCalculadoraIndicadores
 {
     /// <summary>
     /// Each call makes an independent calculator.
