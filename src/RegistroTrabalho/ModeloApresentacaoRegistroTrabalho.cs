@@ -134,17 +134,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoBuscarTrabalhos
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand cx = default!;
+	private ICommand comandoBuscarTrabalhos = default!;
 
 	public ICommand ComandoBuscarTrabalhos
 	{
-		get => this.cx;
+		get => this.comandoBuscarTrabalhos;
 		private set
 		{
-			if (Equals(this.cx, value))
+			if (Equals(this.comandoBuscarTrabalhos, value))
 				return;
 
-			this.cx = value;
+			this.comandoBuscarTrabalhos = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -154,17 +154,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoAbrirMapa
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand cy = default!;
+	private ICommand comandoAbrirMapa = default!;
 
 	public ICommand ComandoAbrirMapa
 	{
-		get => this.cy;
+		get => this.comandoAbrirMapa;
 		private set
 		{
-			if (Equals(this.cy, value))
+			if (Equals(this.comandoAbrirMapa, value))
 				return;
 
-			this.cy = value;
+			this.comandoAbrirMapa = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -174,17 +174,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoPaginaAnterior
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand cz = default!;
+	private ICommand comandoPaginaAnterior = default!;
 
 	public ICommand ComandoPaginaAnterior
 	{
-		get => this.cz;
+		get => this.comandoPaginaAnterior;
 		private set
 		{
-			if (Equals(this.cz, value))
+			if (Equals(this.comandoPaginaAnterior, value))
 				return;
 
-			this.cz = value;
+			this.comandoPaginaAnterior = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -194,17 +194,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoProximaPagina
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand da = default!;
+	private ICommand comandoProximaPagina = default!;
 
 	public ICommand ComandoProximaPagina
 	{
-		get => this.da;
+		get => this.comandoProximaPagina;
 		private set
 		{
-			if (Equals(this.da, value))
+			if (Equals(this.comandoProximaPagina, value))
 				return;
 
-			this.da = value;
+			this.comandoProximaPagina = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -214,17 +214,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoPrimeiraPagina
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand db = default!;
+	private ICommand comandoPrimeiraPagina = default!;
 
 	public ICommand ComandoPrimeiraPagina
 	{
-		get => this.db;
+		get => this.comandoPrimeiraPagina;
 		private set
 		{
-			if (Equals(this.db, value))
+			if (Equals(this.comandoPrimeiraPagina, value))
 				return;
 
-			this.db = value;
+			this.comandoPrimeiraPagina = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -234,17 +234,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoUltimaPagina
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand dc = default!;
+	private ICommand comandoUltimaPagina = default!;
 
 	public ICommand ComandoUltimaPagina
 	{
-		get => this.dc;
+		get => this.comandoUltimaPagina;
 		private set
 		{
-			if (Equals(this.dc, value))
+			if (Equals(this.comandoUltimaPagina, value))
 				return;
 
-			this.dc = value;
+			this.comandoUltimaPagina = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -254,17 +254,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoVoltar
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand dd = default!;
+	private ICommand comandoVoltar = default!;
 
 	public ICommand ComandoVoltar
 	{
-		get => this.dd;
+		get => this.comandoVoltar;
 		private set
 		{
-			if (Equals(this.dd, value))
+			if (Equals(this.comandoVoltar, value))
 				return;
 
-			this.dd = value;
+			this.comandoVoltar = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -274,17 +274,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ComandoLimparFilter
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ICommand de = default!;
+	private ICommand comandoLimparFilter = default!;
 
 	public ICommand ComandoLimparFilter
 	{
-		get => this.de;
+		get => this.comandoLimparFilter;
 		private set
 		{
-			if (Equals(this.de, value))
+			if (Equals(this.comandoLimparFilter, value))
 				return;
 
-			this.de = value;
+			this.comandoLimparFilter = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -298,7 +298,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	/// stay identical to ListaTiposAplicacoes.
 	/// </summary>
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ObservableCollection<KeyValuePair<IdentidadeTipoAplicacao, String>> df = [
+	private ObservableCollection<KeyValuePair<IdentidadeTipoAplicacao, String>> listaTiposAplicacoesObjects = [
 	KeyValuePair.Create(FabricaIdentidadeTipoAplicacao.ColheitaFlorestal, "ColheitaFlorestal"),
 	KeyValuePair.Create(FabricaIdentidadeTipoAplicacao.Fertil, "Fertil"),
 	KeyValuePair.Create(FabricaIdentidadeTipoAplicacao.Formiga, "Formiga"),
@@ -311,13 +311,13 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 
 	public ObservableCollection<KeyValuePair<IdentidadeTipoAplicacao, String>> ListaTiposAplicacoesObjects
 	{
-		get => this.df;
+		get => this.listaTiposAplicacoesObjects;
 		private set
 		{
-			if (Equals(this.df, value))
+			if (Equals(this.listaTiposAplicacoesObjects, value))
 				return;
 
-			this.df = value;
+			this.listaTiposAplicacoesObjects = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -327,7 +327,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ListaTiposAplicacoes
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ObservableCollection<String> dg = [
+	private ObservableCollection<String> listaTiposAplicacoes = [
 	"ColheitaFlorestal",
 	"Fertil",
 	"Formiga",
@@ -340,13 +340,13 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 
 	public ObservableCollection<String> ListaTiposAplicacoes
 	{
-		get => this.dg;
+		get => this.listaTiposAplicacoes;
 		private set
 		{
-			if (Equals(this.dg, value))
+			if (Equals(this.listaTiposAplicacoes, value))
 				return;
 
-			this.dg = value;
+			this.listaTiposAplicacoes = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -356,17 +356,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region Dispositivos
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ReadOnlyCollection<Dispositivo> dh = default!;
+	private ReadOnlyCollection<Dispositivo> dispositivos = default!;
 
 	public ReadOnlyCollection<Dispositivo> Dispositivos
 	{
-		get => this.dh;
+		get => this.dispositivos;
 		private set
 		{
-			if (Equals(this.dh, value))
+			if (Equals(this.dispositivos, value))
 				return;
 
-			this.dh = value;
+			this.dispositivos = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -376,17 +376,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region Trabalhos
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ReadOnlyCollection<Trabalho> di = default!;
+	private ReadOnlyCollection<Trabalho> trabalhos = default!;
 
 	public ReadOnlyCollection<Trabalho> Trabalhos
 	{
-		get => this.di;
+		get => this.trabalhos;
 		private set
 		{
-			if (Equals(this.di, value))
+			if (Equals(this.trabalhos, value))
 				return;
 
-			this.di = value;
+			this.trabalhos = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -396,17 +396,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region DataInicial
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private DateTime dj = new(DateTime.Now.Year - 1, 1, 1);
+	private DateTime dataInicial = new(DateTime.Now.Year - 1, 1, 1);
 
 	public DateTime DataInicial
 	{
-		get => this.dj;
+		get => this.dataInicial;
 		set
 		{
-			if (object.Equals(this.dj, value))
+			if (object.Equals(this.dataInicial, value))
 				return;
 
-			this.dj = value;
+			this.dataInicial = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -416,17 +416,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region DataFinal
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private DateTime dk = CoarseSolribexEpochDateTime.MaxDate.ToDateTime();
+	private DateTime dataFinal = CoarseSolribexEpochDateTime.MaxDate.ToDateTime();
 
 	public DateTime DataFinal
 	{
-		get => this.dk;
+		get => this.dataFinal;
 		set
 		{
-			if (object.Equals(this.dk, value))
+			if (object.Equals(this.dataFinal, value))
 				return;
 
-			this.dk = value;
+			this.dataFinal = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -436,17 +436,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region IdentidadeTipoAplicativoSelecionado
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private String dl = "Veiculo";
+	private String identidadeTipoAplicativoSelecionado = "Veiculo";
 
 	public String IdentidadeTipoAplicativoSelecionado
 	{
-		get => this.dl;
+		get => this.identidadeTipoAplicativoSelecionado;
 		set
 		{
-			if (string.Equals(this.dl, value))
+			if (string.Equals(this.identidadeTipoAplicativoSelecionado, value))
 				return;
 
-			this.dl = value;
+			this.identidadeTipoAplicativoSelecionado = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -456,17 +456,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region TrabalhoSelecionado
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private Trabalho dm = default!;
+	private Trabalho trabalhoSelecionado = default!;
 
 	public Trabalho TrabalhoSelecionado
 	{
-		get => this.dm;
+		get => this.trabalhoSelecionado;
 		set
 		{
-			if (Equals(this.dm, value))
+			if (Equals(this.trabalhoSelecionado, value))
 				return;
 
-			this.dm = value;
+			this.trabalhoSelecionado = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -476,17 +476,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ListaTrabalho
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ReadOnlyCollection<TrabalhoDadosGrid> dn = default!;
+	private ReadOnlyCollection<TrabalhoDadosGrid> listaTrabalho = default!;
 
 	public ReadOnlyCollection<TrabalhoDadosGrid> ListaTrabalho
 	{
-		get => this.dn;
+		get => this.listaTrabalho;
 		set
 		{
-			if (Equals(this.dn, value))
+			if (Equals(this.listaTrabalho, value))
 				return;
 
-			this.dn = value;
+			this.listaTrabalho = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -496,17 +496,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ListaAnos
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ReadOnlyCollection<Int32> dp = default!;
+	private ReadOnlyCollection<Int32> listaAnos = default!;
 
 	public ReadOnlyCollection<Int32> ListaAnos
 	{
-		get => this.dp;
+		get => this.listaAnos;
 		private set
 		{
-			if (Equals(this.dp, value))
+			if (Equals(this.listaAnos, value))
 				return;
 
-			this.dp = value;
+			this.listaAnos = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -516,17 +516,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ListaPlanejamentos
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ReadOnlyCollection<string> dq = default!;
+	private ReadOnlyCollection<string> listaPlanejamentos = default!;
 
 	public ReadOnlyCollection<string> ListaPlanejamentos
 	{
-		get => this.dq;
+		get => this.listaPlanejamentos;
 		set
 		{
-			if (Equals(this.dq, value))
+			if (Equals(this.listaPlanejamentos, value))
 				return;
 
-			this.dq = value;
+			this.listaPlanejamentos = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -536,17 +536,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region ListaDispositivos
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ReadOnlyCollection<Dispositivo> dr = default!;
+	private ReadOnlyCollection<Dispositivo> listaDispositivos = default!;
 
 	public ReadOnlyCollection<Dispositivo> ListaDispositivos
 	{
-		get => this.dr;
+		get => this.listaDispositivos;
 		set
 		{
-			if (Equals(this.dr, value))
+			if (Equals(this.listaDispositivos, value))
 				return;
 
-			this.dr = value;
+			this.listaDispositivos = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -556,17 +556,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region AnoSelecionado
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private System.Int32 ds;
+	private System.Int32 anoSelecionado;
 
 	public System.Int32 AnoSelecionado
 	{
-		get => this.ds;
+		get => this.anoSelecionado;
 		set
 		{
-			if (this.ds.Equals(value))
+			if (this.anoSelecionado.Equals(value))
 				return;
 
-			this.ds = value;
+			this.anoSelecionado = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -576,17 +576,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region PlanejamentoSelecionado
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private String dt = string.Empty;
+	private String planejamentoSelecionado = string.Empty;
 
 	public String PlanejamentoSelecionado
 	{
-		get => this.dt;
+		get => this.planejamentoSelecionado;
 		set
 		{
-			if (string.Equals(this.dt, value))
+			if (string.Equals(this.planejamentoSelecionado, value))
 				return;
 
-			this.dt = value;
+			this.planejamentoSelecionado = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -596,17 +596,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region DispositivoSelecionado
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private Dispositivo du = default!;
+	private Dispositivo dispositivoSelecionado = default!;
 
 	public Dispositivo DispositivoSelecionado
 	{
-		get => this.du;
+		get => this.dispositivoSelecionado;
 		set
 		{
-			if (Equals(this.du, value))
+			if (Equals(this.dispositivoSelecionado, value))
 				return;
 
-			this.du = value;
+			this.dispositivoSelecionado = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -616,17 +616,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region NomeTrabalhoProcurar
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private System.String dv = string.Empty;
+	private System.String nomeTrabalhoProcurar = string.Empty;
 
 	public System.String NomeTrabalhoProcurar
 	{
-		get => this.dv;
+		get => this.nomeTrabalhoProcurar;
 		set
 		{
-			if (string.Equals(this.dv, value))
+			if (string.Equals(this.nomeTrabalhoProcurar, value))
 				return;
 
-			this.dv = value;
+			this.nomeTrabalhoProcurar = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -636,17 +636,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region TotalRegistros
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private Int32 dw;
+	private Int32 totalRegistros;
 
 	public Int32 TotalRegistros
 	{
-		get => this.dw;
+		get => this.totalRegistros;
 		private set
 		{
-			if (this.dw.Equals(value))
+			if (this.totalRegistros.Equals(value))
 				return;
 
-			this.dw = value;
+			this.totalRegistros = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -656,17 +656,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region PaginaAtual
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private Int32 dx;
+	private Int32 paginaAtual;
 
 	public Int32 PaginaAtual
 	{
-		get => this.dx;
+		get => this.paginaAtual;
 		private set
 		{
-			if (this.dx.Equals(value))
+			if (this.paginaAtual.Equals(value))
 				return;
 
-			this.dx = value;
+			this.paginaAtual = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -676,17 +676,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region RegistrosPorPagina
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private Int32 dy = 10;
+	private Int32 registrosPorPagina = 10;
 
 	public Int32 RegistrosPorPagina
 	{
-		get => this.dy;
+		get => this.registrosPorPagina;
 		set
 		{
-			if (this.dy.Equals(value))
+			if (this.registrosPorPagina.Equals(value))
 				return;
 
-			this.dy = value;
+			this.registrosPorPagina = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -696,17 +696,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region QuantidadeRegistros
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private ObservableCollection<int> dz = [5, 6, 7, 8, 9, 10, 50, 100, 500];
+	private ObservableCollection<int> quantidadeRegistros = [5, 6, 7, 8, 9, 10, 50, 100, 500];
 
 	public ObservableCollection<int> QuantidadeRegistros
 	{
-		get => this.dz;
+		get => this.quantidadeRegistros;
 		private set
 		{
-			if (Equals(this.dz, value))
+			if (Equals(this.quantidadeRegistros, value))
 				return;
 
-			this.dz = value;
+			this.quantidadeRegistros = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -716,17 +716,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region PrimeiraPagina
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private System.Boolean ea;
+	private System.Boolean primeiraPagina;
 
 	public System.Boolean PrimeiraPagina
 	{
-		get => this.ea;
+		get => this.primeiraPagina;
 		private set
 		{
-			if (this.ea.Equals(value))
+			if (this.primeiraPagina.Equals(value))
 				return;
 
-			this.ea = value;
+			this.primeiraPagina = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -736,17 +736,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region UltimaPagina
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private System.Boolean eb;
+	private System.Boolean ultimaPagina;
 
 	public System.Boolean UltimaPagina
 	{
-		get => this.eb;
+		get => this.ultimaPagina;
 		private set
 		{
-			if (this.eb.Equals(value))
+			if (this.ultimaPagina.Equals(value))
 				return;
 
-			this.eb = value;
+			this.ultimaPagina = value;
 			this.OnPropertyChanged();
 		}
 	}
@@ -756,17 +756,17 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	#region EstaAtualizandoTrabalho
 
 	[DebuggerBrowsable(DebuggerBrowsableState.Never)]
-	private System.Boolean ec;
+	private System.Boolean estaAtualizandoTrabalho;
 
 	public System.Boolean EstaAtualizandoTrabalho
 	{
-		get => this.ec;
+		get => this.estaAtualizandoTrabalho;
 		set
 		{
-			if (this.ec.Equals(value))
+			if (this.estaAtualizandoTrabalho.Equals(value))
 				return;
 
-			this.ec = value;
+			this.estaAtualizandoTrabalho = value;
 			this.OnPropertyChanged();
 		}
 	}
