@@ -17,11 +17,11 @@ public partial class ModeloApresentacaoMapaTrabalho
         // Snapshot of the devices. The loop below appends to DispositivosTrabalhandoPorAplicacao,
         // and enumerating that collection directly while adding to it would throw. Only the
         // devices present at the start are replayed.
-        var lista = new List<DispositivoTrabalhandoPorAplicacao>(DispositivosTrabalhandoPorAplicacao);
+        var dispositivosIniciais = new List<DispositivoTrabalhandoPorAplicacao>(DispositivosTrabalhandoPorAplicacao);
 
         SessoesDeTrabalho.Clear();
 
-        foreach (var dispositivoTrabalhandoPorAppl in lista)
+        foreach (var dispositivoTrabalhandoPorAppl in dispositivosIniciais)
         {
             // Each replayed device is appended as a new entry, so from here on Count - 1 indexes
             // the copy just added. The source entries stay in the collection.
@@ -106,7 +106,7 @@ public partial class ModeloApresentacaoMapaTrabalho
 
         // Only the first entry of each sensor group is taken, and a sensor already listed by
         // Identidade is not added twice.
-        foreach (var sensorLista in listaSensores)
+        foreach (var sensorLista in valoresPorSensor)
         {
             var sensor = sensorLista.Value.FirstOrDefault();
 
@@ -140,13 +140,13 @@ public partial class ModeloApresentacaoMapaTrabalho
             ListaLegenda.Clear();
             // ListaLegenda was already cleared, so a non-numeric tipoDesvio leaves it empty and
             // keeps the default titles.
-            if (int.TryParse(this.tipoDesvio, out var result))
+            if (int.TryParse(this.tipoDesvio, out var codigoDesvio))
             {
                 // 1 gives 33.33 %, 2 gives 5 %, and any other integer gives 10 %.
-                double percentual = result == 1 ? 33.33 : result == 2 ? 5 : 10;
-                var listaLegenda = await calculadoraLegendas.Calcular(SensorSelecionado,
-                    listaSensores[SensorSelecionado.Identidade], percentual, TipoLegendaSelecionada).WithSync();
-                foreach (var item in listaLegenda)
+                double percentual = codigoDesvio == 1 ? 33.33 : codigoDesvio == 2 ? 5 : 10;
+                var legendasCalculadas = await calculadoraLegendas.Calcular(SensorSelecionado,
+                    valoresPorSensor[SensorSelecionado.Identidade], percentual, TipoLegendaSelecionada).WithSync();
+                foreach (var item in legendasCalculadas)
                 {
                     ListaLegenda.Add(item.Value);
                 }

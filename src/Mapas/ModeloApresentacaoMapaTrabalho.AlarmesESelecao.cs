@@ -310,12 +310,12 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
         
         // Copies the device's checked state to every session whose applying device has the same
         // identity.
-        if (sender is DispositivoItem dis)
+        if (sender is DispositivoItem dispositivoItem)
         {
             (from s in SessoesDeTrabalho
                 where s.SessaoDeTrabalho.Identidade.IdentidadeDispositivoAplicando.IdentidadeDispositivo ==
-                      dis.Dispositivo.Identidade
-                select s).ToList().ForEach(s => s.IsChecked = dis.IsChecked);
+                      dispositivoItem.Dispositivo.Identidade
+                select s).ToList().ForEach(s => s.IsChecked = dispositivoItem.IsChecked);
         }
 
         EstaProcessando = true;
@@ -337,11 +337,11 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
         
         await UpdateSectionWorks().WithSync();
 
-        // EstaProcessando is still true here, so device boxes changed by AutocheckDevide are not
+        // EstaProcessando is still true here, so device boxes changed by AutocheckDevice are not
         // pushed back to the sessions by DispositivoItem_PropertyChanged.
         for (var i = 0; i < ListaDispositivo.Count; i++)
         {
-            AutocheckDevide(ListaDispositivo[i]);
+            AutocheckDevice(ListaDispositivo[i]);
         }
 
         EstaProcessando = false;
@@ -352,23 +352,23 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
     /// are. With a mix it keeps its state. A device with no sessions passes both tests and ends
     /// unchecked.
     /// </summary>
-    private void AutocheckDevide(DispositivoItem dis)
+    private void AutocheckDevice(DispositivoItem dispositivoItem)
     {
-        var igual = (from s in SessoesDeTrabalho
+        var sessoesDoDispositivo = (from s in SessoesDeTrabalho
             where s.SessaoDeTrabalho.Identidade.IdentidadeDispositivoAplicando.IdentidadeDispositivo ==
-                  dis.Dispositivo.Identidade
+                  dispositivoItem.Dispositivo.Identidade
             select s);
         
-        var checkAll = igual.All(c => c.IsChecked);
+        var checkAll = sessoesDoDispositivo.All(c => c.IsChecked);
         if (checkAll)
         {
-            dis.IsChecked = true;
+            dispositivoItem.IsChecked = true;
         }
 
-        var checkNone = igual.All(c => !c.IsChecked);
+        var checkNone = sessoesDoDispositivo.All(c => !c.IsChecked);
         if (checkNone)
         {
-            dis.IsChecked = false;
+            dispositivoItem.IsChecked = false;
         }
     }
 

@@ -130,9 +130,9 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                 // The offset is page times page size. For example, page 2 with size 100 asks for
                 // items 200 to 299. A retry re-requests the same page because the page number only
                 // advances after a page succeeds.
-                var consultatSessoesDeTrabalho = await bus.Send(new ObterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao(informacaoDispositivo.Identidade, trabalhoPorAplicacao.Identidade, currentPage * pageSize, pageSize, isOnline));
+                var consultaSessoesDeTrabalho = await bus.Send(new ObterTodasSessoesDeTrabalhoPorTrabalhoPorAplicacao(informacaoDispositivo.Identidade, trabalhoPorAplicacao.Identidade, currentPage * pageSize, pageSize, isOnline));
               
-                if (!consultatSessoesDeTrabalho.TryGetValue(out var sessoesDeTrabalho, out var avisosSessaoDeTrabalho))
+                if (!consultaSessoesDeTrabalho.TryGetValue(out var sessoesDeTrabalho, out var avisosSessaoDeTrabalho))
                 {
                     await Log("Erro ao obter sessoes de trabalho: " + Enum.GetName(avisosSessaoDeTrabalho));
 
@@ -203,15 +203,15 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                     telemetriasResumidas.TryGetValue(identidadeSessaoTrabalho, out var telemetriaContinuaResumida);
 
 
-                    telemetriasIntermitente.TryGetValue(identidadeSessaoTrabalho, out var telemetriIntermitente);
+                    telemetriasIntermitente.TryGetValue(identidadeSessaoTrabalho, out var telemetriaIntermitente);
 
-                    telemetriasIntermitenteResumida.TryGetValue(identidadeSessaoTrabalho, out var telemetriIntermitenteResumida);
-
-
-                    telemetriasPontual.TryGetValue(identidadeSessaoTrabalho, out var telemetriaPontal);
+                    telemetriasIntermitenteResumida.TryGetValue(identidadeSessaoTrabalho, out var telemetriaIntermitenteResumida);
 
 
-                    telemetriasPontualResumida.TryGetValue(identidadeSessaoTrabalho, out var telemetriaPontalResumida);
+                    telemetriasPontual.TryGetValue(identidadeSessaoTrabalho, out var telemetriaPontual);
+
+
+                    telemetriasPontualResumida.TryGetValue(identidadeSessaoTrabalho, out var telemetriaPontualResumida);
 
 
                     alarmesContinuo.TryGetValue(identidadeSessaoTrabalho, out var apontamentoAlarmeContinua);
@@ -225,19 +225,19 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                     // way.
                     telemetriaContinua ??= Array.Empty<TelemetriaContinuaGeometria>();
                     telemetriaContinuaResumida ??= Array.Empty<TelemetriaContinuaResumidaGeometria>();
-                    telemetriIntermitente ??= Array.Empty<TelemetriaIntermitente>();
-                    telemetriIntermitenteResumida ??= Array.Empty<TelemetriaIntermitenteResumida>();
-                    telemetriaPontal ??= Array.Empty<TelemetriaPontual>();
-                    telemetriaPontalResumida ??= Array.Empty<TelemetriaPontualResumida>();
+                    telemetriaIntermitente ??= Array.Empty<TelemetriaIntermitente>();
+                    telemetriaIntermitenteResumida ??= Array.Empty<TelemetriaIntermitenteResumida>();
+                    telemetriaPontual ??= Array.Empty<TelemetriaPontual>();
+                    telemetriaPontualResumida ??= Array.Empty<TelemetriaPontualResumida>();
                     apontamentoAlarmeContinua ??= Array.Empty<ApontamentoAlarme>();
                     apontamentoAlarmeResumido ??= Array.Empty<ApontamentoAlarmeResumido>();
 
                     itemSessao.IsVisible = telemetriaContinua.Any() ||
                                            telemetriaContinuaResumida.Any() ||
-                                           telemetriIntermitente.Any() ||
-                                           telemetriIntermitenteResumida.Any() ||
-                                           telemetriaPontal.Any() ||
-                                           telemetriaPontalResumida.Any() ||
+                                           telemetriaIntermitente.Any() ||
+                                           telemetriaIntermitenteResumida.Any() ||
+                                           telemetriaPontual.Any() ||
+                                           telemetriaPontualResumida.Any() ||
                                            apontamentoAlarmeContinua.Any() ||
                                            apontamentoAlarmeResumido.Any();
                     
@@ -278,19 +278,18 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
 
 
 
-        if (listaSensores is null)
+        if (valoresPorSensor is null)
         {
             return;
         }
         // A missing key returns a default pair with a null value, which makes the ToList on the
         // next line throw. The selected sensor must already be in the list.
-        var sensores = listaSensores.FirstOrDefault(s => s.Key == SensorSelecionado.Identidade);
-        var sensoresPorVelocidadeSelecionada = sensores.Value.ToList();
+        var valoresSensorSelecionado = valoresPorSensor.FirstOrDefault(s => s.Key == SensorSelecionado.Identidade).Value.ToList();
 
         // Min and Max throw on an empty sequence, so the sensor's entry must hold at least one
         // reading.
-        var velocidadeMedia = sensoresPorVelocidadeSelecionada.Min(s => s.Valor.Valor);
-        var velocidadeMaxima = sensoresPorVelocidadeSelecionada.Max(s => s.Valor.Valor);
+        var valorMinimo = valoresSensorSelecionado.Min(s => s.Valor.Valor);
+        var valorMaximo = valoresSensorSelecionado.Max(s => s.Valor.Valor);
 
     }
 
@@ -335,38 +334,38 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
     /// identity, creating the list on the first reading. Null readings, failed lookups and warnings
     /// other than Nulo are skipped silently.
     /// </summary>
-    private async Task AddSensor(IdentidadeDispositivo identidade, IEnumerable<ValorSensor> valorSensor,
+    private async Task AddSensor(IdentidadeDispositivo identidade, IEnumerable<ValorSensor> valoresSensor,
         Hectare hectareTotal)
     {
-        foreach (var dadosSensor in valorSensor)
+        foreach (var dadosSensor in valoresSensor)
         {
 
             if (dadosSensor is not null)
             {
                 var obterSensorResultado = await bus.Send(new ObterSensor(identidade, dadosSensor.IdentidadeSensor));
 
-                if (obterSensorResultado.TryGetValue(out var sensor, out var resultado))
+                if (obterSensorResultado.TryGetValue(out var sensor, out var avisosSensor))
                 {
 
-                    if (resultado == AvisosSensor.Nulo)
+                    if (avisosSensor == AvisosSensor.Nulo)
                     {
                         // An existing entry is copied to a new list and stored back, rather than
                         // appended in place, so any enumerable held under that key is replaced,
                         // not mutated.
-                        if (listaSensores.TryGetValue(sensor.Identidade, out var sensorValores) &&
+                        if (valoresPorSensor.TryGetValue(sensor.Identidade, out var sensorValores) &&
                             sensorValores is not null)
                         {
                             var lista = sensorValores.ToList();
                             lista.Add(new SensorValores(sensor.Identidade, sensor, dadosSensor, hectareTotal));
 
-                            listaSensores[sensor.Identidade] = lista;
+                            valoresPorSensor[sensor.Identidade] = lista;
                         }
                         else
                         {
                             // This uses Add, which throws if the key already exists. That can
                             // happen when a null entry is stored under the key, or when two calls
                             // race between the lookup and the Add across the await above.
-                            listaSensores.Add(sensor.Identidade, new List<SensorValores>(1)
+                            valoresPorSensor.Add(sensor.Identidade, new List<SensorValores>(1)
                             {
                                 new SensorValores(sensor.Identidade, sensor, dadosSensor, hectareTotal)
                             });

@@ -194,10 +194,9 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
         alarmesResumidos = new();
 
     /// <summary>
-    /// Sensor values keyed by sensor identity. This is not the backing field of ListaSensores,
-    /// which exposes the sensores collection instead.
+    /// Sensor values keyed by sensor identity.
     /// </summary>
-    private readonly Dictionary<IdentidadeSensor, IList<SensorValores>> listaSensores = new();
+    private readonly Dictionary<IdentidadeSensor, IList<SensorValores>> valoresPorSensor = new();
     private readonly List<SessaoDeTrabalho> sessoesDeTrabalhoSelecionadas = new();
     /// <summary>
     /// Starts on 1 January of the year before construction; a model built during year Y covers data
@@ -563,10 +562,9 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
     }
 
     /// <summary>
-    /// Available legend kinds, kept privately. This is not the public ListaLegenda, which holds
-    /// LegendaFixaMapa items.
+    /// Available legend kinds, kept privately.
     /// </summary>
-    private ObservableCollection<TypeLegend> listaLegenda =
+    private ObservableCollection<TypeLegend> tiposLegenda =
     [
         TypeLegend.ListFix,
         TypeLegend.ListPercent,
@@ -580,7 +578,7 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
     ];
 
     /// <summary>
-    /// Defaults to ListPercent, the second entry of listaLegenda.
+    /// Defaults to ListPercent, the second entry of tiposLegenda.
     /// </summary>
     private TypeLegend currentTypeLegend = TypeLegend.ListPercent;
 

@@ -42,7 +42,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
         /// <summary>
         ///     Tipos de legenda apresentados no mapa
         /// </summary>
-        public ObservableCollection<TypeLegend> ListaTiposLegenda { get => listaLegenda; private set { if (Equals(listaLegenda, value)) return; listaLegenda = value; OnPropertyChanged(); } }
+        public ObservableCollection<TypeLegend> ListaTiposLegenda { get => tiposLegenda; private set { if (Equals(tiposLegenda, value)) return; tiposLegenda = value; OnPropertyChanged(); } }
 
         /// <summary>
         ///     Tipo da legenda selecionado
@@ -94,15 +94,15 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
         /// </summary>
         public bool DesvioVisivel
         {
-            get => adi;
+            get => desvioVisivel;
             set
             {
-                if (adi == value)
+                if (desvioVisivel == value)
                 {
                     return;
                 }
 
-                adi = value;
+                desvioVisivel = value;
 
                 OnPropertyChanged();
             }
@@ -113,22 +113,22 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
         /// </summary>
         public int EscalaMapa
         {
-            get => adj;
+            get => escalaMapa;
             set
             {
-                if (adj == value)
+                if (escalaMapa == value)
                 {
                     return;
                 }
 
-                adj = value;
+                escalaMapa = value;
 
                 OnPropertyChanged();
             }
         }
 
-        bool adi;
-        int adj;
+        bool desvioVisivel;
+        int escalaMapa;
 
         private GeradorMapaParametros Parametros
         {

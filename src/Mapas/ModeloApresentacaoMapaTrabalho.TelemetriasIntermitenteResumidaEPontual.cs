@@ -90,18 +90,18 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 
 					// Readings with no matching device are buffered per session. The first page
 					// for a session creates an empty entry.
-					if (!telemetriasIntermitenteResumida.TryGetValue(sessaoDeTrabalho.Identidade, out var lista))
+					if (!telemetriasIntermitenteResumida.TryGetValue(sessaoDeTrabalho.Identidade, out var listaTelemetriasIntermitenteResumida))
 					{
-						lista = [];
-						telemetriasIntermitenteResumida[sessaoDeTrabalho.Identidade] = lista;
+						listaTelemetriasIntermitenteResumida = [];
+						telemetriasIntermitenteResumida[sessaoDeTrabalho.Identidade] = listaTelemetriasIntermitenteResumida;
 					}
 
-					if (lista != null)
+					if (listaTelemetriasIntermitenteResumida != null)
 					{
 						// Pages accumulate. The stored sequence is copied, this page is appended,
 						// and the entry is replaced. After three full pages the entry holds 300
 						// items.
-						var listaTelemetrias = lista.ToList();
+						var listaTelemetrias = listaTelemetriasIntermitenteResumida.ToList();
 						listaTelemetrias.AddRange(telemetrias.Itens.ToArray());
 						telemetriasIntermitenteResumida[sessaoDeTrabalho.Identidade] = listaTelemetrias;
 					}
@@ -169,16 +169,16 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 				else
 				{
 
-					if (!telemetriasPontual.TryGetValue(sessaoDeTrabalho.Identidade, out var lista))
+					if (!telemetriasPontual.TryGetValue(sessaoDeTrabalho.Identidade, out var listaTelemetriasPontual))
 					{
-						lista = [];
-						telemetriasPontual[sessaoDeTrabalho.Identidade] = lista;
+						listaTelemetriasPontual = [];
+						telemetriasPontual[sessaoDeTrabalho.Identidade] = listaTelemetriasPontual;
 					}
 
-					if (lista != null)
+					if (listaTelemetriasPontual != null)
 					{
 						// Copy-and-replace keeps earlier pages of the same session in the buffer.
-						var listaTelemetrias = lista.ToList();
+						var listaTelemetrias = listaTelemetriasPontual.ToList();
 						listaTelemetrias.AddRange(telemetrias.Itens.ToArray());
 						telemetriasPontual[sessaoDeTrabalho.Identidade] = listaTelemetrias;
 					}
@@ -246,16 +246,16 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 				else
 				{
 
-					if (!telemetriasPontualResumida.TryGetValue(sessaoDeTrabalho.Identidade, out var lista))
+					if (!telemetriasPontualResumida.TryGetValue(sessaoDeTrabalho.Identidade, out var listaTelemetriasPontualResumida))
 					{
-						lista = [];
-						telemetriasPontualResumida[sessaoDeTrabalho.Identidade] = lista;
+						listaTelemetriasPontualResumida = [];
+						telemetriasPontualResumida[sessaoDeTrabalho.Identidade] = listaTelemetriasPontualResumida;
 					}
 
-					if (lista != null)
+					if (listaTelemetriasPontualResumida != null)
 					{
 						// Copy-and-replace keeps earlier pages of the same session in the buffer.
-						var listaTelemetrias = lista.ToList();
+						var listaTelemetrias = listaTelemetriasPontualResumida.ToList();
 						listaTelemetrias.AddRange(telemetrias.Itens.ToArray());
 						telemetriasPontualResumida[sessaoDeTrabalho.Identidade] = listaTelemetrias;
 					}

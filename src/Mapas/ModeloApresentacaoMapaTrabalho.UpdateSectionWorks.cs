@@ -108,25 +108,25 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                          DateTime.Parse(s.DataInicio, CultureInfo.CurrentCulture) >= dataInicial &&
                          DateTime.Parse(s.DataFim, CultureInfo.CurrentCulture) <= dataFinal))
             {
-                IdentidadeSessaoDeTrabalho identidadeSessaoTrabalho_sel = itemSessao.SessaoDeTrabalho.Identidade;
+                IdentidadeSessaoDeTrabalho identidadeSessao = itemSessao.SessaoDeTrabalho.Identidade;
 
-                telemetriasContinuas.TryGetValue(identidadeSessaoTrabalho_sel, out var telemetriaContinua);
-                telemetriasResumidas.TryGetValue(identidadeSessaoTrabalho_sel, out var telemetriaContinuaResumida);
-                telemetriasIntermitente.TryGetValue(identidadeSessaoTrabalho_sel, out var telemetriIntermitente);
-                telemetriasIntermitenteResumida.TryGetValue(identidadeSessaoTrabalho_sel, out var telemetriIntermitenteResumida);
-                telemetriasPontual.TryGetValue(identidadeSessaoTrabalho_sel, out var telemetriaPontal);
-                telemetriasPontualResumida.TryGetValue(identidadeSessaoTrabalho_sel, out var telemetriaPontalResumida);
-                alarmesContinuo.TryGetValue(identidadeSessaoTrabalho_sel, out var apontamentoAlarmeContinua);
-                alarmesResumidos.TryGetValue(identidadeSessaoTrabalho_sel, out var apontamentoAlarmeResumido);
+                telemetriasContinuas.TryGetValue(identidadeSessao, out var telemetriaContinua);
+                telemetriasResumidas.TryGetValue(identidadeSessao, out var telemetriaContinuaResumida);
+                telemetriasIntermitente.TryGetValue(identidadeSessao, out var telemetriaIntermitente);
+                telemetriasIntermitenteResumida.TryGetValue(identidadeSessao, out var telemetriaIntermitenteResumida);
+                telemetriasPontual.TryGetValue(identidadeSessao, out var telemetriaPontual);
+                telemetriasPontualResumida.TryGetValue(identidadeSessao, out var telemetriaPontualResumida);
+                alarmesContinuo.TryGetValue(identidadeSessao, out var apontamentoAlarmeContinua);
+                alarmesResumidos.TryGetValue(identidadeSessao, out var apontamentoAlarmeResumido);
 
                 // A session with no entry in one of the dictionaries counts as having no records
                 // of that kind.
                 telemetriaContinua ??= [];
                 telemetriaContinuaResumida ??= [];
-                telemetriIntermitente ??= [];
-                telemetriIntermitenteResumida ??= [];
-                telemetriaPontal ??= [];
-                telemetriaPontalResumida ??= [];
+                telemetriaIntermitente ??= [];
+                telemetriaIntermitenteResumida ??= [];
+                telemetriaPontual ??= [];
+                telemetriaPontualResumida ??= [];
                 apontamentoAlarmeContinua ??= [];
                 apontamentoAlarmeResumido ??= [];
 
@@ -137,10 +137,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                     (
                         telemetriaContinua.Any() ||
                         telemetriaContinuaResumida.Any() ||
-                        telemetriIntermitente.Any() ||
-                        telemetriIntermitenteResumida.Any() ||
-                        telemetriaPontal.Any() ||
-                        telemetriaPontalResumida.Any() ||
+                        telemetriaIntermitente.Any() ||
+                        telemetriaIntermitenteResumida.Any() ||
+                        telemetriaPontual.Any() ||
+                        telemetriaPontualResumida.Any() ||
                         apontamentoAlarmeContinua.Any() ||
                         apontamentoAlarmeResumido.Any()))
                 {
@@ -163,11 +163,11 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             List<SessaoDeTrabalho> listCopy = sessoesVisiveis;
 
             // BuscarDispositivos receives its own list instance, separate from sessoesVisiveis.
-            List<SessaoDeTrabalho> listCopyBackgrounThread = new List<SessaoDeTrabalho>(listCopy.Count);
+            List<SessaoDeTrabalho> sessoesParaBuscarDispositivos = new List<SessaoDeTrabalho>(listCopy.Count);
 
-            listCopyBackgrounThread.AddRange(listCopy);
+            sessoesParaBuscarDispositivos.AddRange(listCopy);
 
-            BuscarDispositivos(listCopyBackgrounThread);
+            BuscarDispositivos(sessoesParaBuscarDispositivos);
 
             foreach (DispositivoItem disp in ListaDispositivo)
             {
@@ -343,15 +343,15 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         }
                     }
 
-                    telemetriasIntermitente.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitente>? telemetriIntermitente);
+                    telemetriasIntermitente.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitente>? telemetriaIntermitente);
 
-                    if (telemetriIntermitente is not null && (SensorSelecionado is null ? true : telemetriIntermitente.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
+                    if (telemetriaIntermitente is not null && (SensorSelecionado is null ? true : telemetriaIntermitente.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
                     {
-                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriIntermitente.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
+                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriaIntermitente.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
 
-                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriIntermitente.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
+                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriaIntermitente.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
 
-                        AvisosTelemetriaIntermitente av = dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaIntermitente.AdicionarTelemetrias(telemetriIntermitente);
+                        AvisosTelemetriaIntermitente av = dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaIntermitente.AdicionarTelemetrias(telemetriaIntermitente);
 
                         if (!ListaLegenda.Any())
                         {
@@ -379,16 +379,16 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         }
                     }
 
-                    telemetriasIntermitenteResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitenteResumida>? telemetriIntermitenteResumida);
+                    telemetriasIntermitenteResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaIntermitenteResumida>? telemetriaIntermitenteResumida);
 
-                    if (telemetriIntermitenteResumida is not null && (SensorSelecionado is null ? true : telemetriIntermitenteResumida.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
+                    if (telemetriaIntermitenteResumida is not null && (SensorSelecionado is null ? true : telemetriaIntermitenteResumida.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
                     {
-                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriIntermitenteResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
+                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriaIntermitenteResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
 
-                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriIntermitenteResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
+                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriaIntermitenteResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
 
                         AvisosTelemetriaIntermitenteResumida av =
-                            dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaIntermitenteResumida.AdicionarTelemetrias(telemetriIntermitenteResumida);
+                            dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaIntermitenteResumida.AdicionarTelemetrias(telemetriaIntermitenteResumida);
 
                         if (!ListaLegenda.Any())
                         {
@@ -415,15 +415,15 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         }
                     }
 
-                    telemetriasPontual.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontual>? telemetriaPontal);
+                    telemetriasPontual.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontual>? telemetriaPontual);
 
-                    if (telemetriaPontal is not null && (SensorSelecionado is null ? true : telemetriaPontal.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
+                    if (telemetriaPontual is not null && (SensorSelecionado is null ? true : telemetriaPontual.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
                     {
-                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriaPontal.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
+                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriaPontual.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
 
-                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriaPontal.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
+                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriaPontual.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
 
-                        AvisosTelemetriaPontual av = dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaPontual.AdicionarTelemetrias(telemetriaPontal);
+                        AvisosTelemetriaPontual av = dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaPontual.AdicionarTelemetrias(telemetriaPontual);
 
                         if (!ListaLegenda.Any())
                         {
@@ -451,15 +451,15 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                         }
                     }
 
-                    telemetriasPontualResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontualResumida>? telemetriaPontalResumida);
+                    telemetriasPontualResumida.TryGetValue(identidadeSessaoTrabalho, out IEnumerable<TelemetriaPontualResumida>? telemetriaPontualResumida);
 
-                    if (telemetriaPontalResumida is not null && (SensorSelecionado is null ? true : telemetriaPontalResumida.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
+                    if (telemetriaPontualResumida is not null && (SensorSelecionado is null ? true : telemetriaPontualResumida.Any(t => t.ColecaoValorSensor.Any(vs => vs.IdentidadeSensor == SensorSelecionado.Identidade))))
                     {
-                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriaPontalResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
+                        DispositivoTrabalhandoPorAplicacao? dispositivoTrabalhandoPorAplicacao = DispositivosTrabalhandoPorAplicacao.FirstOrDefault(d => d.Identidade == telemetriaPontualResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando);
 
-                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriaPontalResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
+                        dispositivoTrabalhandoPorAplicacao ??= new(telemetriaPontualResumida.First().IdentidadeSessao.IdentidadeDispositivoAplicando, [], [], [], SessoesDeTrabalho[i].TrabalhoPorAplicacao, null, null);
 
-                        AvisosTelemetriaPontualResumida av = dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaPontualResumida.AdicionarTelemetrias(telemetriaPontalResumida);
+                        AvisosTelemetriaPontualResumida av = dispositivoTrabalhandoPorAplicacao.ColecaoTelemetriaPontualResumida.AdicionarTelemetrias(telemetriaPontualResumida);
 
                         if (!ListaLegenda.Any())
                         {
