@@ -139,9 +139,8 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                 alarmeContinuo = null;
             }
 
-            int add = paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens.Length;
             await Log(
-                $"{add} item continuos carregadas para itemSessao de trabalho {trabalho.Nome}"
+                $"{paginaResultadoObterTodasApontamentosAlarmeContinuosPorSessaoDeTrabalho.Itens.Length} item continuos carregadas para itemSessao de trabalho {trabalho.Nome}"
             ).WithSync();
 
             // A page shorter than pageSize is taken as the last one, so no further request is
@@ -263,9 +262,8 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                 alarmeResumido = null;
             }
 
-            int add = paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens.Length;
             await Log(
-                $"{add} item resumidos carregadas para itemSessao de trabalho {trabalho.Nome}"
+                $"{paginaResultadoObterTodasApontamentosAlarmeResumidoPorSessaoDeTrabalho.Itens.Length} item resumidos carregadas para itemSessao de trabalho {trabalho.Nome}"
             ).WithSync();
 
             // A short page ends the loop; a full page leads to one more request.

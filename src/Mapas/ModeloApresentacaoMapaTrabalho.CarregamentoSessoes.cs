@@ -92,7 +92,7 @@ public partial class ModeloApresentacaoMapaTrabalho : PresentationModelBase<Gera
                 return;
             }
 
-            var consultaCliente = await bus.Send(new ObterCliente(informacaoDispositivo.Identidade, informacaoDispositivo.IdentidadeCliente));
+            await bus.Send(new ObterCliente(informacaoDispositivo.Identidade, informacaoDispositivo.IdentidadeCliente));
 
             var trabalho = Parametros.Trabalho;
 

@@ -4,7 +4,6 @@ using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.Legendas;
 using Solribex.Maquina.Mensagens.ModuloControlador.Sensores.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
-using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Mathematics.Model;
 using Solribex.Presentation.View.UseCase;
 using Solribex.Maquina.Cadastro.DominioCapacidade.Mensagens.ModuloBase.DispositivosTrabalhandoPorAplicacao;
@@ -25,9 +24,7 @@ using Solribex.Maquina.Mensagens.ModuloOperacao.ApontamentosAlarmeResumido;
 using Solribex.Maquina.Mensagens.ModuloControlador.Alarmes.Dados;
 using Color = Solribex.Mathematics.Model.Drawing.Color;
 using Solribex.Maquina.Mensagens.ModuloControlador.Alarmes;
-using Solribex.Framework.Aplicacao.Messaging;
 using Solribex.Maquina.Mensagens.ModuloOperacao;
-using Solribex.Maquina.Cadastro.DominioControlador.Mensagens.Legendas;
 using System.Globalization;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinuaResumida.Dados;
 using Solribex.Maquina.Mensagens.ModuloOperacao.TelemetriasContinuaResumida;
@@ -67,9 +64,6 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 
             // Passed to every alarm legend built below.
             int tamanhoDoPontoDoAlarme = 5;
-            LegendaCustomStrategyAlarme legendaAlarmeContinuo = new(new List<LegendaFixaMapa>(), tamanhoDoPontoDoAlarme, 0, true);
-
-            LegendaCustomStrategyAlarme legendaAlarmeResumido = new(new List<LegendaFixaMapa>(), tamanhoDoPontoDoAlarme, 0, true);
 
             // Counts are summed with += further down, so they must start from zero on every run.
             // The legend's check state is copied onto the matching alarm item of every session, so
@@ -160,12 +154,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
 
             ListaDispositivo.Clear();
 
-            List<SessaoDeTrabalho> listCopy = sessoesVisiveis;
-
             // BuscarDispositivos receives its own list instance, separate from sessoesVisiveis.
-            List<SessaoDeTrabalho> sessoesParaBuscarDispositivos = new List<SessaoDeTrabalho>(listCopy.Count);
+            List<SessaoDeTrabalho> sessoesParaBuscarDispositivos = new List<SessaoDeTrabalho>(sessoesVisiveis.Count);
 
-            sessoesParaBuscarDispositivos.AddRange(listCopy);
+            sessoesParaBuscarDispositivos.AddRange(sessoesVisiveis);
 
             BuscarDispositivos(sessoesParaBuscarDispositivos);
 
@@ -226,8 +218,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             // Checked sessions keep the legend colour with alpha 255. Unchecked
                             // ones become the same translucent grey whatever the colour: (255,
                             // 200, 30, 30) becomes (90, 125, 125, 125).
-                            legendaFixa.Cor = new((byte)(SessoesDeTrabalho[i].IsChecked ? 255 : 90), (byte)(SessoesDeTrabalho[i].IsChecked ? legendaFixa.Cor.Red : 125),
-                                (byte)(SessoesDeTrabalho[i].IsChecked ? legendaFixa.Cor.Green : 125), (byte)(SessoesDeTrabalho[i].IsChecked ? legendaFixa.Cor.Blue : 125));
+                            legendaFixa.Cor = new(SessoesDeTrabalho[i].IsChecked ? 255 : 90, SessoesDeTrabalho[i].IsChecked ? legendaFixa.Cor.Red : 125,
+                                SessoesDeTrabalho[i].IsChecked ? legendaFixa.Cor.Green : 125, SessoesDeTrabalho[i].IsChecked ? legendaFixa.Cor.Blue : 125);
                         }
                         legendaCor = new LegendaCustomStrategyMapa(legendaCorAlternavel, 2, legendaCorAlternavel.Count, true);
                     }
@@ -503,7 +495,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             {
                                 IdentidadeAlarme identidadeAlarme = alarmeItem.Identidade;
 
-                                Color cor = await SetColorAlarme(identidadeAlarme, "AlarmeContinua").WithSync();
+                                await SetColorAlarme(identidadeAlarme, "AlarmeContinua").WithSync();
 
                                 IEnumerable<ApontamentoAlarme> alarmesContinuosItems = alarmesContinuoPorSessao.Where(a => a.Identidade.IdentidadeAlarme == identidadeAlarme);
 
@@ -562,8 +554,6 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                             {
                                 if (identidadeAlarmPorIdentidade.TryGetFirst(out var identidadeAlarme))
                                 {
-                                    IEnumerable<ApontamentoAlarme> alarmesContinuoItems = alarmesContinuoPorSessao.Where(a => a.Identidade.IdentidadeAlarme == identidadeAlarme);
-
                                     // The alarm is fetched with informacaoDispositivo's identity,
                                     // not with the device named in the records. If the result
                                     // carries a warning or no value, the alarm gets no item, no
@@ -639,7 +629,6 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                                                     tamanhoDoPontoDoAlarme,
                                                     true);
 
-                                                List<ColorRange> cols = dispositivoTrabalhandoPorAplicacao.ColecaoApontamentoAlarme.Legenda.GetRanges().ToList();
                                                 if (av != AvisosApontamentoAlarme.Nenhum)
                                                 {
                                                     await Log("Não foi possivel adicionar alarmesContinuoPorSessao ao dispositivo: " + SessoesDeTrabalho[i].Trabalho.Nome).WithSync();
