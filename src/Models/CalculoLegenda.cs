@@ -340,19 +340,19 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 					// Squared deviation of the current candidate class: ΣX² − (ΣX)²/n. Example:
 					// the values 1, 2 and 3 give 14 − 36/3 = 2.
 					w = (double)SumX2 - (double)SumX * SumX / weight;
-					int i4 = lowerClassLimit - 1;
+					int previousReading = lowerClassLimit - 1;
 					// Only split when readings remain before the candidate class. A class that
 					// starts at reading 1 cannot have a class before it.
-					if (i4 != 0)
+					if (previousReading != 0)
 					{
 						for (int j = 2; j <= NumClasse; j++)
 						{
 							// The ">=" makes an equal cost move the break to the later candidate,
 							// which is the shorter last class.
-							if ((double)V[l][j] >= w + (double)V[i4][j - 1])
+							if ((double)V[l][j] >= w + (double)V[previousReading][j - 1])
 							{
 								I[l][j] = lowerClassLimit;
-								V[l][j] = w + (double)V[i4][j - 1];
+								V[l][j] = w + (double)V[previousReading][j - 1];
 							}
 						}
 					}
@@ -610,8 +610,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 		{
 			int nObsValues = listaSensores.Count;
 
-			int numdiv = 13;
-			listColor = new List<ColorLegend>(numdiv);
+			int numclass = 13;
+			listColor = new List<ColorLegend>(numclass);
 
 			Solribex.Mathematics.Model.Drawing.Color startColor = Solribex.Mathematics.Model.Drawing.Color.FromArgb(0, 0, 255);
 			Solribex.Mathematics.Model.Drawing.Color middleColor = Solribex.Mathematics.Model.Drawing.Color.FromArgb(0, 255, 0);
@@ -658,11 +658,11 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			{
 				SumX = SumX + Convert.ToSingle(listaSensores[i].Valor.Valor);
 			}
-			double averageQuantil = SumX / nObsValues;
+			double media = SumX / nObsValues;
 			SumX = 0;
 			for (int i = 0; i < nObsValues; i++)
 			{
-				SumX = SumX + Math.Pow(Convert.ToSingle(listaSensores[i].Valor.Valor) - averageQuantil, 2);
+				SumX = SumX + Math.Pow(Convert.ToSingle(listaSensores[i].Valor.Valor) - media, 2);
 			}
 			// Population standard deviation (divides by n, not n − 1), over all readings.
 			double standardDeviation = Math.Sqrt(SumX / (nObsValues));
@@ -670,20 +670,20 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			double valor2 = Convert.ToSingle(listaSensores[nObsValues - 1].Valor.Valor);
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
 			// The lowest class has no lower filter and takes every reading at or below mean − 3σ.
-			AdicionaLegenda(lstcores[0], Math.Min(min, averageQuantil - 4 * standardDeviation), averageQuantil - 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= averageQuantil - 3 * standardDeviation).ToList(), true, false);
-			AdicionaLegenda(lstcores[(int)(1)], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(2)], averageQuantil - 2.5 * standardDeviation, averageQuantil - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(3)], averageQuantil - 2 * standardDeviation, averageQuantil - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(4)], averageQuantil - 1.5 * standardDeviation, averageQuantil - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(5)], averageQuantil - 1 * standardDeviation, averageQuantil - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(6)], averageQuantil - 0.5 * standardDeviation, averageQuantil + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(7)], averageQuantil + 0.5 * standardDeviation, averageQuantil + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(8)], averageQuantil + 1 * standardDeviation, averageQuantil + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(9)], averageQuantil + 1.5 * standardDeviation, averageQuantil + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(10)], averageQuantil + 2 * standardDeviation, averageQuantil + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(11)], averageQuantil + 2.5 * standardDeviation, averageQuantil + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 3 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[0], Math.Min(min, media - 4 * standardDeviation), media - 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= media - 3 * standardDeviation).ToList(), true, false);
+			AdicionaLegenda(lstcores[(int)(1)], media - 3 * standardDeviation, media - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(2)], media - 2.5 * standardDeviation, media - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(3)], media - 2 * standardDeviation, media - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(4)], media - 1.5 * standardDeviation, media - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(5)], media - 1 * standardDeviation, media - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(6)], media - 0.5 * standardDeviation, media + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(7)], media + 0.5 * standardDeviation, media + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(8)], media + 1 * standardDeviation, media + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(9)], media + 1.5 * standardDeviation, media + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(10)], media + 2 * standardDeviation, media + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[(int)(11)], media + 2.5 * standardDeviation, media + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 3 * standardDeviation).ToList(), false, false);
 			// The upper edge is the larger of the data max and mean + 4σ.
-			AdicionaLegenda(lstcores[(int)(12)], averageQuantil + 3 * standardDeviation, Math.Max(max, averageQuantil + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 3 * standardDeviation).ToList(), false, true);
+			AdicionaLegenda(lstcores[(int)(12)], media + 3 * standardDeviation, Math.Max(max, media + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 3 * standardDeviation).ToList(), false, true);
 
 			listColor[1].Anterior = listColor[0];
 			listColor[0].Proximo = listColor[1];
@@ -896,10 +896,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 					SumX = SumX + Math.Pow(Convert.ToSingle(listaSensores[i].Valor.Valor) - averageQuantil, 2);
 				}
 			double standardDeviation = (i2 - i1 > 0) ? Math.Sqrt(SumX / (i2 - i1)) : 0;
-			double valor1 = Convert.ToSingle(listaSensores[i1].Valor.Valor);
-			double valor2 = Convert.ToSingle(listaSensores[i2].Valor.Valor);
+			double valorPercentil5 = Convert.ToSingle(listaSensores[i1].Valor.Valor);
+			double valorPercentil95 = Convert.ToSingle(listaSensores[i2].Valor.Valor);
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
-			AdicionaLegenda(lstcores[0], min, valor1, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= valor1).ToList(), true, false);
+			AdicionaLegenda(lstcores[0], min, valorPercentil5, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= valorPercentil5).ToList(), true, false);
 			AdicionaLegenda(lstcores[(int)(1)], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(2)], averageQuantil - 2.5 * standardDeviation, averageQuantil - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(3)], averageQuantil - 2 * standardDeviation, averageQuantil - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1.5 * standardDeviation).ToList(), false, false);
@@ -911,7 +911,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			AdicionaLegenda(lstcores[(int)(9)], averageQuantil + 1.5 * standardDeviation, averageQuantil + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(10)], averageQuantil + 2 * standardDeviation, averageQuantil + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2.5 * standardDeviation).ToList(), false, false);
 			AdicionaLegenda(lstcores[(int)(11)], averageQuantil + 2.5 * standardDeviation, averageQuantil + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 3 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(12)], valor2, max, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > valor2).ToList(), false, true);
+			AdicionaLegenda(lstcores[(int)(12)], valorPercentil95, max, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > valorPercentil95).ToList(), false, true);
 
 			listColor[1].Anterior = listColor[0];
 			listColor[0].Proximo = listColor[1];
@@ -1023,17 +1023,17 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 		/// </summary>
 		private void PreencheListValues()
 		{
-			float middle = listaSensores.Select(v => v.Valor.Valor).Average();
+			float media = listaSensores.Select(v => v.Valor.Valor).Average();
 
 			listFloat.Clear();
-			listFloat.Add(middle - 2 * middle > 0 ? middle - 2 * middle : 0);
-			listFloat.Add(middle - (float)percentual * 5 / 100 * middle > 0 ? middle - (float)percentual * 5 / 100 * middle : 0);
-			listFloat.Add(middle - (float)percentual * 3 / 100 * middle > 0 ? middle - (float)percentual * 3 / 100 * middle : 0);
-			listFloat.Add(middle - (float)percentual * 1 / 100 * middle > 0 ? middle - (float)percentual * 1 / 100 * middle : 0);
-			listFloat.Add(middle + (float)percentual * 1 / 100 * middle > 0 ? middle + (float)percentual * 1 / 100 * middle : 0);
-			listFloat.Add(middle + (float)percentual * 3 / 100 * middle > 0 ? middle + (float)percentual * 3 / 100 * middle : 0);
-			listFloat.Add(middle + (float)percentual * 5 / 100 * middle > 0 ? middle + (float)percentual * 5 / 100 * middle : 0);
-			listFloat.Add(middle + 2 * middle > 0 ? middle + 2 * middle : 0);
+			listFloat.Add(media - 2 * media > 0 ? media - 2 * media : 0);
+			listFloat.Add(media - (float)percentual * 5 / 100 * media > 0 ? media - (float)percentual * 5 / 100 * media : 0);
+			listFloat.Add(media - (float)percentual * 3 / 100 * media > 0 ? media - (float)percentual * 3 / 100 * media : 0);
+			listFloat.Add(media - (float)percentual * 1 / 100 * media > 0 ? media - (float)percentual * 1 / 100 * media : 0);
+			listFloat.Add(media + (float)percentual * 1 / 100 * media > 0 ? media + (float)percentual * 1 / 100 * media : 0);
+			listFloat.Add(media + (float)percentual * 3 / 100 * media > 0 ? media + (float)percentual * 3 / 100 * media : 0);
+			listFloat.Add(media + (float)percentual * 5 / 100 * media > 0 ? media + (float)percentual * 5 / 100 * media : 0);
+			listFloat.Add(media + 2 * media > 0 ? media + 2 * media : 0);
 
 			// Eight breaks give seven classes.
 			listColor = new List<ColorLegend>(listFloat.Count - 1);
@@ -1374,8 +1374,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 							.ToList();
 				int totalNaFaixa = valoresNaFaixa.Count;
 				// Hectare total is taken from the first reading in the band only, not summed.
-				SensorValores? faixa1 = valoresNaFaixa.Where(v => (firstItem || v.Valor.Valor >= valorDe) && (lastitem || v.Valor.Valor < valorAte)).FirstOrDefault();
-				double hectaretotal = faixa1?.HectareTotal != null ? faixa1.HectareTotal.Value.Value : 0;
+				SensorValores? primeiroNaFaixa = valoresNaFaixa.Where(v => (firstItem || v.Valor.Valor >= valorDe) && (lastitem || v.Valor.Valor < valorAte)).FirstOrDefault();
+				double hectaretotal = primeiroNaFaixa?.HectareTotal != null ? primeiroNaFaixa.HectareTotal.Value.Value : 0;
 				float sumValuesInRange = valoresNaFaixa.Where(v => (firstItem || v.Valor.Valor >= valorDe) && (lastitem || v.Valor.Valor < valorAte)).Sum(v => v.Valor.Valor);
 				float sumValues = listaSensores.Sum(v => v.Valor.Valor);
 				// Multiplies the band sum by the total sum and divides by 100. This differs from
@@ -1393,9 +1393,9 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 		{
 			int totalNaFaixa = valoresNaFaixa.Count;
 			int count = valoresNaFaixa.Count;
-			SensorValores? faixa1 = valoresNaFaixa?.FirstOrDefault();
+			SensorValores? primeiroNaFaixa = valoresNaFaixa?.FirstOrDefault();
 
-			double hectaretotal = faixa1?.HectareTotal != null ? faixa1.HectareTotal.Value.Value : 0;
+			double hectaretotal = primeiroNaFaixa?.HectareTotal != null ? primeiroNaFaixa.HectareTotal.Value.Value : 0;
 			// Sums are in float, so large reading sets lose precision.
 			float sumValuesInRange = valoresNaFaixa.Sum(v => v.Valor.Valor);
 			float sumValues = listaSensores.Sum(v => v.Valor.Valor);
@@ -1405,12 +1405,12 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			// The legend name is the method name of the current legend type.
 			LegendaFixaMapa legenda = new LegendaFixaMapa(typeLegend.ToString(), (float)valorDe, (float)valorAte, (float)Math.Round(percent, 2), (float)hectaretotal, totalNaFaixa, 1.0f, first, last);
 
-			string nome = Legendas.Count.ToString(culture);
+			string chave = Legendas.Count.ToString(culture);
 
-			Legendas.Add(nome, legenda);
+			Legendas.Add(chave, legenda);
 
-			Legendas[nome].Cor = cor;
-			Legendas[nome].CorLegenda = new SolidColorBrush(new Avalonia.Media.Color(255, (byte)cor.Red, (byte)cor.Green, (byte)cor.Blue), 1.0);
+			Legendas[chave].Cor = cor;
+			Legendas[chave].CorLegenda = new SolidColorBrush(new Avalonia.Media.Color(255, (byte)cor.Red, (byte)cor.Green, (byte)cor.Blue), 1.0);
 
 			// The point count recorded here is the band count. The constructors instead pass the
 			// total reading count.

@@ -179,12 +179,12 @@ public class MapaShapeFile
     /// Matches by reference, not by value, and returns -1 straight away when the shape type differs
     /// from the layer type.
     /// </summary>
-    public int IndexOf(Shape shp)
+    public int IndexOf(Shape shape)
     {
-        if (Type != shp.Type) return -1;
+        if (Type != shape.Type) return -1;
         for (int shpI = 0; shpI < Shapes.Count; shpI++)
         {
-            if (ReferenceEquals(Shapes[shpI], shp)) return shpI;
+            if (ReferenceEquals(Shapes[shpI], shape)) return shpI;
         }
 
         return -1;
