@@ -107,7 +107,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			listColor = new List<ColorLegend>((int)(1 + 3.3 * Math.Log10(listaSensores.Count)));
 			// Width of one class. Example: min 10, max 30 and 4 classes give a step of 5, so the
 			// bounds are 10, 15, 20, 25, 30.
-			double step = (double)((max - min) / listColor.Capacity);
+			double step = (max - min) / listColor.Capacity;
 			// Mudança do intervalo de cores
 			Solribex.Mathematics.Model.Drawing.Color startColor = Solribex.Mathematics.Model.Drawing.Color.FromArgb(0, 255, 0);
 			Solribex.Mathematics.Model.Drawing.Color endColor = Solribex.Mathematics.Model.Drawing.Color.FromArgb(255, 0, 0);
@@ -183,7 +183,6 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			this.product = product;
 			listFloat = new List<float>();
 			listAverage = new List<float>();
-			this.product = product;
 			this.typeLegend = TypeLegend.ListValues;
 
 			listFloat.Add(value - 2 * value > 0 ? value - 2 * value : 0);
@@ -339,7 +338,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 					weight = weight + 1;
 					// Squared deviation of the current candidate class: ΣX² − (ΣX)²/n. Example:
 					// the values 1, 2 and 3 give 14 − 36/3 = 2.
-					w = (double)SumX2 - (double)SumX * SumX / weight;
+					w = SumX2 - SumX * SumX / weight;
 					int previousReading = lowerClassLimit - 1;
 					// Only split when readings remain before the candidate class. A class that
 					// starts at reading 1 cannot have a class before it.
@@ -349,10 +348,10 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 						{
 							// The ">=" makes an equal cost move the break to the later candidate,
 							// which is the shorter last class.
-							if ((double)V[l][j] >= w + (double)V[previousReading][j - 1])
+							if (V[l][j] >= w + V[previousReading][j - 1])
 							{
 								I[l][j] = lowerClassLimit;
-								V[l][j] = w + (double)V[previousReading][j - 1];
+								V[l][j] = w + V[previousReading][j - 1];
 							}
 						}
 					}
@@ -367,11 +366,11 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			int[] kclass = new int[NumClasse];
 			// kclass holds 0-based indexes of the last reading in each class. The top class always
 			// ends at the largest reading.
-			kclass[NumClasse - 1] = (int)listaSensores.Count - 1;
+			kclass[NumClasse - 1] = listaSensores.Count - 1;
 			// This is the class break array that is returned at the end of the method
 			for (int j = NumClasse; j >= 2; j--)
 			{
-				int id = (int)I[(int)k][(int)j] - 1 - 1;
+				int id = (int)I[k][j] - 1 - 1;
 
 				// Indexes are clamped at 0 so that a degenerate split with few readings still
 				// points inside the list.
@@ -380,7 +379,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 
 				kclass[j - 2] = id;
 
-				k = (int)(I[(int)k][(int)j]) - 1;
+				k = (int)(I[k][j]) - 1;
 
 				if (k < 0)
 					k = 0;
@@ -444,8 +443,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 				{
 					Solribex.Mathematics.Model.Drawing.Color cor = lstcores[i];
 					double valorDe = min;
-					// Narrowed to float, so the break is compared at float precision.
-					double valorAte = Convert.ToSingle(listaSensores[kclass[i]].Valor.Valor);
+					// A float reading, so the break is compared at float precision.
+					double valorAte = listaSensores[kclass[i]].Valor.Valor;
 					List<SensorValores> valoresNaFaixa = listaSensores
 								.Where(v => Math.Round(v.Valor.Valor, 2) <= valorAte)
 								.ToList();
@@ -454,8 +453,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 				else if (i == listColor.Capacity - 1)
 				{
 					Solribex.Mathematics.Model.Drawing.Color cor = lstcores[i];
-					double valorDe = Convert.ToSingle(listaSensores[kclass[i - 1]].Valor.Valor);
-					double valorAte = Convert.ToSingle(listaSensores[kclass[i]].Valor.Valor);
+					double valorDe = listaSensores[kclass[i - 1]].Valor.Valor;
+					double valorAte = listaSensores[kclass[i]].Valor.Valor;
 					List<SensorValores> valoresNaFaixa = listaSensores
 								.Where(v => Math.Round(v.Valor.Valor, 2) > valorDe)
 								.ToList();
@@ -464,8 +463,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 				else
 				{
 					Solribex.Mathematics.Model.Drawing.Color cor = lstcores[i];
-					double valorDe = Convert.ToSingle(listaSensores[kclass[i - 1]].Valor.Valor);
-					double valorAte = Convert.ToSingle(listaSensores[kclass[i]].Valor.Valor);
+					double valorDe = listaSensores[kclass[i - 1]].Valor.Valor;
+					double valorAte = listaSensores[kclass[i]].Valor.Valor;
 					List<SensorValores> valoresNaFaixa = listaSensores
 								.Where(v => Math.Round(v.Valor.Valor, 2) > valorDe && Math.Round(v.Valor.Valor, 2) <= valorAte)
 								.ToList();
@@ -512,8 +511,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 
 			// The first class runs from the smallest reading to the 5th-percentile value.
 			Solribex.Mathematics.Model.Drawing.Color cor = Solribex.Mathematics.Model.Drawing.Color.FromArgb(startColor.Red, startColor.Green, startColor.Blue);
-			double valorDe = Convert.ToSingle(listaSensores[0].Valor.Valor);
-			double valorAte = Convert.ToSingle(listaSensores[numdiv].Valor.Valor);
+			double valorDe = listaSensores[0].Valor.Valor;
+			double valorAte = listaSensores[numdiv].Valor.Valor;
 			List<SensorValores> valoresNaFaixa = listaSensores
 						.Where(v => Math.Round(v.Valor.Valor, 2) <= valorAte)
 						.ToList();
@@ -523,8 +522,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 				startColor.Red + deltaR,
 				startColor.Green + deltaG,
 				startColor.Blue + deltaB);
-			valorDe = Convert.ToSingle(listaSensores[numdiv].Valor.Valor);
-			valorAte = Convert.ToSingle(listaSensores[numdiv * 5].Valor.Valor);
+			valorDe = listaSensores[numdiv].Valor.Valor;
+			valorAte = listaSensores[numdiv * 5].Valor.Valor;
 			valoresNaFaixa = listaSensores
 					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe && Math.Round(v.Valor.Valor, 2) <= valorAte)
 					   .ToList();
@@ -538,8 +537,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 					   startColor.Green + (2 * deltaG),
 					   startColor.Blue + (2 * deltaB));
 
-			valorDe = Convert.ToSingle(listaSensores[numdiv * 5].Valor.Valor);
-			valorAte = Convert.ToSingle(listaSensores[numdiv * 10].Valor.Valor);
+			valorDe = listaSensores[numdiv * 5].Valor.Valor;
+			valorAte = listaSensores[numdiv * 10].Valor.Valor;
 			valoresNaFaixa = listaSensores
 					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe && Math.Round(v.Valor.Valor, 2) <= valorAte)
 					   .ToList();
@@ -552,8 +551,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 					   startColor.Green + (3 * deltaG),
 					   startColor.Blue + (3 * deltaB));
 
-			valorDe = Convert.ToSingle(listaSensores[numdiv * 10].Valor.Valor);
-			valorAte = Convert.ToSingle(listaSensores[numdiv * 15].Valor.Valor);
+			valorDe = listaSensores[numdiv * 10].Valor.Valor;
+			valorAte = listaSensores[numdiv * 15].Valor.Valor;
 			valoresNaFaixa = listaSensores
 					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe && Math.Round(v.Valor.Valor, 2) <= valorAte)
 					   .ToList();
@@ -566,8 +565,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 					   startColor.Green + (4 * deltaG),
 					   startColor.Blue + (4 * deltaB));
 
-			valorDe = Convert.ToSingle(listaSensores[numdiv * 15].Valor.Valor);
-			valorAte = Convert.ToSingle(listaSensores[numdiv * 19].Valor.Valor);
+			valorDe = listaSensores[numdiv * 15].Valor.Valor;
+			valorAte = listaSensores[numdiv * 19].Valor.Valor;
 			valoresNaFaixa = listaSensores
 					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe && Math.Round(v.Valor.Valor, 2) <= valorAte)
 					   .ToList();
@@ -580,8 +579,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 					   startColor.Green + (5 * deltaG),
 					   startColor.Blue + (5 * deltaB));
 
-			valorDe = Convert.ToSingle(listaSensores[numdiv * 19].Valor.Valor);
-			valorAte = Convert.ToSingle(listaSensores[nObsValues - 1].Valor.Valor);
+			valorDe = listaSensores[numdiv * 19].Valor.Valor;
+			valorAte = listaSensores[nObsValues - 1].Valor.Valor;
 			valoresNaFaixa = listaSensores
 					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe)
 					   .ToList();
@@ -656,34 +655,32 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			double SumX = 0;
 			for (int i = 0; i < nObsValues; i++)
 			{
-				SumX = SumX + Convert.ToSingle(listaSensores[i].Valor.Valor);
+				SumX = SumX + listaSensores[i].Valor.Valor;
 			}
 			double media = SumX / nObsValues;
 			SumX = 0;
 			for (int i = 0; i < nObsValues; i++)
 			{
-				SumX = SumX + Math.Pow(Convert.ToSingle(listaSensores[i].Valor.Valor) - media, 2);
+				SumX = SumX + Math.Pow(listaSensores[i].Valor.Valor - media, 2);
 			}
 			// Population standard deviation (divides by n, not n − 1), over all readings.
 			double standardDeviation = Math.Sqrt(SumX / (nObsValues));
-			double valor1 = Convert.ToSingle(listaSensores[0].Valor.Valor);
-			double valor2 = Convert.ToSingle(listaSensores[nObsValues - 1].Valor.Valor);
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
 			// The lowest class has no lower filter and takes every reading at or below mean − 3σ.
 			AdicionaLegenda(lstcores[0], Math.Min(min, media - 4 * standardDeviation), media - 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= media - 3 * standardDeviation).ToList(), true, false);
-			AdicionaLegenda(lstcores[(int)(1)], media - 3 * standardDeviation, media - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(2)], media - 2.5 * standardDeviation, media - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(3)], media - 2 * standardDeviation, media - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(4)], media - 1.5 * standardDeviation, media - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(5)], media - 1 * standardDeviation, media - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(6)], media - 0.5 * standardDeviation, media + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(7)], media + 0.5 * standardDeviation, media + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(8)], media + 1 * standardDeviation, media + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(9)], media + 1.5 * standardDeviation, media + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(10)], media + 2 * standardDeviation, media + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(11)], media + 2.5 * standardDeviation, media + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 3 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[1], media - 3 * standardDeviation, media - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[2], media - 2.5 * standardDeviation, media - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[3], media - 2 * standardDeviation, media - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[4], media - 1.5 * standardDeviation, media - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[5], media - 1 * standardDeviation, media - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media - 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[6], media - 0.5 * standardDeviation, media + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[7], media + 0.5 * standardDeviation, media + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[8], media + 1 * standardDeviation, media + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[9], media + 1.5 * standardDeviation, media + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[10], media + 2 * standardDeviation, media + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[11], media + 2.5 * standardDeviation, media + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= media + 3 * standardDeviation).ToList(), false, false);
 			// The upper edge is the larger of the data max and mean + 4σ.
-			AdicionaLegenda(lstcores[(int)(12)], media + 3 * standardDeviation, Math.Max(max, media + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 3 * standardDeviation).ToList(), false, true);
+			AdicionaLegenda(lstcores[12], media + 3 * standardDeviation, Math.Max(max, media + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > media + 3 * standardDeviation).ToList(), false, true);
 
 			listColor[1].Anterior = listColor[0];
 			listColor[0].Proximo = listColor[1];
@@ -771,33 +768,31 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			SumX = 0;
 			for (int i = i1; i < i2; i++)
 			{
-				SumX = SumX + Convert.ToSingle(listaSensores[i].Valor.Valor);
+				SumX = SumX + listaSensores[i].Valor.Valor;
 			}
 			double averageQuantil = (i2 - i1 > 0) ? SumX / (i2 - i1) : 1;
 			SumX = 0;
 			if (i2 - i1 > 0)
 				for (int i = i1; i < i2; i++)
 				{
-					SumX = SumX + Math.Pow(Convert.ToSingle(listaSensores[i].Valor.Valor) - averageQuantil, 2);
+					SumX = SumX + Math.Pow(listaSensores[i].Valor.Valor - averageQuantil, 2);
 				}
 			double standardDeviation = (i2 - i1 > 0) ? Math.Sqrt(SumX / (i2 - i1)) : 0;
-			double valor1 = Convert.ToSingle(listaSensores[i1].Valor.Valor);
-			double valor2 = Convert.ToSingle(listaSensores[i2].Valor.Valor);
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
 			AdicionaLegenda(lstcores[0], Math.Min(min, averageQuantil - 4 * standardDeviation), averageQuantil - 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= averageQuantil - 3 * standardDeviation).ToList(), true, false);
-			AdicionaLegenda(lstcores[(int)(1)], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(2)], averageQuantil - 2.5 * standardDeviation, averageQuantil - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(3)], averageQuantil - 2 * standardDeviation, averageQuantil - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(4)], averageQuantil - 1.5 * standardDeviation, averageQuantil - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(5)], averageQuantil - 1 * standardDeviation, averageQuantil - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(6)], averageQuantil - 0.5 * standardDeviation, averageQuantil + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(7)], averageQuantil + 0.5 * standardDeviation, averageQuantil + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(8)], averageQuantil + 1 * standardDeviation, averageQuantil + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(9)], averageQuantil + 1.5 * standardDeviation, averageQuantil + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(10)], averageQuantil + 2 * standardDeviation, averageQuantil + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(11)], averageQuantil + 2.5 * standardDeviation, averageQuantil + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 3 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[1], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[2], averageQuantil - 2.5 * standardDeviation, averageQuantil - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[3], averageQuantil - 2 * standardDeviation, averageQuantil - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[4], averageQuantil - 1.5 * standardDeviation, averageQuantil - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[5], averageQuantil - 1 * standardDeviation, averageQuantil - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[6], averageQuantil - 0.5 * standardDeviation, averageQuantil + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[7], averageQuantil + 0.5 * standardDeviation, averageQuantil + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[8], averageQuantil + 1 * standardDeviation, averageQuantil + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[9], averageQuantil + 1.5 * standardDeviation, averageQuantil + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[10], averageQuantil + 2 * standardDeviation, averageQuantil + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[11], averageQuantil + 2.5 * standardDeviation, averageQuantil + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 3 * standardDeviation).ToList(), false, false);
 			// The top class takes every reading above mean + 3σ.
-			AdicionaLegenda(lstcores[(int)(12)], averageQuantil + 3 * standardDeviation, Math.Max(max, averageQuantil + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 3 * standardDeviation).ToList(), false, true);
+			AdicionaLegenda(lstcores[12], averageQuantil + 3 * standardDeviation, Math.Max(max, averageQuantil + 4 * standardDeviation), listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 3 * standardDeviation).ToList(), false, true);
 
 			listColor[1].Anterior = listColor[0];
 			listColor[0].Proximo = listColor[1];
@@ -886,32 +881,32 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			SumX = 0;
 			for (int i = i1; i < i2; i++)
 			{
-				SumX = SumX + Convert.ToSingle(listaSensores[i].Valor.Valor);
+				SumX = SumX + listaSensores[i].Valor.Valor;
 			}
 			double averageQuantil = (i2 - i1 > 0) ? SumX / (i2 - i1) : 1;
 			SumX = 0;
 			if (i2 - i1 > 0)
 				for (int i = i1; i < i2; i++)
 				{
-					SumX = SumX + Math.Pow(Convert.ToSingle(listaSensores[i].Valor.Valor) - averageQuantil, 2);
+					SumX = SumX + Math.Pow(listaSensores[i].Valor.Valor - averageQuantil, 2);
 				}
 			double standardDeviation = (i2 - i1 > 0) ? Math.Sqrt(SumX / (i2 - i1)) : 0;
-			double valorPercentil5 = Convert.ToSingle(listaSensores[i1].Valor.Valor);
-			double valorPercentil95 = Convert.ToSingle(listaSensores[i2].Valor.Valor);
+			double valorPercentil5 = listaSensores[i1].Valor.Valor;
+			double valorPercentil95 = listaSensores[i2].Valor.Valor;
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
 			AdicionaLegenda(lstcores[0], min, valorPercentil5, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) <= valorPercentil5).ToList(), true, false);
-			AdicionaLegenda(lstcores[(int)(1)], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(2)], averageQuantil - 2.5 * standardDeviation, averageQuantil - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(3)], averageQuantil - 2 * standardDeviation, averageQuantil - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(4)], averageQuantil - 1.5 * standardDeviation, averageQuantil - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(5)], averageQuantil - 1 * standardDeviation, averageQuantil - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(6)], averageQuantil - 0.5 * standardDeviation, averageQuantil + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 0.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(7)], averageQuantil + 0.5 * standardDeviation, averageQuantil + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(8)], averageQuantil + 1 * standardDeviation, averageQuantil + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(9)], averageQuantil + 1.5 * standardDeviation, averageQuantil + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(10)], averageQuantil + 2 * standardDeviation, averageQuantil + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2.5 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(11)], averageQuantil + 2.5 * standardDeviation, averageQuantil + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 3 * standardDeviation).ToList(), false, false);
-			AdicionaLegenda(lstcores[(int)(12)], valorPercentil95, max, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > valorPercentil95).ToList(), false, true);
+			AdicionaLegenda(lstcores[1], averageQuantil - 3 * standardDeviation, averageQuantil - 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 3 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[2], averageQuantil - 2.5 * standardDeviation, averageQuantil - 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[3], averageQuantil - 2 * standardDeviation, averageQuantil - 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[4], averageQuantil - 1.5 * standardDeviation, averageQuantil - 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[5], averageQuantil - 1 * standardDeviation, averageQuantil - 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil - 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[6], averageQuantil - 0.5 * standardDeviation, averageQuantil + 0.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil - 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 0.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[7], averageQuantil + 0.5 * standardDeviation, averageQuantil + 1 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 0.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[8], averageQuantil + 1 * standardDeviation, averageQuantil + 1.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 1.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[9], averageQuantil + 1.5 * standardDeviation, averageQuantil + 2 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 1.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[10], averageQuantil + 2 * standardDeviation, averageQuantil + 2.5 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 2.5 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[11], averageQuantil + 2.5 * standardDeviation, averageQuantil + 3 * standardDeviation, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > averageQuantil + 2.5 * standardDeviation && Math.Round(v.Valor.Valor, 2) <= averageQuantil + 3 * standardDeviation).ToList(), false, false);
+			AdicionaLegenda(lstcores[12], valorPercentil95, max, listaSensores.Where(v => Math.Round(v.Valor.Valor, 2) > valorPercentil95).ToList(), false, true);
 
 			listColor[1].Anterior = listColor[0];
 			listColor[0].Proximo = listColor[1];
@@ -949,12 +944,12 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			double step;
 			if (percentual == 0)
 			{
-				step = (double)((max - min) / listColor.Capacity);
+				step = (max - min) / listColor.Capacity;
 			}
 			else
 			{
-				double step0 = (double)((max - min) / listColor.Capacity);
-				step = (step0 - (double)((step0) * (percentual / 100))) * 2;
+				double step0 = (max - min) / listColor.Capacity;
+				step = (step0 - (step0) * (percentual / 100)) * 2;
 			}
 			// Mudança do intervalo de cores
 			Solribex.Mathematics.Model.Drawing.Color startColor = Solribex.Mathematics.Model.Drawing.Color.FromArgb(0, 255, 0);
@@ -1312,14 +1307,14 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			}
 
 			int numdiv = (int)(nObsValues * (0.05));
-			double valorInicio = Convert.ToSingle(listaSensores[numdiv].Valor.Valor);
-			double valorFim = Convert.ToSingle(listaSensores[numdiv * 19].Valor.Valor);
+			double valorInicio = listaSensores[numdiv].Valor.Valor;
+			double valorFim = listaSensores[numdiv * 19].Valor.Valor;
 			double step = (valorFim - valorInicio) / (listColor.Capacity - 2);
 			Legendas = new Dictionary<string, LegendaFixaMapa>();
 
 			Solribex.Mathematics.Model.Drawing.Color cor = lstcores[0];
-			double valorDe = Convert.ToSingle(listaSensores[0].Valor.Valor);
-			double valorAte = Convert.ToSingle(listaSensores[numdiv].Valor.Valor);
+			double valorDe = listaSensores[0].Valor.Valor;
+			double valorAte = listaSensores[numdiv].Valor.Valor;
 			List<SensorValores> valoresNaFaixa = listaSensores
 						.Where(v => Math.Round(v.Valor.Valor, 2) <= valorAte)
 						.ToList();
@@ -1341,8 +1336,8 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 			}
 
 			cor = lstcores[listColor.Capacity - 1];
-			valorDe = Convert.ToSingle(listaSensores[numdiv * 19].Valor.Valor);
-			valorAte = Convert.ToSingle(listaSensores[nObsValues - 1].Valor.Valor);
+			valorDe = listaSensores[numdiv * 19].Valor.Valor;
+			valorAte = listaSensores[nObsValues - 1].Valor.Valor;
 			valoresNaFaixa = listaSensores
 					   .Where(v => Math.Round(v.Valor.Valor, 2) > valorDe)
 					   .ToList();
@@ -1381,7 +1376,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 				// Multiplies the band sum by the total sum and divides by 100. This differs from
 				// the percentage in the other overload.
 				double area = sumValuesInRange * sumValues / 100;
-				LegendaFixaMapa legenda = new LegendaFixaMapa(nome, (float)valorDe, (float)valorAte, (float)Math.Round(area, 2), (float)hectaretotal, totalNaFaixa, 1.0f, firstItem, lastitem);
+				LegendaFixaMapa legenda = new LegendaFixaMapa(nome, valorDe, valorAte, (float)Math.Round(area, 2), (float)hectaretotal, totalNaFaixa, 1.0f, firstItem, lastitem);
 				Legendas.Add(Legendas.Count.ToString(culture), legenda);
 			}
 		}
@@ -1392,7 +1387,6 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 		private void AdicionaLegenda(Solribex.Mathematics.Model.Drawing.Color cor, double valorDe, double valorAte, IList<SensorValores> valoresNaFaixa, bool first, bool last)
 		{
 			int totalNaFaixa = valoresNaFaixa.Count;
-			int count = valoresNaFaixa.Count;
 			SensorValores? primeiroNaFaixa = valoresNaFaixa?.FirstOrDefault();
 
 			double hectaretotal = primeiroNaFaixa?.HectareTotal != null ? primeiroNaFaixa.HectareTotal.Value.Value : 0;
@@ -1414,7 +1408,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Models
 
 			// The point count recorded here is the band count. The constructors instead pass the
 			// total reading count.
-			listColor.Add(new ColorLegend(cor, valorDe, valorAte, count));
+			listColor.Add(new ColorLegend(cor, valorDe, valorAte, totalNaFaixa));
 		}
 	}
 }
