@@ -132,13 +132,11 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             
             var isTempoViagemCheioNull = indicadoresCalculados.All(indicador => indicador.TempoViagemCheio == null);
             
-            // The lambda parameter is named second but holds Minute values, so the sum is in
-            // minutes.
             Minute? tempoViagemCheio =isTempoViagemCheioNull
                 ? (Minute?)null
                 : 
                     new Minute(indicadoresCalculados.Select(indicador =>
-                        indicador.TempoViagemCheio ?? Minute.Zero).Sum(second => second.Value));
+                        indicador.TempoViagemCheio ?? Minute.Zero).Sum(minute => minute.Value));
             
             if (tempoViagemCheio is not null)
             {
@@ -151,7 +149,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                 ? (Minute?)null
                 : 
                     new Minute(indicadoresCalculados.Select(indicador =>
-                        indicador.TempoViagemVazio ?? Minute.Zero).Sum(second => second.Value));
+                        indicador.TempoViagemVazio ?? Minute.Zero).Sum(minute => minute.Value));
             
             if (tempoViagemVazio is not null)
             {
@@ -160,13 +158,11 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             
             var isDistanciaViagemCheioNull = indicadoresCalculados.All(indicador => indicador.DistanciaViagemCheio == null);
             
-            // The lambda parameter is named second but holds Kilometre values, so the sum is in
-            // kilometres.
             Kilometre? distanciaViagemCheio =isDistanciaViagemCheioNull
                 ? (Kilometre?)null
                 : 
                     new Kilometre(indicadoresCalculados.Select(indicador =>
-                        indicador.DistanciaViagemCheio ?? Kilometre.Zero).Sum(second => second.Value));
+                        indicador.DistanciaViagemCheio ?? Kilometre.Zero).Sum(kilometre => kilometre.Value));
             
             if (distanciaViagemCheio is not null)
             {
@@ -179,7 +175,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
                 ? (Kilometre?)null
                 : 
                     new Kilometre(indicadoresCalculados.Select(indicador =>
-                        indicador.DistanciaViagemVazio ?? Kilometre.Zero).Sum(second => second.Value));
+                        indicador.DistanciaViagemVazio ?? Kilometre.Zero).Sum(kilometre => kilometre.Value));
             
             if (distanciaViagemVazio is not null)
             {

@@ -108,13 +108,13 @@ internal sealed class CalculadorIndicadorFertil : ICalculadoraIndicadores
         // Peak current is the largest value across sessions, not a sum. Peaks of 12 and 15 show
         // 15. The Where clause keeps Max away from nulls, and the All check guarantees the
         // sequence is not empty, so Max cannot throw.
-        float? ampermaximo = indicators.All(indicador => indicador.AmperMaximo == null)
+        float? amperMaximo = indicators.All(indicador => indicador.AmperMaximo == null)
                                   ? null
                                   : indicators.Where(i => i.AmperMaximo.HasValue).Select(indicador => indicador.AmperMaximo ?? 0).Max(qt => qt);
 
-        if (ampermaximo != null)
+        if (amperMaximo != null)
         {
-            indicadoresObservable.Add(new IndicadorItem("Ampere Máx.: ", ampermaximo.Value.ToString(CultureInfo.CurrentCulture)));
+            indicadoresObservable.Add(new IndicadorItem("Ampere Máx.: ", amperMaximo.Value.ToString(CultureInfo.CurrentCulture)));
         }
 
         Hectare? areaSemPecorrer = indicators.All(indicador => indicador.AreaSemPecorrer == null)
@@ -189,13 +189,13 @@ internal sealed class CalculadorIndicadorFertil : ICalculadoraIndicadores
 
         // Peak speed is the highest single session value. As with current, the All check
         // guarantees at least one element, so Max cannot throw on an empty sequence.
-        KilometrePerHour? velociadadeMaxima = indicators.All(indicador => indicador.VelocidadeMaxima == null)
+        KilometrePerHour? velocidadeMaxima = indicators.All(indicador => indicador.VelocidadeMaxima == null)
                                                   ? null
                                                   : new KilometrePerHour(indicators.Where(i => i.VelocidadeMaxima.HasValue).Select(indicador => indicador.VelocidadeMaxima ?? KilometrePerHour.Zero).Max(kmPH => kmPH.Value));
 
-        if (velociadadeMaxima != null)
+        if (velocidadeMaxima != null)
         {
-            indicadoresObservable.Add(new IndicadorItem("Velocidade Máxima: ", velociadadeMaxima.ToString()));
+            indicadoresObservable.Add(new IndicadorItem("Velocidade Máxima: ", velocidadeMaxima.ToString()));
         }
 
         KilometrePerHour? velocidadeMedia = indicators.All(indicador => indicador.VelocidadeMedia == null)

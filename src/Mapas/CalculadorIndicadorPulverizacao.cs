@@ -30,7 +30,7 @@ internal sealed class CalculadorIndicadorPulverizacao : ICalculadoraIndicadores
         
         // Null when the list is empty; only the first session's sections are summed, and a
         // section with no width counts as zero.
-        var summarySeasonTime = sessoesDeTrabalho.FirstOrDefault()?.Secoes.Sum(s => s.Largura ?? 0);
+        var larguraTotal = sessoesDeTrabalho.FirstOrDefault()?.Secoes.Sum(s => s.Largura ?? 0);
         // Cleared before the summaries are built, so an exception in Criar leaves the view with no
         // indicators.
         indicadoresObservable.Clear();

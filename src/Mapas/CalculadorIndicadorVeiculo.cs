@@ -45,8 +45,8 @@ internal sealed class CalculadorIndicadorVeiculo
             indicadoresObservable.Add(new IndicadorItem("Area Trabalhada: ", areaTrabalhada.ToString()));
         }
 
-        Mathematics.Model.Dimensions.Area.Hectare areaAplicada = Mathematics.Model.Dimensions.Area.Hectare.Zero;
-        Mathematics.Model.Dimensions.Area.Hectare areaTrabalhadaIndividual = Mathematics.Model.Dimensions.Area.Hectare.Zero;
+        Mathematics.Model.Dimensions.Area.Hectare somaPonderada = Mathematics.Model.Dimensions.Area.Hectare.Zero;
+        Mathematics.Model.Dimensions.Area.Hectare areaTrabalhadaTotal = Mathematics.Model.Dimensions.Area.Hectare.Zero;
 
         // Each session's over-applied percentage is weighted by its worked area. For example, 10
         // ha at 5% and 30 ha at 1% give 50 + 30 = 80 over 40 ha.
@@ -56,20 +56,20 @@ internal sealed class CalculadorIndicadorVeiculo
             // A session without worked area adds nothing to either the numerator or the
             // denominator, even when it reports a percentage.
             var areaTrabalhadaIndicador = indicador.AreaTrabalhada ?? Mathematics.Model.Dimensions.Area.Hectare.Zero;
-            var areaSobreaplicada = indicador.AreaSobreaplicada ?? Mathematics.Model.Dimensions.Percent.Zero;
+            var areaSobreaplicadaIndicador = indicador.AreaSobreaplicada ?? Mathematics.Model.Dimensions.Percent.Zero;
 
-            areaAplicada += new Mathematics.Model.Dimensions.Area.Hectare(areaTrabalhadaIndicador.Value * areaSobreaplicada.Value);
-            areaTrabalhadaIndividual += areaTrabalhadaIndicador;
+            somaPonderada += new Mathematics.Model.Dimensions.Area.Hectare(areaTrabalhadaIndicador.Value * areaSobreaplicadaIndicador.Value);
+            areaTrabalhadaTotal += areaTrabalhadaIndicador;
         }
 
         // The result is the weighted sum divided by the total worked area. With the example above
         // this gives 80 / 40 = 2 %.
-        Mathematics.Model.Dimensions.Percent? areaAplicadaTotal = indicadores.All(indicador => !indicador.AreaSobreaplicada.HasValue)
+        Mathematics.Model.Dimensions.Percent? areaSobreaplicada = indicadores.All(indicador => !indicador.AreaSobreaplicada.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Percent(areaAplicada.Value / areaTrabalhadaIndividual.Value);
-        if (areaAplicadaTotal.HasValue)
+            : new Mathematics.Model.Dimensions.Percent(somaPonderada.Value / areaTrabalhadaTotal.Value);
+        if (areaSobreaplicada.HasValue)
         {
-            indicadoresObservable.Add(new IndicadorItem("Area Sobreaplicada: ", areaAplicadaTotal.ToString()));
+            indicadoresObservable.Add(new IndicadorItem("Area Sobreaplicada: ", areaSobreaplicada.ToString()));
         }
 
         Mathematics.Model.Dimensions.Area.Hectare? areaContorno = indicadores.All(indicador => !indicador.AreaContorno.HasValue)
@@ -83,7 +83,7 @@ internal sealed class CalculadorIndicadorVeiculo
         // The running total is reset here because it was reused from the over-applied loop above.
         // Without the reset, the unapplied ratio would include those weighted areas.
         Mathematics.Model.Dimensions.Area.Hectare areaContornoTotal = Mathematics.Model.Dimensions.Area.Hectare.Zero;
-        areaAplicada = Mathematics.Model.Dimensions.Area.Hectare.Zero;
+        somaPonderada = Mathematics.Model.Dimensions.Area.Hectare.Zero;
 
         // The unapplied percentage is weighted by contour area in the same way as above. For
         // example, 20 ha at 10% and 20 ha at 0% give 200 over 40 ha, 5 %.
@@ -93,13 +93,13 @@ internal sealed class CalculadorIndicadorVeiculo
             var areaContornoIndicador = indicador.AreaContorno ?? Mathematics.Model.Dimensions.Area.Hectare.Zero;
             var areaSemAplicarIndicador = indicador.AreaSemAplicar ?? Mathematics.Model.Dimensions.Percent.Zero;
 
-            areaAplicada += new Mathematics.Model.Dimensions.Area.Hectare(areaContornoIndicador.Value * areaSemAplicarIndicador.Value);
+            somaPonderada += new Mathematics.Model.Dimensions.Area.Hectare(areaContornoIndicador.Value * areaSemAplicarIndicador.Value);
             areaContornoTotal += areaContornoIndicador;
         }
 
         Mathematics.Model.Dimensions.Percent? areaSemAplicar = indicadores.All(indicador => !indicador.AreaSemAplicar.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Percent(areaAplicada.Value / areaContornoTotal.Value);
+            : new Mathematics.Model.Dimensions.Percent(somaPonderada.Value / areaContornoTotal.Value);
         if (areaSemAplicar.HasValue)
         {
             indicadoresObservable.Add(new IndicadorItem("Area Sem Aplicar: ", areaSemAplicar.ToString()));
@@ -125,7 +125,7 @@ internal sealed class CalculadorIndicadorVeiculo
         // value's own text.
         Mathematics.Model.Dimensions.Time.Second? tempoParado = indicadores.All(indicador => !indicador.TempoParado.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Time.Second(indicadores.Select(indicador => indicador.TempoParado ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(hectare => hectare.Value));
+            : new Mathematics.Model.Dimensions.Time.Second(indicadores.Select(indicador => indicador.TempoParado ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(second => second.Value));
         if (tempoParado.HasValue)
         {
             indicadoresObservable.Add(new IndicadorItem("Tempo Parado: ", Conversores.SecondsToString(tempoParado)));
@@ -133,7 +133,7 @@ internal sealed class CalculadorIndicadorVeiculo
 
         Mathematics.Model.Dimensions.Time.Second? tempoTrabalhando = indicadores.All(indicador => !indicador.TempoTrabalhando.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Time.Second(indicadores.Select(indicador => indicador.TempoTrabalhando ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(hectare => hectare.Value));
+            : new Mathematics.Model.Dimensions.Time.Second(indicadores.Select(indicador => indicador.TempoTrabalhando ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(second => second.Value));
         if (tempoTrabalhando.HasValue)
         {
             indicadoresObservable.Add(new IndicadorItem("Tempo Trabalhando: ", Conversores.SecondsToString(tempoTrabalhando)));
@@ -141,7 +141,7 @@ internal sealed class CalculadorIndicadorVeiculo
 
         Mathematics.Model.Dimensions.Time.Second? tempoTranslado = indicadores.All(indicador => !indicador.TempoTranslado.HasValue)
             ? null
-            : new Mathematics.Model.Dimensions.Time.Second(indicadores.Select(indicador => indicador.TempoTranslado ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(hectare => hectare.Value));
+            : new Mathematics.Model.Dimensions.Time.Second(indicadores.Select(indicador => indicador.TempoTranslado ?? Mathematics.Model.Dimensions.Time.Second.Zero).Sum(second => second.Value));
         if (tempoTranslado.HasValue)
         {
             indicadoresObservable.Add(new IndicadorItem("Tempo Translado: ", Conversores.SecondsToString(tempoTranslado)));

@@ -46,7 +46,7 @@ public class LegendaCustomStrategyAlarme : LegendWithPaintAndRanges
         this.fill = fill;
         // legendas is filled only here, so legends added later through SetListaLegenda never reach
         // it; GetColor and GetPaint read listaLegenda directly and do see them.
-        CreateDataAscendingColorLegend();
+        CreateColorLegends();
     }
 
     /// <summary>
@@ -208,7 +208,7 @@ public class LegendaCustomStrategyAlarme : LegendWithPaintAndRanges
     /// <summary>
     /// Cria as legendas de cores a partir da lista de legendas fixas.
     /// </summary>
-    private void CreateDataAscendingColorLegend()
+    private void CreateColorLegends()
     {
         foreach (var legenda in listaLegenda)
         {

@@ -46,7 +46,7 @@ public class LegendaCustomStrategyMapa : LegendWithPaintAndRanges
         this.fill = fill;
         // A null sequence makes this throw, even though the Get…Data and Get…Color methods check
         // for null.
-        CreateDataAscendingColorLegend();
+        CreateColorLegends();
     }
 
     /// <summary>
@@ -181,7 +181,7 @@ public class LegendaCustomStrategyMapa : LegendWithPaintAndRanges
     /// <summary>
     /// Cria as legendas de cores a partir da lista de legendas fixas.
     /// </summary>
-    private void CreateDataAscendingColorLegend()
+    private void CreateColorLegends()
     {
         foreach (var legenda in listaLegenda)
         {
