@@ -50,7 +50,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             var isAreaTrabalhadaNull = indicadoresCalculados.All(indicador => indicador.AreaTrabalhada == null);
             
             Hectare? areaTrabalhada =isAreaTrabalhadaNull
-                ? (Hectare?)null
+                ? null
                 : 
                     new Hectare(indicadoresCalculados.Select(indicador => 
                         indicador.AreaTrabalhada ?? Hectare.Zero).Sum(hectare => hectare.Value));
@@ -68,7 +68,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             // Idle, working and transfer times are summed in Second, while loaded and empty travel
             // times are summed in Minute, so those lines are shown in different units.
             Second? tempoParado =isTempoParadoNull
-                ? (Second?)null
+                ? null
                 : 
                     new Second(indicadoresCalculados.Select(indicador =>
                         indicador.TempoParado ?? Second.Zero).Sum(second => second.Value));
@@ -82,7 +82,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             
             // Sum over ushort values returns int, which holds totals above 65535.
             int? arvoresCortadas =isArvoresCortadasNull
-                ? (int?)null
+                ? null
                 : 
                     indicadoresCalculados.Select(indicador => 
                         indicador.ArvoresCortadas ?? 0).Sum(valor => valor);
@@ -96,7 +96,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             // The mean of the trees-per-hour rates of the sessions that report one, so with two
             // sessions at 40 and 60 the line shows 50.
             ushort? arvoresCortadasPorHora =isArvoresCortadasPorHoraNull
-                ? (ushort?)null
+                ? null
                 : 
                     (ushort)indicadoresCalculados.Where(i => i.ArvoresCortadasPorHora.HasValue).Select(indicador => 
                         indicador.ArvoresCortadasPorHora ?? 0).Average(valor => valor);
@@ -107,7 +107,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             var isTempoTrabalhadoNull = indicadoresCalculados.All(indicador => indicador.TempoTrabalhado == null);
             
             Second? tempoTrabalhado =isTempoTrabalhadoNull
-                ? (Second?)null
+                ? null
                 : 
                     new Second(indicadoresCalculados.Select(indicador =>
                         indicador.TempoTrabalhado ?? Second.Zero).Sum(second => second.Value));
@@ -120,7 +120,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             var isTempoTransladoNull = indicadoresCalculados.All(indicador => indicador.TempoTranslado == null);
             
             Second? tempoTranslado =isTempoTransladoNull
-                ? (Second?)null
+                ? null
                 : 
                     new Second(indicadoresCalculados.Select(indicador =>
                         indicador.TempoTranslado ?? Second.Zero).Sum(second => second.Value));
@@ -133,7 +133,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             var isTempoViagemCheioNull = indicadoresCalculados.All(indicador => indicador.TempoViagemCheio == null);
             
             Minute? tempoViagemCheio =isTempoViagemCheioNull
-                ? (Minute?)null
+                ? null
                 : 
                     new Minute(indicadoresCalculados.Select(indicador =>
                         indicador.TempoViagemCheio ?? Minute.Zero).Sum(minute => minute.Value));
@@ -146,7 +146,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             var isTempoViagemVazioNull = indicadoresCalculados.All(indicador => indicador.TempoViagemVazio == null);
             
             Minute? tempoViagemVazio =isTempoViagemVazioNull
-                ? (Minute?)null
+                ? null
                 : 
                     new Minute(indicadoresCalculados.Select(indicador =>
                         indicador.TempoViagemVazio ?? Minute.Zero).Sum(minute => minute.Value));
@@ -159,7 +159,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             var isDistanciaViagemCheioNull = indicadoresCalculados.All(indicador => indicador.DistanciaViagemCheio == null);
             
             Kilometre? distanciaViagemCheio =isDistanciaViagemCheioNull
-                ? (Kilometre?)null
+                ? null
                 : 
                     new Kilometre(indicadoresCalculados.Select(indicador =>
                         indicador.DistanciaViagemCheio ?? Kilometre.Zero).Sum(kilometre => kilometre.Value));
@@ -172,7 +172,7 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas
             var isDistanciaViagemVazioNull = indicadoresCalculados.All(indicador => indicador.DistanciaViagemVazio == null);
             
             Kilometre? distanciaViagemVazio =isDistanciaViagemVazioNull
-                ? (Kilometre?)null
+                ? null
                 : 
                     new Kilometre(indicadoresCalculados.Select(indicador =>
                         indicador.DistanciaViagemVazio ?? Kilometre.Zero).Sum(kilometre => kilometre.Value));

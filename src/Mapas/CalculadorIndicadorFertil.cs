@@ -63,7 +63,7 @@ internal sealed class CalculadorIndicadorFertil : ICalculadoraIndicadores
         // neither add to the total nor count as zero coverage.
         Hectare? areaPecorrida = indicators.All(indicador => indicador.AreaPecorrida == null)
                                      ? null
-                                     : new Hectare(indicators.Where(i => i.AreaPecorrida.HasValue).Select(indicador => new Hectare(indicador.AreaPecorrida!.Value.Value)).Sum(ha => ha.Value));
+                                     : new Hectare(indicators.Where(i => i.AreaPecorrida.HasValue).Select(indicador => indicador.AreaPecorrida!.Value).Sum(ha => ha.Value));
 
         if (areaPecorrida != null)
         {

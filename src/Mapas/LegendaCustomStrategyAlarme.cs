@@ -118,7 +118,7 @@ public class LegendaCustomStrategyAlarme : LegendWithPaintAndRanges
     {
         // Define o valor inicial do mapa como o valor mínimo da primeira legenda
         return listaLegenda != null && listaLegenda.Any()
-            ? (float)listaLegenda.ToArray()[0].ValorDe
+            ? listaLegenda.ToArray()[0].ValorDe
             : float.MinValue;
     }
 
@@ -134,8 +134,7 @@ public class LegendaCustomStrategyAlarme : LegendWithPaintAndRanges
         // Define o valor final do mapa como o valor mínimo da última legenda
         if (listaLegenda != null && listaLegenda.Any())
         {
-            var legenda = listaLegenda.ToArray();
-            endData = (float)legenda[^1].ValorDe;
+            endData = listaLegenda.ToArray()[^1].ValorDe;
         }
         else
         {
@@ -200,7 +199,7 @@ public class LegendaCustomStrategyAlarme : LegendWithPaintAndRanges
             // Rebuilt from RGB only, so the legend's alpha is not carried into the range.
             var cor = Color.FromArgb(item.Cor.Red, item.Cor.Green,item.Cor.Blue);
             var paint = new Paint(cor);
-            collection.Add(new ColorRange(cor, paint, (float)item.ValorDe, (float)item.ValorAte));
+            collection.Add(new ColorRange(cor, paint, item.ValorDe, item.ValorAte));
         }
         return collection;
     }
@@ -212,7 +211,7 @@ public class LegendaCustomStrategyAlarme : LegendWithPaintAndRanges
     {
         foreach (var legenda in listaLegenda)
         {
-            legendas.Add(new Legenda(legenda.Cor, (float)legenda.ValorDe, (float)legenda.ValorAte));
+            legendas.Add(new Legenda(legenda.Cor, legenda.ValorDe, legenda.ValorAte));
         }
     }
 }

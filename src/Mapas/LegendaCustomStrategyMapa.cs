@@ -96,7 +96,7 @@ public class LegendaCustomStrategyMapa : LegendWithPaintAndRanges
     {
         // Define o valor inicial do mapa como o valor mínimo da primeira legenda
         return listaLegenda != null && listaLegenda.Any()
-            ? (float)listaLegenda.ToArray()[0].ValorDe
+            ? listaLegenda.ToArray()[0].ValorDe
             : float.MinValue;
     }
 
@@ -110,9 +110,8 @@ public class LegendaCustomStrategyMapa : LegendWithPaintAndRanges
         // Define o valor final do mapa como o valor mínimo da última legenda
         if (listaLegenda != null && listaLegenda.Any())
         {
-            var legenda = listaLegenda.ToArray();
             // Takes the last legend's lower bound (ValorDe), matching GetInitialData.
-            endData = (float)legenda[^1].ValorDe;
+            endData = listaLegenda.ToArray()[^1].ValorDe;
         }
         else
         {
@@ -172,7 +171,7 @@ public class LegendaCustomStrategyMapa : LegendWithPaintAndRanges
             // Rebuilt from RGB only, so the legend's alpha is dropped.
             var cor = Color.FromArgb(item.Cor.Red, item.Cor.Green, item.Cor.Blue);
             var paint = new Paint(cor);
-            collection.Add(new ColorRange(cor, paint, (float)item.ValorDe, (float)item.ValorAte));
+            collection.Add(new ColorRange(cor, paint, item.ValorDe, item.ValorAte));
         }
 
         return collection;
@@ -185,7 +184,7 @@ public class LegendaCustomStrategyMapa : LegendWithPaintAndRanges
     {
         foreach (var legenda in listaLegenda)
         {
-            legendas.Add(new Legenda(legenda.Cor, (float)legenda.ValorDe, (float)legenda.ValorAte));
+            legendas.Add(new Legenda(legenda.Cor, legenda.ValorDe, legenda.ValorAte));
         }
     }
 }
