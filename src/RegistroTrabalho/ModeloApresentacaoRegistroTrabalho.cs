@@ -57,7 +57,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	private readonly SynchronizationContext synchronizationContext;
 	private readonly ServicoMonitoramento servicoMonitoramento;
 	private readonly ModeloApresentacaoConfiguration modeloApresentacaoConfig;
-	private readonly Solribex.Framework.Dependency.Scope.Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> modeloApresentacaoMapaTrabalho;
+	private readonly Solribex.Framework.Dependency.Scope.Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> fabricaMapaTrabalho;
 	private PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void> apresentacaoMapaTrabalho = null!;
 
 	/// <summary>
@@ -90,7 +90,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 	/// </summary>
 	private int lastColumnSorted = 2;
 
-	public ModeloApresentacaoRegistroTrabalho(Bus bus, NavigationController navigationController, MessageDialog messageDialog, SynchronizationContext synchronizationContext, ModeloApresentacaoConfiguration modeloApresentacaoConfig, 	ServicoMonitoramento servicoMonitoramento, Solribex.Framework.Dependency.Scope.Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> modeloApresentacaoMapaTrabalho)
+	public ModeloApresentacaoRegistroTrabalho(Bus bus, NavigationController navigationController, MessageDialog messageDialog, SynchronizationContext synchronizationContext, ModeloApresentacaoConfiguration modeloApresentacaoConfig, 	ServicoMonitoramento servicoMonitoramento, Solribex.Framework.Dependency.Scope.Factory<PresenterBase<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros, Void>> fabricaMapaTrabalho)
 	{
 		this.bus = bus;
 		this.navigationController = navigationController;
@@ -98,7 +98,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		this.synchronizationContext = synchronizationContext;
 		this.servicoMonitoramento = servicoMonitoramento;
 
-		this.modeloApresentacaoMapaTrabalho = modeloApresentacaoMapaTrabalho;
+		this.fabricaMapaTrabalho = fabricaMapaTrabalho;
 
 		ComandoBuscarTrabalhos = new SynchronizedCommand(() => BuscarTrabalhos(), SynchronizationBehavior.Synchronous, true);
 		ComandoAbrirMapa = new SynchronizedCommand(() => AbreMapa(), SynchronizationBehavior.Synchronous, true);
@@ -837,8 +837,8 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 				idTodosTrabalhos = [];
 
 			if (trabalhos != null)
-				foreach (IdentidadeTrabalho idtrab in trabalhos)
-					idTodosTrabalhos.Add(idtrab);
+				foreach (IdentidadeTrabalho idTrabalho in trabalhos)
+					idTodosTrabalhos.Add(idTrabalho);
 		}
 
 		// A job can be listed under several application entries, so identities are deduplicated
@@ -892,8 +892,8 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 			&& avisoDispositivo == AvisosDispositivo.Nenhum)
 			{
 				List<Dispositivo> listaDispositivos = [];
-				foreach (Dispositivo veiculo in paginaDispositivos.Itens)
-					listaDispositivos.Add(veiculo);
+				foreach (Dispositivo dispositivo in paginaDispositivos.Itens)
+					listaDispositivos.Add(dispositivo);
 
 				ListaDispositivos = listaDispositivos.ToList().AsReadOnly();
 			}
@@ -922,9 +922,9 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		{
 			// Sends one request per identity. Jobs whose query fails or returns a warning are left
 			// out without any notice.
-			Result<Trabalho, AvisosTrabalho> consultaTrabalhos = await bus.Send(new ObterTrabalho(informacaoDispositivo.Identidade, idTrabalho)).WithSync();
+			Result<Trabalho, AvisosTrabalho> consultaTrabalho = await bus.Send(new ObterTrabalho(informacaoDispositivo.Identidade, idTrabalho)).WithSync();
 
-			if (consultaTrabalhos.TryGetValue(out Trabalho? trabalho, out AvisosTrabalho avisoTrabalho) && avisoTrabalho == AvisosTrabalho.Nenhum)
+			if (consultaTrabalho.TryGetValue(out Trabalho? trabalho, out AvisosTrabalho avisoTrabalho) && avisoTrabalho == AvisosTrabalho.Nenhum)
 			{
 				trabalhos.Add(trabalho!);
 			}
@@ -935,7 +935,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		{
 			Result<Cliente, AvisosCliente> obterCliente = await bus.Send(new ObterCliente(informacaoDispositivo.Identidade, informacaoDispositivo.IdentidadeCliente)).WithSync();
 			if (!obterCliente.TryGetValue(out Cliente? cliente, out AvisosCliente _))
-				return; ;
+				return;
 
 			Planejamentos.Add(cliente.NomeDosPlanejamentos.Planejamento1);
 			Planejamentos.Add(cliente.NomeDosPlanejamentos.Planejamento2);
@@ -960,16 +960,16 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 		#region Parametrização
 
 		CoarseSolribexEpochDateTime datainicial = CoarseSolribexEpochDateTime.FromDateTime(DataInicial.ToLocalTime());
-		DateTime dataFinal1;
+		DateTime dataFinalAjustada;
 		// One day is added to the end date so the whole final day is included. For example, an end
 		// of 10/03 00:00 admits jobs last accessed up to 11/03 00:00. When adding the day would
 		// reach the type's maximum date, the end date is used unchanged so it stays within range.
 		if (CoarseSolribexEpochDateTime.MaxDate.ToDateTime().AddDays(-1).CompareTo(DataFinal) <= 0)
-			dataFinal1 = DataFinal;
+			dataFinalAjustada = DataFinal;
 		else
-			dataFinal1 = DataFinal.AddDays(1);
+			dataFinalAjustada = DataFinal.AddDays(1);
 
-		CoarseSolribexEpochDateTime dataFinal = CoarseSolribexEpochDateTime.FromDateTime(dataFinal1.ToLocalTime());
+		CoarseSolribexEpochDateTime dataFinal = CoarseSolribexEpochDateTime.FromDateTime(dataFinalAjustada.ToLocalTime());
 		// Gives -1 when the selected planning is empty or not in the list. An empty selection
 		// disables the planning filter in the Where below.
 		int planejamento = Planejamentos.IndexOf(PlanejamentoSelecionado);
@@ -1216,7 +1216,7 @@ public class ModeloApresentacaoRegistroTrabalho : PresentationModelBase<Void, Ac
 			Trabalho = TrabalhoSelecionado,
 		};
 
-		apresentacaoMapaTrabalho = this.modeloApresentacaoMapaTrabalho.Create();
+		apresentacaoMapaTrabalho = this.fabricaMapaTrabalho.Create();
 
 		await navigationController.PushAsync<ModeloApresentacaoMapaTrabalho, GeradorMapaParametros>(apresentacaoMapaTrabalho, parametro).WithSync();
 
