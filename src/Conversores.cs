@@ -10,15 +10,15 @@ namespace Solribex.Maquina.Agromapas.ModeloApresentacao
         /// <summary>
         /// Converte tempo em segundos para formato hh:mm:ss
         /// </summary>
-        /// <param name="num">Segundos</param>
+        /// <param name="tempo">Segundos</param>
         /// <returns>String em formato hh:mm:ss</returns>
-        public static string SecondsToString(Second? num)
+        public static string SecondsToString(Second? tempo)
         {
-            if (num != null)
+            if (tempo != null)
             {
                 // Truncating casts below drop the fraction, so 3725.9 s reads "1h:2m:5s". Hours
                 // are never wrapped at 24.
-                float seconds = num.Value.Value;
+                float seconds = tempo.Value.Value;
                 var h = (int)(seconds / 3600);
                 seconds %= 3600;
                 var m = (int)(seconds / 60);
