@@ -82,7 +82,7 @@ public sealed class ModeloApresentacaoConfiguration
                     {
                         // ClienteChave is left unset when the customer lookup fails.
                         informacoesDispositivo.ClienteChave = cliente.Value.Chave;
-                    };
+                    }
                 }
 
             }
