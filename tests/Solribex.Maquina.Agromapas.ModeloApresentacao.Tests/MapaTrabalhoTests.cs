@@ -7,7 +7,7 @@ using Color = Solribex.Mathematics.Model.Drawing.Color;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Tests;
 
-/// <summary>The job map screen, opened from the registry as a user opens it, one test per job (M1–M11).</summary>
+/// <summary>The job map screen, opened from the registry as a user opens it.</summary>
 public class MapaTrabalhoTests
 {
     private static string Sessao(int dispositivo, string inicio) =>
@@ -113,7 +113,7 @@ public class MapaTrabalhoTests
     private static IEnumerable<(string, string)> Linhas(ModeloApresentacaoMapaTrabalho mapa) => mapa.Indicadores.Select(i => (i.Nome, i.Valor));
 
     [Fact]
-    public void M1_abrir_carrega_sessoes_com_dados_uma_camada_por_dispositivo_e_avisa_trabalho_sem_sessoes()
+    public void Abrir_carrega_sessoes_com_dados_uma_camada_por_dispositivo_e_avisa_trabalho_sem_sessoes()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");
@@ -139,7 +139,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M1_servidor_desconectado_tenta_cinco_vezes_e_mostra_erro_de_conexao()
+    public void Servidor_desconectado_tenta_cinco_vezes_e_mostra_erro_de_conexao()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var registro = sessao.AbrirRegistro<ModeloApresentacaoRegistroTrabalho>();
@@ -159,7 +159,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M2_legendas_por_sensor_tipo_e_desvio()
+    public void Legendas_por_sensor_tipo_e_desvio()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Fertil", "Adubar talhão 2");
@@ -203,7 +203,7 @@ public class MapaTrabalhoTests
     [InlineData("Silvicultura", "Plantar talhão 3", "Area Trabalhada: ", "1,5 ha")]
     [InlineData("Pulverizacao", "Pulverizar talhão 4", "Área Trabalhada: ", "2,5 ha")]
     [InlineData("ColheitaFlorestal", "Colher talhão 5", "Area Trabalhada: ", "3,5 ha")]
-    public void M3_indicadores_do_tipo_de_aplicacao(string tipo, string trabalho, string nome, string valor)
+    public void Indicadores_do_tipo_de_aplicacao(string tipo, string trabalho, string nome, string valor)
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, tipo, trabalho);
@@ -212,7 +212,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M4_alarmes_contados_e_desenhados_quando_marcados()
+    public void Alarmes_contados_e_desenhados_quando_marcados()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");
@@ -242,7 +242,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M5_datas_refiltram_as_sessoes_pelo_dia()
+    public void Datas_refiltram_as_sessoes_pelo_dia()
     {
         using var sessao = new SessaoDeTeste(Dados);
         // The map starts with the registry's dates: S1 (16/09) starts before the 17th.
@@ -264,7 +264,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M6_marcar_sessoes_e_dispositivos_refaz_as_camadas_e_o_dispositivo_segue_as_sessoes()
+    public void Marcar_sessoes_e_dispositivos_refaz_as_camadas_e_o_dispositivo_segue_as_sessoes()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");
@@ -298,7 +298,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M7_replay_redesenha_cada_dispositivo_ponto_a_ponto()
+    public void Replay_redesenha_cada_dispositivo_ponto_a_ponto()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Fertil", "Adubar talhão 2");
@@ -318,7 +318,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M8_cor_da_legenda_vai_para_a_telemetria_resumida()
+    public void Cor_da_legenda_vai_para_a_telemetria_resumida()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");
@@ -332,7 +332,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M9_mensagens_do_console_levam_a_hora()
+    public void Mensagens_do_console_levam_a_hora()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");
@@ -345,7 +345,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M10_voltar_retorna_ao_registro_e_solta_as_notificacoes()
+    public void Voltar_retorna_ao_registro_e_solta_as_notificacoes()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");
@@ -361,7 +361,7 @@ public class MapaTrabalhoTests
     }
 
     [Fact]
-    public void M11_conexao_segue_o_servidor_sem_recarregar_as_listas()
+    public void Conexao_segue_o_servidor_sem_recarregar_as_listas()
     {
         using var sessao = new SessaoDeTeste(Dados);
         var mapa = AbrirMapa(sessao, "Veiculo", "Aplicar talhão 1");

@@ -7,7 +7,7 @@ using Solribex.Mathematics.Model.TimeDate;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Tests;
 
-/// <summary>The job registry screen (jobs R1–R9), run through the host's wiring.</summary>
+/// <summary>The job registry screen, run through the host's wiring.</summary>
 public class RegistroTrabalhoTests
 {
     private static readonly int Ano = DateTime.Now.Year;
@@ -54,7 +54,7 @@ public class RegistroTrabalhoTests
     private static string[] Nomes(ModeloApresentacaoRegistroTrabalho registro) => [.. registro.ListaTrabalho.Select(t => t.NomeTrabalho)];
 
     [Fact]
-    public void R1_abrir_mostra_planejamentos_dispositivos_e_os_trabalhos_de_veiculo()
+    public void Abrir_mostra_planejamentos_dispositivos_e_os_trabalhos_de_veiculo()
     {
         using var sessao = Abrir(out var registro);
 
@@ -67,7 +67,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R2_buscar_lista_os_trabalhos_do_tipo_escolhido()
+    public void Buscar_lista_os_trabalhos_do_tipo_escolhido()
     {
         using var sessao = Abrir(out var registro);
 
@@ -87,7 +87,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R3_nome_procurado_sem_caixa_e_data_antes_de_2001_avisa()
+    public void Nome_procurado_sem_caixa_e_data_antes_de_2001_avisa()
     {
         using var sessao = Abrir(out var registro);
 
@@ -101,7 +101,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R4_limpar_filtro_restaura_os_padroes_e_recarrega()
+    public void Limpar_filtro_restaura_os_padroes_e_recarrega()
     {
         using var sessao = Abrir(out var registro);
         registro.PlanejamentoSelecionado = "Solo";
@@ -119,7 +119,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R5_ordena_por_planejamento_nome_inicio_e_fim()
+    public void Ordena_por_planejamento_nome_inicio_e_fim()
     {
         using var sessao = Abrir(out var registro);
         var ordens = new List<string[]>();
@@ -142,7 +142,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R6_pagina_dez_por_pagina_e_navega()
+    public void Pagina_dez_por_pagina_e_navega()
     {
         using var sessao = Abrir(out var registro, [.. Enumerable.Range(1, 11).Select(n => (0, n, $"T{n:00}", D("02-01"), D("02-02"), new[] { 1 }))]);
         (int, bool, bool, int, int) Pagina() => (registro.PaginaAtual, registro.PrimeiraPagina, registro.UltimaPagina, registro.TotalRegistros, registro.ListaTrabalho.Count);
@@ -166,7 +166,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R7_abrir_mapa_pede_selecao_abre_o_trabalho_e_ao_voltar_recarrega()
+    public void Abrir_mapa_pede_selecao_abre_o_trabalho_e_ao_voltar_recarrega()
     {
         using var sessao = Abrir(out var registro);
         Executar(sessao, registro.ComandoAbrirMapa);
@@ -189,7 +189,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R8_voltar_tira_a_tela()
+    public void Voltar_tira_a_tela()
     {
         using var sessao = Abrir(out var registro);
 
@@ -199,7 +199,7 @@ public class RegistroTrabalhoTests
     }
 
     [Fact]
-    public void R9_eventos_do_barramento_recarregam()
+    public void Eventos_do_barramento_recarregam()
     {
         using var sessao = Abrir(out var registro);
 
