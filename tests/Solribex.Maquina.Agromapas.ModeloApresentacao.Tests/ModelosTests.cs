@@ -1,23 +1,11 @@
-using System.ComponentModel;
 using System.Globalization;
-using Avalonia.Media;
 using Microsoft.Extensions.DependencyInjection;
-using Solribex.Dominio.Mensagens.ModuloCapacidade.Dados;
 using Solribex.Maquina.Agromapas.ModeloApresentacao.Configuracao;
-using Solribex.Maquina.Agromapas.ModeloApresentacao.Mapas;
-using Solribex.Maquina.Agromapas.ModeloApresentacao.Models;
 using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados;
-using Solribex.Maquina.Mensagens.ModuloCapacidade.Trabalhos.Dados;
-using Solribex.Maquina.Mensagens.ModuloCapacidade.TrabalhosPorAplicacao.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.Alarmes.Dados;
-using Solribex.Maquina.Mensagens.ModuloControlador.TiposAplicacao.Dados;
-using Solribex.Maquina.Mensagens.ModuloOperacao.SessoesDeTrabalho.Dados;
-using Solribex.Mathematics.Model.TimeDate;
-using Color = Solribex.Mathematics.Model.Drawing.Color;
 
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Tests;
 
-/// <summary>The configuration (L7) through the host's wiring, and the item models (L9).</summary>
+/// <summary>The configuration through the host's wiring.</summary>
 public class ModelosTests
 {
     private static ModeloApresentacaoConfiguration Configuracao(SessaoDeTeste sessao) =>
@@ -37,28 +25,6 @@ public class ModelosTests
         sessao.Assentar();
         return tarefa.Result;
     }
-
-    private static List<string?> Avisos(INotifyPropertyChanged item, Action mudar)
-    {
-        var nomes = new List<string?>();
-        item.PropertyChanged += (_, e) => nomes.Add(e.PropertyName);
-        mudar();
-        return nomes;
-    }
-
-    private static DateTime Data(string texto) => DateTime.Parse(texto, CultureInfo.InvariantCulture);
-
-    private static SessaoDeTrabalho Sessao(string inicio, string fim) => new()
-    {
-        Identidade = new(new(new IdentidadeDispositivo(2)), CoarseSolribexEpochDateTime.FromDateTime(Data(inicio))),
-        IdentidadeTrabalhoPorAplicacao = PorAplicacao(1),
-        DataFim = CoarseSolribexEpochDateTime.FromDateTime(Data(fim)),
-    };
-
-    private static IdentidadeTrabalho IdTrabalho(int numero) => new(new(new Planejamento(0)), numero);
-    private static IdentidadeTrabalhoPorAplicacao PorAplicacao(int numero) => new(IdTrabalho(numero), new IdentidadeTipoAplicacao(1));
-    private static Trabalho Trabalho(int numero) => new() { Identidade = IdTrabalho(numero) };
-    private static TrabalhoPorAplicacao TrabalhoPorAplicacao(int numero) => new() { Identidade = PorAplicacao(numero) };
 
     [Fact]
     public void Configuracao_escolhe_o_recurso_pela_cultura_e_pt_BR_para_cultura_desconhecida()
