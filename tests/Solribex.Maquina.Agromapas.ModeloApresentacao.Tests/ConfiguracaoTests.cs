@@ -6,7 +6,7 @@ using Solribex.Maquina.Mensagens.ModuloCapacidade.Dispositivos.Dados;
 namespace Solribex.Maquina.Agromapas.ModeloApresentacao.Tests;
 
 /// <summary>The configuration through the host's wiring.</summary>
-public class ModelosTests
+public class ConfiguracaoTests
 {
     private static ModeloApresentacaoConfiguration Configuracao(SessaoDeTeste sessao) =>
         sessao.Hospedagem.Provedor.GetRequiredService<ModeloApresentacaoConfiguration>();
