@@ -27,7 +27,7 @@ public sealed class CalculoLegendaTests : IDisposable
     private static readonly float[] Pequeno = [1, 2, 3, 4, 5, 6, 7, 8, 9, 10];
 
     /// <summary>1000…1099 with one low and one high outlier, both beyond three standard deviations.</summary>
-    private static readonly float[] Grande = [.. Enumerable.Range(1000, 100).Select(i => (float)i), 10, 2000];
+    private static readonly float[] Grande = [.. Enumerable.Range(1000, 100), 10, 2000];
 
     private static LegendaFixaMapa[] Classes(CalculoLegenda calculo) =>
         [.. Enumerable.Range(0, calculo.Legendas.Count).Select(i => calculo.Legendas[i.ToString(CultureInfo.CurrentCulture)])];
